@@ -1,0 +1,206 @@
+using System;
+using System.Linq;
+using System.Windows;
+using Vue.CommonLog;
+using UpdateDialogStateCheck;
+
+namespace MiteVel.CRM
+{
+    /// <summary>
+    /// Receives callbacks from the recovery-media service and hands each one to whichever screen is
+    /// current. Calls ending in ForBurn, and the UFD finished, write-status and progress calls, go
+    /// to the writing screen; the rest go to the creation screen.
+    /// </summary>
+    public class CRMCallBack : MiteVel.CRMAgentService.ICRMAPICallback
+    {
+        /// <summary>
+        /// Both fields are static, so every instance of this class forwards to the same two
+        /// screens. A screen has to be assigned here before the service raises any event meant for
+        /// it, or the call that forwards it throws a NullReferenceException.
+        /// </summary>
+        public static CreateRecoveryMedia _curentCreateRecoveryMedia;
+        public static BurningRecoveryDisc _curentBurningRecoveryDisc;
+
+        /// <summary>
+        /// This object is created but nothing in this class reads it.
+        /// </summary>
+        private object sender = new object();
+
+        /// <summary>
+        /// Event to receive the event DiscListChanged from the com server
+        /// </summary>
+        public void OnDiscListChangedEventCallBack(MiteVel.CRMAgentService.DriveDataItem[] discDriveInfo)
+        {
+            // The drive array is passed on unchanged, including when it is null or empty.
+            _curentCreateRecoveryMedia.OnDiscListChangeEventCallBack(discDriveInfo);
+        }
+
+        /// <summary>
+        /// Event to receive the event PropertyChanged from the com server
+        /// </summary>
+        public void OnPropertyChangedCallBack(string propertyname, bool bIsACpowerOn)
+        {
+            _curentCreateRecoveryMedia.OnPropertyChangedCallBack(propertyname, bIsACpowerOn);
+        }
+
+        /// <summary>
+        /// The burn-screen counterpart of OnPropertyChangedCallBack. It also carries the progress
+        /// percentage through unchanged, with no range check.
+        /// </summary>
+        public void OnPropertyChangedCallBackForBurn(string propertyname, double percent, bool bIsACPowerOn)
+        {
+            _curentBurningRecoveryDisc.OnPropertyChangedCallBack(propertyname, percent, bIsACPowerOn);
+        }
+
+        /// <summary>
+        /// Event to receive the event WriteStatusChangedEvent from the com server
+        /// </summary>
+        public void OnWriteStatusChangedCallBack(MiteVel.CRMAgentService.WriteAction wa)
+        {
+                _curentBurningRecoveryDisc.OnWriteStatusChangedCallBack(wa);
+        }
+
+        /// <summary>
+        /// Event to receive the event DiscFinishedEvent from the com server
+        /// </summary>
+        public void OnDiscFinishedCallBack(MiteVel.CRMAgentService.VRCErrorCodes errorCode, MiteVel.CRMAgentService.DiscStatus status)
+        {
+                    _curentBurningRecoveryDisc.OnDiscFinishedCallBack(errorCode, status);
+        }
+
+        /// <summary>
+        /// Shutdown-block notices come in two variants: this one goes to the creation screen and
+        /// the ForBurn one goes to the writing screen.
+        /// </summary>
+        public void OnShutdownBlockCallBack(bool bShutdownBlock)
+        {
+            _curentCreateRecoveryMedia.OnShutdownBlockCallBack(bShutdownBlock);
+        }
+
+        public void OnShutdownBlockCallBackForBurn(bool bShutdownBlock)
+        {
+            _curentBurningRecoveryDisc.OnShutdownBlockCallBack(bShutdownBlock);
+        }
+        /// <summary>
+        /// Event to receive the event OnMediaStateChange from the com server
+        /// </summary>
+        public void OnMediaStateChangeCallBack(MiteVel.CRMAgentService.MediaState newstate, int recorder, int[] showResult, bool bCompareResult)
+        {
+            // showResult and bCompareResult are forwarded only to the creation screen. The ForBurn
+            // variant receives just the state and the recorder index.
+            _curentCreateRecoveryMedia.OnMediaStateChangeCallBack(newstate, recorder, showResult, bCompareResult);
+        }
+
+        /// <summary>
+        /// Event to receive the event OnMediaStateChange from the com server
+        /// </summary>
+        public void OnMediaStateChangeCallBackForBurn(MiteVel.CRMAgentService.MediaState newstate, int recorder)
+        {
+            _curentBurningRecoveryDisc.OnMediaStateChangeCallBack(newstate, recorder);
+         }
+        /// <summary>
+        /// Event to receive the event OnMediaTypeChange from the com server
+        /// </summary>
+        public void OnMediaTypeChangeCallBack(MiteVel.CRMAgentService.MediaType newtype, int Recorder, int[] ShowResult, bool bComPareResult)
+        {
+            _curentCreateRecoveryMedia.OnMediaTypeChangeCallBack(newtype, Recorder, ShowResult, bComPareResult);
+        }
+
+        /// <summary>
+        /// Event to receive the event OnMediaTypeChange from the com server
+        /// </summary>
+        public void OnMediaTypeChangeCallBackForBurn(MiteVel.CRMAgentService.MediaType newtype, int Recorder)
+        {
+            _curentBurningRecoveryDisc.OnMediaTypeChangeCallBack(newtype, Recorder);
+          }
+        /// <summary>
+        /// Event to receive the event OnInitializeFinished from the com server
+        /// </summary>
+        public void OnInitializeFinishedCallBack(MiteVel.CRMAgentService.InitState state, bool usbIsSupported, bool bACPowerForUFD, bool bACPowerForDVD, MiteVel.CRMAgentService.MediaDVDInfo[] mediaType)
+        {
+            // The creation screen receives USB support, the AC-power requirements for USB and for
+            // DVD, and the DVD media list in a single call.
+            _curentCreateRecoveryMedia.OnInitializeFinishedCallBack(state, usbIsSupported, bACPowerForUFD, bACPowerForDVD, mediaType);
+         }
+
+        /// <summary>
+        /// For UFD
+        /// </summary>
+        public void createUFDMedia_PowerChangedEventCallBack(bool bIsACPowerOn)
+        {
+            _curentCreateRecoveryMedia.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
+        }
+
+        /// <summary>
+        /// For UFD
+        /// </summary>
+        public void createUFDMedia_PowerChangedEventCallBackForBurn(bool bIsACPowerOn)
+        {
+            _curentBurningRecoveryDisc.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
+        }
+
+        /// <summary>
+        /// FOR UFD
+        /// </summary>
+        public void createUFDMedia_UFDListChangedEventCallBack(MiteVel.CRMAgentService.USBDriveDataItem[] usbDriveInfo)
+        {
+            _curentCreateRecoveryMedia.createUFDMedia_UFDListChangedEvent(usbDriveInfo);
+        }
+
+        /// <summary>
+        /// this event just for when one UFD is remove the application must known the same UFD is not null FOR UFD
+        /// </summary>
+        public void createUFDMedia_UFDStateChangedEventCallBack(int index, MiteVel.CRMAgentService.UFDStateEnum status)
+        {
+            _curentCreateRecoveryMedia.createUFDMedia_UFDStateChangedEvent(index, status);
+        }
+
+        /// <summary>
+        /// FOR UFD
+        /// </summary>
+        public void createUFDMedia_InitializeFinishedEventCallBack(MiteVel.CRMAgentService.UFDInitStateEnum status, bool bACPowerForDVD, bool BACPowerForUFD, MiteVel.CRMAgentService.MediaDVDInfo[] mdInfo)
+        {
+            // The service sends the DVD flag before the UFD flag here, the reverse of
+            // OnInitializeFinishedCallBack, and the call keeps that order.
+            _curentCreateRecoveryMedia.createUFDMedia_InitializeFinishedEvent(status, bACPowerForDVD, BACPowerForUFD, mdInfo);
+        }
+        /// <summary>
+        /// FOR UFD
+        /// </summary>
+        public void createUFDMedia_UFDFinishedEventCallBack(MiteVel.CRMAgentService.UFDFinishedResultValue resultValue, MiteVel.CRMAgentService.UFDFinishedStatus status, int success)
+        {
+            // UFD completion goes to the writing screen even though the other UFD setup events go
+            // to the creation screen.
+            _curentBurningRecoveryDisc.createUFDMedia_UFDFinishedEvent(resultValue, status, success);
+        }
+
+        /// <summary>
+        /// FOR UFD
+        /// </summary>
+        public void createUFDMedia_UFDWriteStatusEventCallBack(MiteVel.CRMAgentService.UFDWriteAction action)
+        {
+            _curentBurningRecoveryDisc.createUFDMedia_UFDWriteStatusEvent(action);
+        }
+
+        /// <summary>
+        /// FOR UFD
+        /// </summary>
+        public void createUFDMedia_UpdateProgressEventCallBack(int iprogress)
+        {
+            // The progress value is passed through as received, with no clamping.
+            _curentBurningRecoveryDisc.createUFDMedia_UpdateProgressEvent(iprogress);
+        }
+    }
+
+    /// <summary>
+    /// Interopration class for dll, shouldn't be modified unless the method argument of dll is changed
+    /// </summary>
+    public class MediaDVDInfo
+    {
+        /// <summary>
+        /// The field order and types of this class must match the arguments the DLL expects.
+        /// </summary>
+        public PELVOVANRecoveryMedia.MediaType mediaType;	// Media Type
+        public int nCount;			// Number of Media(one or more)
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.ServiceModel;
+using KeyUtilities;
+
+namespace MiteVel.VCAgent
+{
+    class Program
+    {
+        const string VCMAIN_NAME = "MiteVelMain";
+        const string VCSYSTRAY_NAME = "VCsystray";
+        const string VCONECLICK_NAME = "VCOneClick";
+        private static void SetServiceStartSignal()
+        {
+            SimpleEventSync.SetEvent(@"Global\VCAgentStateEvent");
+        }
+        static void Main(string[] args)
+        {
+            int nProcess = 0;
+
+            // Counts processes sharing this executable's name, including this one.
+            nProcess = System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName).Length;
+            if (nProcess > 1)
+            {
+                // A second copy still signals readiness so waiters are released, then exits
+                // without hosting.
+                SetServiceStartSignal();
+                System.Environment.Exit(0);
+            }
+
+
+            ServiceHostGroup.StartAllConfiguredServices();
+            // Signalled only after every host opened, so waiters can connect at once.
+            SetServiceStartSignal();
+
+            // Only processes already running now are waited on; ones started later are not.
+            System.Diagnostics.Process[] list;
+            list = System.Diagnostics.Process.GetProcessesByName(VCMAIN_NAME);
+            foreach (System.Diagnostics.Process p in list)
+            {
+                p.WaitForExit();
+            }
+            list = System.Diagnostics.Process.GetProcessesByName(VCSYSTRAY_NAME);
+            foreach (System.Diagnostics.Process p in list)
+            {
+                p.WaitForExit();
+            }
+            list = System.Diagnostics.Process.GetProcessesByName(VCONECLICK_NAME);
+            foreach (System.Diagnostics.Process p in list)
+            {
+                p.WaitForExit();
+            }
+
+            // Reached only after all three process groups have exited; if none run, services close
+            // immediately.
+            ServiceHostGroup.CloseAllServices();
+            System.Environment.Exit(0);
+        }
+    }
+
+}
