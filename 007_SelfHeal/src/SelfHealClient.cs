@@ -45,7 +45,7 @@ namespace SelfHeal
             REVISION = 3,
         }
 
-        private StatusTag _status = StatusTag.Unknown;
+        private StatusTag _status = StatusTag.Undefined;
         private bool _xmlGet = false;
         private int _installedUpdatesNumber = 0;
         private int _successInstallNum = 0;

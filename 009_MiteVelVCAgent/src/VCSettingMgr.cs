@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Windows.Forms;
 using System.IO;
+using VCsystray.VCSettingMgrService;
 
 namespace MiteVel.VCAgent
 {
@@ -73,7 +74,7 @@ namespace MiteVel.VCAgent
         const string REGISTRYVALUE_OCCINFO_2 = "OCCinfo_2";
         const string REGISTRYVALUE_AUTORUN_OCC = "AutoRunOCC";
         const string REGISTRY_METRICE   = @"SOFTWARE\Sony Corporation\Metrics";
-        const string OPTION_REG_PATH    = @"Software\Sony Corporation\VAIO Care\Options";
+        const string OPTION_REG_PATH    = VCUtility.VCOptionsSetting.OptionsRegistryKey;
 
         const int KEY_QUERY = 0x0001;
         const int KEY_WOW64_64KEY = 0x0100;
@@ -704,11 +705,11 @@ namespace MiteVel.VCAgent
         /// <param name="eValue"></param>
         /// <param name="outValue"></param>
         /// <returns></returns>
-        public uint GetUserSettingValue(SettingEnum eValue, out uint outValue)
+        public uint GetUserSettingValue(out uint outValue, SettingEnum eValue)
         {
             outValue = 0;
 
-            return GetDefaultSettingValue(eValue, out outValue,false);
+            return GetDefaultSettingValue(out outValue, eValue, false);
         }
 
 
@@ -719,7 +720,7 @@ namespace MiteVel.VCAgent
         /// <param name="outValue"></param>
         /// <param name="bDefault"></param>
         /// <returns></returns>
-        public uint GetDefaultSettingValue(SettingEnum eValue, out uint outValue, bool bDefault)
+        public uint GetDefaultSettingValue(out uint outValue, SettingEnum eValue, bool bDefault)
         {
             outValue = 0;
             uint bRetValue = 0;
@@ -883,12 +884,12 @@ namespace MiteVel.VCAgent
                 if (RegSonyOriginal != null)
                 {
                     // HKLM\SOFTWARE\Sony Corporation\VAIO Care
-                    RegistryKey RegMiteVel = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Sony Corporation\\VAIO Care", true);
+                    RegistryKey RegMiteVel = Registry.LocalMachine.OpenSubKey(KeyUtilities.CommonInfor.ProductRegistryKey, true);
 
                     if (RegMiteVel != null)
                     {
                         string strPathRegistryFile  = "\"" + strRegBackupFile + "\"";
-                        string strArg               = "/E " + strPathRegistryFile + " \"HKEY_LOCAL_MACHINE\\SOFTWARE\\Sony Corporation\\VAIO Care\"";
+                        string strArg               = "/E " + strPathRegistryFile + " \"HKEY_LOCAL_MACHINE\\" + KeyUtilities.CommonInfor.ProductRegistryKey + "\"";
 
                         Process ps = System.Diagnostics.Process.Start("Regedit.exe", strArg);
 
@@ -960,7 +961,7 @@ namespace MiteVel.VCAgent
                 if (RegSonyOriginal != null)
                 {
                     // HKLM\SOFTWARE\Sony Corporation\VAIO Care
-                    RegistryKey RegMiteVel = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Sony Corporation\\VAIO Care", true);
+                    RegistryKey RegMiteVel = Registry.LocalMachine.OpenSubKey(KeyUtilities.CommonInfor.ProductRegistryKey, true);
 
                     if (RegMiteVel != null)
                     {
@@ -1099,7 +1100,7 @@ namespace MiteVel.VCAgent
         public bool SetRegistryValue(string path, string item, string val)
         {
             bool brtn = false;
-            string strRegPath = "SOFTWARE\\Sony Corporation\\VAIO Care";
+            string strRegPath = KeyUtilities.CommonInfor.ProductRegistryKey;
             if (!string.IsNullOrEmpty(path))
             {
                 strRegPath += "\\" + path;
