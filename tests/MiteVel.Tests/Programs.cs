@@ -16,5 +16,16 @@ namespace MiteVel.Tests
             info.WorkingDirectory = workingDirectory ?? VCPathManager.InstallFolderPath;
             return Process.Start(info);
         }
+
+        /// <summary>
+        /// Runs a command of the machine to its end.
+        /// </summary>
+        public static void Run(string command, string arguments)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo(command, arguments) { UseShellExecute = false }))
+            {
+                p.WaitForExit();
+            }
+        }
     }
 }
