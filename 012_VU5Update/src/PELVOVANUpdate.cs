@@ -450,6 +450,20 @@ namespace VU5Update
         public const int RETURN_VAIOUPDATEBUSY = 9;
         public const int RETURN_SELFPATCHUPDATING = 16;
         public const int RETURN_CANCELDOWNLOAD  = 17;
+
+        /// <summary>
+        /// The return codes as an enum, for callers that compare with (int)Result.
+        /// </summary>
+        public enum Result
+        {
+            OK = RETURN_OK,
+            Error = RETURN_FAIL,
+            InternetNotAvailable = RETURN_INTERNETNOTAVAILABLE,
+            AccessInternetTimeout = RETURN_ACCESSINTERNETTIMEOUT,
+            VaioUpdateBusy = RETURN_VAIOUPDATEBUSY,
+            SelfPatchUpdating = RETURN_SELFPATCHUPDATING,
+            CancelDownload = RETURN_CANCELDOWNLOAD
+        }
         private const uint STATUS_NOTIFICATION = 0x00000002;
         private const uint STATUS_PATCH = 0x00000001;
         private const uint STATUS_NOUPDATES = 0x00000000;
