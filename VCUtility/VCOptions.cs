@@ -42,13 +42,14 @@ namespace VCUtility
     }
 
     /// <summary>
-    /// Whether the system runs in audit mode (the SysMode value the agent keeps).
+    /// Whether Windows runs in audit mode (AuditInProgress in its setup key); the agent keeps
+    /// the state it last saw in its SysMode value.
     /// </summary>
     public static class AuditMode
     {
         public static bool InAudit()
         {
-            return VCCommonFunc.GetRegistryValue("SysMode") == "Audit";
+            return CommonInfor.ReadMachineValue(@"SYSTEM\Setup", "AuditInProgress") == "1";
         }
     }
 

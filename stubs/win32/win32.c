@@ -6,7 +6,13 @@
  * from the file system, INI files read and written, libraries loaded with the system loader,
  * and the display's pixels per inch from the X display. Mono sends kernel32 and gdi32 here
  * through the <dllmap> entries of the programs' configs.
+ *
+ * Windows also knows a process by its program's name, where the kernel here names every
+ * program the runtime runs "mono-sgen". Preloaded into the runtime (LD_PRELOAD, as the start
+ * commands do), this library answers the runtime's question for a process's file with the
+ * program that process runs, so that the suite's programs find each other by name.
  */
+#define _GNU_SOURCE
 #include <ctype.h>
 #include <dirent.h>
 #include <dlfcn.h>
@@ -15,6 +21,53 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/statvfs.h>
+#include <unistd.h>
+
+/* The program a runtime process runs: the first argument ending in ".exe" when the process is
+ * "mono ...", copied without its folder and extension; 0 when it is no such process. */
+static int program_of(const char *pid, char *name, size_t size)
+{
+    char path[64], cmdline[8192];
+    snprintf(path, sizeof path, "/proc/%s/cmdline", pid);
+    FILE *f = fopen(path, "rb");
+    size_t n = f ? fread(cmdline, 1, sizeof cmdline - 1, f) : 0;
+    if (f)
+        fclose(f);
+    cmdline[n] = 0;
+    const char *argv0 = strrchr(cmdline, '/') ? strrchr(cmdline, '/') + 1 : cmdline;
+    if (strncmp(argv0, "mono", 4) != 0)
+        return 0;
+    for (const char *arg = cmdline + strlen(cmdline) + 1; arg < cmdline + n; arg += strlen(arg) + 1)
+    {
+        size_t len = strlen(arg);
+        if (len > 4 && strcasecmp(arg + len - 4, ".exe") == 0)
+        {
+            const char *base = strrchr(arg, '/') ? strrchr(arg, '/') + 1 : arg;
+            snprintf(name, size, "%.*s", (int)(arg + len - 4 - base), base);
+            return 1;
+        }
+    }
+    return 0;
+}
+
+/* The runtime knows a process by the file its /proc/<pid>/exe link names: for another runtime
+ * process that is the program it runs. A process's own link stays true, as the runtime starts
+ * programs with the file it names. */
+ssize_t readlink(const char *path, char *buf, size_t size)
+{
+    static ssize_t (*real)(const char *, char *, size_t);
+    char pid[32], name[256];
+    if (!real)
+        real = (ssize_t (*)(const char *, char *, size_t))dlsym(RTLD_NEXT, "readlink");
+    ssize_t n = real(path, buf, size);
+    if (n > 0 && sscanf(path, "/proc/%31[0-9]/exe", pid) == 1 && strcmp(path + 6 + strlen(pid), "/exe") == 0
+        && atoi(pid) != getpid() && program_of(pid, name, sizeof name))
+    {
+        n = snprintf(buf, size, "%s", name);
+        n = n < (ssize_t)size ? n : (ssize_t)size;
+    }
+    return n;
+}
 
 typedef struct
 {

@@ -40,7 +40,6 @@ namespace MiteVel.Tests
                 Assert.True(settings.IsEulaAccepted());
                 settings.SetAuditModeState(true);
                 Assert.True(settings.IsAuditModeState());
-                Assert.True(VCUtility.AuditMode.InAudit());
                 settings.SetAuditModeState(false);
                 Assert.False(settings.IsAuditModeState());
 

@@ -78,7 +78,7 @@ namespace MiteVel.Tests
                 Assert.Equal(57342u, value);
             }
             using (new MachineValues(VCOptionsSetting.OptionsRegistryKey, "RCList", "5"))
-            using (new MachineValues(CommonInfor.ProductRegistryKey, "SysMode", "Audit"))
+            using (new MachineValues(@"SYSTEM\Setup", "AuditInProgress", "1"))
             {
                 Assert.Equal(0u, new VCOptionsSetting().GetSettingValue(VCOptionsSetting.SettingEnum.RCList, out value));
                 Assert.Equal(5u, value);

@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using Microsoft.Win32;
+using VCsystray.VCSettingMgrService;
 
 namespace MiteVel.VCSettingMgrService
 {

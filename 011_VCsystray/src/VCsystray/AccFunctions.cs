@@ -11,7 +11,7 @@ using VCUtility;
 using KeyUtilities;
 using Analyzer;
 using System.ServiceProcess;
-using VCAgentInstance;
+using static VCsystray.VCAgentInstance;
 
 namespace VCsystray
 {

@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+using KeyUtilities;
+using VCUtility;
+using Xunit;
+
+namespace MiteVel.Tests
+{
+    public class TrayTests
+    {
+        [Fact]
+        public void UninstallRemovesTheSuitesNotifications()
+        {
+            VAIOGate.Notifications server = new VAIOGate.Notifications();
+            string ids = string.Empty;
+            for (int i = 0; i < 2; i++)
+            {
+                string icon = "", op = "open", file = "MiteVelMain.exe", args = "", dir = "", id;
+                int display = 0, count = 3;
+                DateTime begin = DateTime.Now, end = DateTime.Now.AddDays(7);
+                server.AddNotification("MiteVel", "Create recovery media", ref icon, ref op, ref file, ref args, ref dir, ref display, ref count, ref begin, ref end, true, 60, 1, 1, out id);
+                ids += id + ";";
+            }
+            string other = "", op2 = "", f2 = "", a2 = "", d2 = "", otherId;
+            int z = 0, c = 1;
+            DateTime b = DateTime.Now, e = DateTime.Now;
+            server.AddNotification("Other", "Not ours", ref other, ref op2, ref f2, ref a2, ref d2, ref z, ref c, ref b, ref e, false, 0, 0, 0, out otherId);
+            VCCommonFunc.SetRegistryValue("CRDNotificationIds", ids);
+
+            Process tray = Programs.Start("VCsystray.exe", "Uninstall");
+            Assert.True(tray.WaitForExit(30000));
+            Assert.Equal(new[] { Path.Combine(VAIOGate.Notifications.Folder, otherId + ".txt") }, Directory.GetFiles(VAIOGate.Notifications.Folder));
+            Assert.False(VCCommonFunc.IsRegistryValueExistent("CRDNotificationIds"));
+            server.RemoveNotification(otherId);
+        }
+
+        /// <summary>
+        /// Runs the tray against the settings service hosted here, until the condition holds.
+        /// </summary>
+        private static bool RunTrayUntil(Func<bool> condition)
+        {
+            // A program of the agent's name stands for the agent, whose services this test hosts.
+            string agent = Path.Combine(Path.GetTempPath(), "MiteVelVCAgent");
+            File.Copy("/bin/sleep", agent, true);
+            Programs.Run("chmod", "+x " + agent);
+            using (Process standIn = Process.Start(agent, "60"))
+            using (ServiceHost settings = Loopback.Host(Type.GetType("MiteVel.VCAgent.VCSettingMgr, MiteVelVCAgent", true), typeof(VCsystray.VCSettingMgrService.IVCSettingMgr), "net.tcp://127.0.0.1:8731/VCSettingMgr"))
+            {
+                Process tray = Programs.Start("VCsystray.exe", "P1=Valid");
+                DateTime end = DateTime.Now.AddSeconds(30);
+                bool met;
+                while (!(met = condition()) && DateTime.Now < end)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+                System.Threading.Thread.Sleep(500);
+                Assert.False(tray.HasExited);
+                tray.Kill();
+                standIn.Kill();
+                return met;
+            }
+        }
+
+        [Fact]
+        public void AuditModeChangesSyncTheSettings()
+        {
+            Environment.SetEnvironmentVariable("ProgramFiles", Path.GetTempPath());
+            string report = VCPathManager.ReportFolderPath + "old.xml";
+            File.WriteAllText(report, "<rootNode/>");
+            using (new MachineValues(CommonInfor.ProductRegistryKey, "SysMode", "Normal"))
+            {
+                using (new MachineValues(@"SYSTEM\Setup", "AuditInProgress", "1"))
+                {
+                    Assert.True(RunTrayUntil(() => VCCommonFunc.GetRegistryValue("SysMode") == "Audit"));
+                    Assert.True(File.Exists(report));
+                }
+                using (new MachineValues(@"SYSTEM\Setup", "AuditInProgress", "0"))
+                {
+                    Assert.True(RunTrayUntil(() => VCCommonFunc.GetRegistryValue("SysMode") == "Normal" && !File.Exists(report)));
+                }
+            }
+        }
+    }
+}
