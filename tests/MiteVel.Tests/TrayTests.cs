@@ -1,3 +1,5 @@
+extern alias tray;
+
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -61,6 +63,24 @@ namespace MiteVel.Tests
                 standIn.Kill();
                 return met;
             }
+        }
+
+        [Fact]
+        public void IniValuesRoundTripThroughTheTraysDeclarations()
+        {
+            string ini = Path.GetTempFileName();
+            File.WriteAllText(ini, "[Other]\nKey=x\n");
+            Type acc = typeof(tray::VCsystray.Form1).Assembly.GetType("VCsystray.AccFunctions");
+            object functions = Activator.CreateInstance(acc, ini);
+            System.Reflection.MethodInfo write = acc.GetMethod("WritePrivateProfileString", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.NotEqual(0L, write.Invoke(null, new object[] { "Tray", "Last", "5", ini }));
+            write.Invoke(null, new object[] { "Tray", "Last", "6", ini });
+            Assert.Equal("6", acc.GetMethod("IniReadValue").Invoke(functions, new object[] { "Tray", "Last" }));
+            Assert.Equal("x", acc.GetMethod("IniReadValue").Invoke(functions, new object[] { "Other", "Key" }));
+            Assert.Equal("", acc.GetMethod("IniReadValue").Invoke(functions, new object[] { "Tray", "Missing" }));
+            write.Invoke(null, new object[] { "Tray", "Last", null, ini });
+            Assert.Equal("", acc.GetMethod("IniReadValue").Invoke(functions, new object[] { "Tray", "Last" }));
+            File.Delete(ini);
         }
 
         [Fact]
