@@ -7,7 +7,8 @@ using System.Management;
 using TordeZa;
 
 using VCUtility;
-using VCUpdate;
+using VU5Update;
+using VCsystray;
 
 namespace TordeZa
 {
@@ -137,7 +138,7 @@ namespace TordeZa
 
                     int ret_code = m_VCUpdate.DownloadSoftwares();
 
-                    if (ret_code == (int)VCUpdate.PELVOVANUpdate.Result.OK)
+                    if (ret_code == (int)VU5Update.PELVOVANUpdate.Result.OK)
                     {
                         // Install the Update
                         try
@@ -165,7 +166,15 @@ namespace TordeZa
                 // Clear this before Close so UpdateApp_FormClosing does not ask the user to
                 // confirm cancelling.
                 CheckingUpdate = false;
-                this.Invoke(new Procedure(Close));
+                // The install, run on the window's thread, may already have closed the form and
+                // exited.
+                try
+                {
+                    this.Invoke(new Procedure(Close));
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
 
@@ -192,7 +201,7 @@ namespace TordeZa
                 }
                 try
                 {
-                    int ret_code = (int)VCUpdate.PELVOVANUpdate.Result.Error;
+                    int ret_code = (int)VU5Update.PELVOVANUpdate.Result.Error;
 
                     bool soft_updates = false;
 
@@ -201,7 +210,7 @@ namespace TordeZa
 
                     // Only silent mode stops here. Interactive mode carries on to the download
                     // even when the check failed or found no updates.
-                    if ((ret_code != (int)VCUpdate.PELVOVANUpdate.Result.OK) || !soft_updates)
+                    if ((ret_code != (int)VU5Update.PELVOVANUpdate.Result.OK) || !soft_updates)
                     {
                         if (silent)
                         {

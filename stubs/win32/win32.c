@@ -4,8 +4,10 @@
  * real thing on this machine: the power supply state from the system's power-supply folder
  * (/sys/class/power_supply, or the folder the MITEVEL_POWER_SUPPLY setting names), free space
  * from the file system, INI files read and written, libraries loaded with the system loader,
- * and the display's pixels per inch from the X display. Mono sends kernel32 and gdi32 here
- * through the <dllmap> entries of the programs' configs.
+ * the display's pixels per inch from the X display, and (user32) a window found by its title
+ * and a message posted to it through the X display, in the form the runtime's window system
+ * takes posted messages in. Mono sends kernel32, gdi32 and user32 here through the <dllmap>
+ * entries of the programs' configs.
  *
  * Windows also knows a process by its program's name, where the kernel here names every
  * program the runtime runs "mono-sgen". Preloaded into the runtime (LD_PRELOAD, as the start
@@ -197,6 +199,99 @@ int GetDeviceCaps(void *hdc, int index)
     }
     dlclose(x11);
     return dpi;
+}
+
+/* The X library's calls, bound at run time; 0 where there is no X library or display. */
+typedef struct
+{
+    int type;
+    unsigned long serial;
+    int send_event;
+    void *display;
+    unsigned long window;
+    unsigned long message_type;
+    int format;
+    long data[5];
+    long pad[14];
+} x_client_message;
+
+static void *x_display(void **lib)
+{
+    *lib = dlopen("libX11.so.6", RTLD_NOW | RTLD_LOCAL);
+    void *(*open)(const char *) = *lib ? (void *(*)(const char *))dlsym(*lib, "XOpenDisplay") : NULL;
+    void *display = open ? open(NULL) : NULL;
+    if (!display && *lib)
+        dlclose(*lib);
+    return display;
+}
+
+static void x_close(void *lib, void *display)
+{
+    ((int (*)(void *))dlsym(lib, "XCloseDisplay"))(display);
+    dlclose(lib);
+}
+
+/* Depth first below window: the first window whose name is title (any case). */
+static unsigned long x_find(void *lib, void *display, unsigned long window, const char *title)
+{
+    int (*fetch)(void *, unsigned long, char **) = (int (*)(void *, unsigned long, char **))dlsym(lib, "XFetchName");
+    int (*query)(void *, unsigned long, unsigned long *, unsigned long *, unsigned long **, unsigned int *) =
+        (int (*)(void *, unsigned long, unsigned long *, unsigned long *, unsigned long **, unsigned int *))dlsym(lib, "XQueryTree");
+    int (*xfree)(void *) = (int (*)(void *))dlsym(lib, "XFree");
+    char *name = NULL;
+    unsigned long root, parent, found = 0, *children = NULL;
+    unsigned int count = 0;
+    if (fetch(display, window, &name) && name)
+    {
+        found = strcasecmp(name, title) == 0 ? window : 0;
+        xfree(name);
+    }
+    if (query(display, window, &root, &parent, &children, &count))
+    {
+        /* A titled window's first child is the one the window system knows the form by. */
+        if (found && count > 0)
+            found = children[0];
+        for (unsigned int i = 0; !found && i < count; i++)
+            found = x_find(lib, display, children[i], title);
+        if (children)
+            xfree(children);
+    }
+    return found;
+}
+
+int FindWindow(const char *className, const char *windowName)
+{
+    void *lib, *display = x_display(&lib);
+    if (!display || !windowName)
+        return 0;
+    unsigned long root = ((unsigned long (*)(void *))dlsym(lib, "XDefaultRootWindow"))(display);
+    unsigned long found = x_find(lib, display, root, windowName);
+    x_close(lib, display);
+    return (int)found;
+}
+
+int PostMessage(int hWnd, int msg, int wParam, int lParam)
+{
+    void *lib, *display = x_display(&lib);
+    if (!display)
+        return 0;
+    x_client_message event;
+    memset(&event, 0, sizeof event);
+    event.type = 33; /* ClientMessage */
+    event.window = (unsigned long)(unsigned int)hWnd;
+    event.message_type = ((unsigned long (*)(void *, const char *, int))dlsym(lib, "XInternAtom"))(display, "_SWF_PostMessageAtom", 0);
+    event.format = 32;
+    event.data[0] = (long)(unsigned int)hWnd;
+    event.data[1] = msg;
+    event.data[2] = wParam;
+    event.data[3] = lParam;
+    int sent = ((int (*)(void *, unsigned long, int, long, void *))dlsym(lib, "XSendEvent"))(display, event.window, 0, 0, &event);
+    /* Windows queues a posted message before the poster's next one; here the runtime's own
+     * queue would overtake it, so the window gets a moment to take it first. */
+    ((int (*)(void *, int))dlsym(lib, "XSync"))(display, 0);
+    x_close(lib, display);
+    usleep(200000);
+    return sent != 0;
 }
 
 /* The INI file's lines, with the line range of a section and of a key in it. */

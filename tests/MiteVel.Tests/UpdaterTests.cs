@@ -67,6 +67,27 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void UpdaterProgramInstallsTheAvailableUpdates()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "installed" + Guid.NewGuid().ToString("N"));
+            string source = Source("echo done > \"" + marker + "\"");
+            Environment.SetEnvironmentVariable("MITEVEL_UPDATE_SOURCE", source);
+            string engine = VCPathManager.InstallFolderPath + "libupdateengine.so";
+            using (new MachineValues(EngineKey, "SSUDLLPath", engine, "VCDLLPath", engine))
+            using (new MachineValues(KeyUtilities.CommonInfor.ProductRegistryKey, "UpdateAppId", "MiteVel"))
+            {
+                System.Diagnostics.Process updater = Programs.Start("TordeZa.exe", "");
+                Assert.True(updater.WaitForExit(30000));
+                Assert.Equal(0, updater.ExitCode);
+                Assert.True(File.Exists(marker));
+                updater = Programs.Start("TordeZa.exe", "/silent");
+                Assert.True(updater.WaitForExit(30000));
+            }
+            Directory.Delete(source, true);
+            File.Delete(marker);
+        }
+
+        [Fact]
         public void EngineFailuresMapToTheirResults()
         {
             string source = Source("exit 3");

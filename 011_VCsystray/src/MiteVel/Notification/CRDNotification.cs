@@ -1,9 +1,6 @@
 using System;
 using System.Configuration;
-using System.Runtime.CompilerServices;
 using VCUtility;
-
-[assembly: InternalsVisibleTo("VAIOGate")]
 
 namespace MiteVel.Notification
 {
