@@ -27,7 +27,7 @@ class AuslogicsOpt
     private int _currentItem = -1;
 
     private AccFunctions acc = new AccFunctions();
-    private VCOptionsSettings.VCOptionsSetting vcSetting = new VCOptionsSettings.VCOptionsSetting();
+    private VCUtility.VCOptionsSetting vcSetting = new VCUtility.VCOptionsSetting();
 
     // "list" will contain the list we will be working with...
    	List<SDKComponent> _list = new List<SDKComponent>();
@@ -136,11 +136,11 @@ class AuslogicsOpt
 		// get settings
 		uint DCList_value, RCList_value;
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
 		// Convert.ToInt32 on a uint throws OverflowException for values above int.MaxValue.
 		int dcValue = Convert.ToInt32(DCList_value);
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
 		int rcValue = Convert.ToInt32(RCList_value);
 
         // Based on the mask, add components to "_list"
@@ -176,10 +176,10 @@ class AuslogicsOpt
 		// get settings
 		uint DCList_value, RCList_value;
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
 		int dcValue = Convert.ToInt32(DCList_value);
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
 		int rcValue = Convert.ToInt32(RCList_value);
 
 		// Based on the mask, add components to "_list"
@@ -231,10 +231,10 @@ class AuslogicsOpt
         // get user settings
 		uint DCList_value, RCList_value;
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.DCList, out DCList_value);
 		int dcValue = Convert.ToInt32(DCList_value);
 
-		vcSetting.GetSettingValue(VCOptionsSettings.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
+		vcSetting.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.RCList, out RCList_value);
 		int rcValue = Convert.ToInt32(RCList_value);
 
 		// i is matched against single mask values only. A combined value such as 3 adds nothing,

@@ -129,6 +129,7 @@ namespace RunAuslogics {
                 aSDK.StopCleaning();
                 // A cancel during the scan phase exits without writing a result file.
                 Application.Exit();
+                return;
             }
 
             if (true == aSDK.IsDoneScanning()) {
@@ -145,7 +146,8 @@ namespace RunAuslogics {
             // args[0] is the executable path, so exactly two arguments must follow: a mode and its
             // parameter.
             if (args.Length != 3) {
-                Application.Exit();
+                // Deferred until Load has returned: a form closed inside Load cannot be shown.
+                BeginInvoke(new MethodInvoker(Application.Exit));
                 return;
             }
             aSDK = new AuslogicsOpt();
@@ -200,8 +202,8 @@ namespace RunAuslogics {
                         result += "</auslogics>";
                         while (true != SendData(result)) ;
                     }
-                    // Modes 2 and 3 finish inside Load and close the form straight away.
-                    this.Close();
+                    // Modes 2 and 3 finish inside Load and close the form as soon as Load returns.
+                    BeginInvoke(new MethodInvoker(Close));
                     break;
                 case "3":
                     Auslogics.SDK.Instance.RescueCenter.Items.Populate();
@@ -216,7 +218,7 @@ namespace RunAuslogics {
                     }                    
                     result2 += "</auslogics>";
                     while (true != SendData(result2)) ;
-                    this.Close();
+                    BeginInvoke(new MethodInvoker(Close));
                     break;
             }
         }
