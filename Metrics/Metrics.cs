@@ -22,7 +22,7 @@ namespace Metrics
 
         public static string LogFilePath
         {
-            get { return VCPathManager.VCProgramDataPath + "\\Metrics\\Metrics.xml"; }
+            get { return Path.Combine(VCPathManager.VCProgramDataPath, "Metrics", "Metrics.xml"); }
         }
 
         public void Initialize(string app, string version, string region, string culture)
@@ -59,7 +59,7 @@ namespace Metrics
                 }
                 else
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(LogFilePath.Replace('\\', Path.DirectorySeparatorChar)));
+                    Directory.CreateDirectory(Path.GetDirectoryName(LogFilePath));
                     doc.AppendChild(doc.CreateElement("Metrics"));
                 }
                 foreach (string[] item in _pending)

@@ -23,6 +23,8 @@ namespace VCUtility
         private const string AGENT_NAME = "MiteVelVCAgent";
         private const string ADMLOAD_PIPE = "AdmloadPipe";
 
+        private static readonly string S = Path.DirectorySeparatorChar.ToString();
+
         private static VCCommonFunc _instance;
 
         private string _cultureFolder;
@@ -141,7 +143,7 @@ namespace VCUtility
             get
             {
                 string region = CommonInfor.GetRegionEnumValue().ToString();
-                return Directory.Exists(VCPathManager.LangRegionFolderPath + "\\" + region) ? region : DEFAULT_FOLDER;
+                return Directory.Exists(VCPathManager.LangRegionFolderPath + S + region) ? region : DEFAULT_FOLDER;
             }
         }
 
@@ -150,7 +152,7 @@ namespace VCUtility
         /// </summary>
         public string LanguagePath
         {
-            get { return _languagePath ?? VCPathManager.LangRegionFolderPath + "\\" + RegionFolder + "\\" + _cultureFolder; }
+            get { return _languagePath ?? VCPathManager.LangRegionFolderPath + S + RegionFolder + S + _cultureFolder; }
         }
 
         /// <summary>
@@ -158,7 +160,7 @@ namespace VCUtility
         /// </summary>
         public string CurRegionDefLangPath
         {
-            get { return VCPathManager.LangRegionFolderPath + "\\" + RegionFolder + "\\" + DEFAULT_FOLDER; }
+            get { return VCPathManager.LangRegionFolderPath + S + RegionFolder + S + DEFAULT_FOLDER; }
         }
 
         /// <summary>
@@ -166,7 +168,7 @@ namespace VCUtility
         /// </summary>
         public string DefaultLangPath
         {
-            get { return VCPathManager.LangRegionFolderPath + "\\" + DEFAULT_FOLDER + "\\" + DEFAULT_FOLDER; }
+            get { return VCPathManager.LangRegionFolderPath + S + DEFAULT_FOLDER + S + DEFAULT_FOLDER; }
         }
 
         /// <summary>
@@ -177,7 +179,7 @@ namespace VCUtility
         {
             foreach (string folder in new string[] { LanguagePath, CurRegionDefLangPath, DefaultLangPath })
             {
-                string path = folder + "\\" + dictionary + RESOURCE_EXT;
+                string path = folder + S + dictionary + RESOURCE_EXT;
                 if (!File.Exists(path))
                 {
                     continue;
@@ -205,7 +207,7 @@ namespace VCUtility
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc.Load(VCPathManager.LangRegionFolderPath + "\\Features.xml");
+                doc.Load(VCPathManager.LangRegionFolderPath + S + "Features.xml");
                 XmlNode region = doc.SelectSingleNode("/Features/Region[@Name='" + CommonInfor.GetRegionEnumValue() + "']")
                     ?? doc.SelectSingleNode("/Features/Region[@Name='" + DEFAULT_FOLDER + "']");
                 return region != null && region.SelectSingleNode("Feature[@Name='" + name + "']") != null;
@@ -224,12 +226,12 @@ namespace VCUtility
         {
             foreach (string folder in new string[] { LanguagePath, CurRegionDefLangPath })
             {
-                if (File.Exists(folder + "\\" + name + ".rtf"))
+                if (File.Exists(folder + S + name + ".rtf"))
                 {
-                    return folder + "\\" + name + ".rtf";
+                    return folder + S + name + ".rtf";
                 }
             }
-            return DefaultLangPath + "\\" + name + ".rtf";
+            return DefaultLangPath + S + name + ".rtf";
         }
 
         /// <summary>
@@ -237,7 +239,7 @@ namespace VCUtility
         /// </summary>
         public void LaunchHelp(string topic)
         {
-            Process.Start(LanguagePath + "\\help\\" + topic + ".html");
+            Process.Start(LanguagePath + S + "help" + S + topic + ".html");
         }
         #endregion
 

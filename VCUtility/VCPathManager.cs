@@ -14,7 +14,9 @@ namespace VCUtility
         /// <summary>
         /// The data folder, below the common application data folder.
         /// </summary>
-        public const string DataFolderName = @"Sony Corporation\PELVOVAN Care";
+        public static readonly string DataFolderName = Path.Combine("Sony Corporation", "PELVOVAN Care");
+
+        private static readonly string S = Path.DirectorySeparatorChar.ToString();
 
         private const string DefaultServer = "http://127.0.0.1:8780/";
 
@@ -31,12 +33,12 @@ namespace VCUtility
         /// </summary>
         public static string VCProgramDataPath
         {
-            get { return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + DataFolderName; }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolderName); }
         }
 
         private static string DataFolder(string name)
         {
-            string path = VCProgramDataPath + "\\" + name + "\\";
+            string path = VCProgramDataPath + S + name + S;
             Directory.CreateDirectory(path);
             return path;
         }
@@ -80,12 +82,12 @@ namespace VCUtility
         /// </summary>
         public static string IntelDataFolderPath
         {
-            get { return DataFolder("IntelData").TrimEnd('\\'); }
+            get { return DataFolder("IntelData").TrimEnd(Path.DirectorySeparatorChar); }
         }
 
         public static string IgnoreListFilePath
         {
-            get { return VCProgramDataPath + "\\IgnoreList.txt"; }
+            get { return VCProgramDataPath + S + "IgnoreList.txt"; }
         }
 
         /// <summary>
@@ -98,7 +100,7 @@ namespace VCUtility
 
         public static string ContactsXSDFilePath
         {
-            get { return LangRegionFolderPath + "\\Contacts.xsd"; }
+            get { return LangRegionFolderPath + S + "Contacts.xsd"; }
         }
 
         /// <summary>
@@ -118,11 +120,11 @@ namespace VCUtility
         }
 
         /// <summary>
-        /// File name of the self-heal patch list inside SelfHealFolderPath.
+        /// Where the self-heal client downloads the patch list.
         /// </summary>
         public static string VUUpdateFilePath
         {
-            get { return "SelfHealUpdates.xml"; }
+            get { return SelfHealFolderPath + "SelfHealUpdates.xml"; }
         }
 
         private static string Server(string name)
