@@ -337,7 +337,9 @@ namespace MiteVel.VCOneClick
                 // The list is read as IP, gateway and ping, in that order. With fewer than three
                 // entries the indexing throws and the exception is swallowed. The Network element
                 // may then hold only some of its attributes.
-                _acc.GetIPAddress(out _IPList);
+                string ip = string.Empty, gateway = string.Empty, ping = string.Empty;
+                _acc.GetIPAddress(ref ip, ref gateway, ref ping);
+                _IPList = new List<string> { ip, gateway, ping };
                 item = vc.NewChild("Network", string.Empty);
                 item.AddAttribute("HelpTopic", "NetworkInfo");
                 item.AddAttribute("IP", _IPList[0]);
@@ -391,7 +393,7 @@ namespace MiteVel.VCOneClick
         public void ExportBatteryState()
         {
             // Only the Japan region records the battery state.
-            if (CommonInfor.GetRegionEnumValue() != Regions.Japan)
+            if (CommonInfor.GetRegionEnumValue() != RegionID.Japan)
             {
                 return;
             }

@@ -16,8 +16,17 @@ namespace MiteVel.Tests
 
         public static ServiceHost Host(Type service, Type contract, string address)
         {
-            ServiceHost host = new ServiceHost(service);
+            return Open(new ServiceHost(service), contract, address);
+        }
+
+        /// <summary>
+        /// Opens the host on its own threads, not on the test runner's synchronization context,
+        /// as a service program's host runs.
+        /// </summary>
+        public static ServiceHost Open(ServiceHost host, Type contract, string address)
+        {
             host.AddServiceEndpoint(contract, Binding(), address);
+            host.Description.Behaviors.Find<ServiceBehaviorAttribute>().UseSynchronizationContext = false;
             host.Open();
             return host;
         }

@@ -44,8 +44,8 @@ namespace MiteVel.Tests
         private static bool RunTrayUntil(Func<bool> condition)
         {
             // A program of the agent's name stands for the agent, whose services this test hosts.
-            string agent = Path.Combine(Path.GetTempPath(), "MiteVelVCAgent");
-            File.Copy("/bin/sleep", agent, true);
+            string agent = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "MiteVelVCAgent");
+            File.Copy("/bin/sleep", agent);
             Programs.Run("chmod", "+x " + agent);
             using (Process standIn = Process.Start(agent, "60"))
             using (ServiceHost settings = Loopback.Host(Type.GetType("MiteVel.VCAgent.VCSettingMgr, MiteVelVCAgent", true), typeof(VCsystray.VCSettingMgrService.IVCSettingMgr), "net.tcp://127.0.0.1:8731/VCSettingMgr"))

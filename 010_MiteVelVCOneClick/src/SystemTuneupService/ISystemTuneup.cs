@@ -1,4 +1,3 @@
-using MiteVel.Utilities;
 using System.ServiceModel;
 namespace MiteVel.VCOneClick.SystemTuneupService
 {

@@ -1,0 +1,45 @@
+using System;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using VCUtility;
+
+namespace MiteVel.VCOneClick
+{
+    /// <summary>
+    /// The tray balloons that tell a silent check started and ended.
+    /// </summary>
+    internal class NotifyIconMgr
+    {
+        private const int BALLOON_MS = 3000;
+
+        private readonly NotifyIcon _icon = new NotifyIcon();
+
+        public NotifyIconMgr()
+        {
+            _icon.Icon = SystemIcons.Information;
+            _icon.Text = "VCOneClick";
+        }
+
+        private void Show(string text)
+        {
+            _icon.Visible = true;
+            _icon.ShowBalloonTip(BALLOON_MS, _icon.Text, text, ToolTipIcon.Info);
+        }
+
+        public void OCCStartNotify()
+        {
+            Show(VCCommonFunc.Instance.ReadResourceValue(VCCommonData.PELVOVANResource, "OCCStart"));
+        }
+
+        /// <summary>
+        /// Shows the number of issues found, for as long as a balloon stays, then removes the icon.
+        /// </summary>
+        public void OCCEndNotify(int issues, int result)
+        {
+            Show(string.Format(VCCommonFunc.Instance.ReadResourceValue(VCCommonData.PELVOVANResource, "OCCEnd"), issues));
+            Thread.Sleep(BALLOON_MS);
+            _icon.Visible = false;
+        }
+    }
+}
