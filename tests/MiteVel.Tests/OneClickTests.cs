@@ -97,28 +97,39 @@ namespace MiteVel.Tests
             }
         }
 
+        /// <summary>
+        /// Runs in a domain of its own, whose configuration no other test has touched: starts the
+        /// check as the main program does and records what the check answered.
+        /// </summary>
+        private static void RunCheckForTheMainProgram()
+        {
+            IStatusCheck check = (IStatusCheck)Activator.CreateInstance(typeof(IStatusCheck).Assembly.GetType("MiteVel.VCOneClick.SystemStatusCollection"));
+            string answers = check.IsCheckDone() + " " + check.StartCheck() + " " + check.StartCheck();
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!check.IsCheckDone() && DateTime.Now < end)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
+            AppDomain.CurrentDomain.SetData("answers", answers + " " + check.IsCheckDone() + " " + check.IsRunning() + " " + check.GetCheckResult());
+        }
+
         [Fact]
         public void StatusCheckRunsTheCheckForTheMainProgram()
         {
             IDisposable[] state = MachineState("1", "0", 80);
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = VCPathManager.InstallFolderPath;
+            setup.ConfigurationFile = VCPathManager.InstallFolderPath + "MiteVel.Tests.dll.config";
+            AppDomain domain = AppDomain.CreateDomain("check", null, setup);
             try
             {
-                IStatusCheck check = (IStatusCheck)Activator.CreateInstance(typeof(IStatusCheck).Assembly.GetType("MiteVel.VCOneClick.SystemStatusCollection"));
-                Assert.False(check.IsCheckDone());
-                Assert.True(check.StartCheck());
-                Assert.False(check.StartCheck());
-                DateTime end = DateTime.Now.AddSeconds(30);
-                while (!check.IsCheckDone() && DateTime.Now < end)
-                {
-                    System.Threading.Thread.Sleep(200);
-                }
-                Assert.True(check.IsCheckDone());
-                Assert.False(check.IsRunning());
-                Assert.Equal(1, check.GetCheckResult());
+                domain.DoCallBack(RunCheckForTheMainProgram);
+                Assert.Equal("False True False True False 1", domain.GetData("answers"));
                 Assert.True(File.Exists(Report));
             }
             finally
             {
+                AppDomain.Unload(domain);
                 Array.ForEach(state, d => d.Dispose());
             }
         }
