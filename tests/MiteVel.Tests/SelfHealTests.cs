@@ -107,5 +107,24 @@ namespace MiteVel.Tests
                 return 0;
             });
         }
+
+        [Fact]
+        public void ElevatedHelperRunsSelfHealAndSignals()
+        {
+            WithServer(server =>
+            {
+                Serve(server, Crc("patch 0"), "Critical");
+                VCCommonFunc.DeleteRegistryValue("LastRunSelfheal");
+                System.Threading.EventWaitHandle done = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.ManualReset, "AdmLoadEvent");
+                done.Reset();
+                System.Reflection.Assembly admload = System.Reflection.Assembly.LoadFrom(VCPathManager.InstallFolderPath + "Admload.exe");
+                object code = admload.EntryPoint.Invoke(null, new object[] { new[] { "SelfHeal*manual+Default*wait" } });
+                Assert.Equal(0, code);
+                Assert.True(done.WaitOne(0));
+                Assert.True(DateTime.Now - DateTime.ParseExact(VCCommonFunc.GetRegistryValue("LastRunSelfheal"), "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) < TimeSpan.FromMinutes(1));
+                Assert.Equal(1, admload.EntryPoint.Invoke(null, new object[] { new[] { "Unknown*x*wait" } }));
+                return 0;
+            });
+        }
     }
 }
