@@ -820,7 +820,7 @@ namespace AuslogicAgent
         {
             // Outside the Europe region, results are only sent when the upload setting is YES. In
             // Europe the send flag keeps its default of true.
-            if ((int)KeyUtilities.CommonInfor.GetRegionEnumValue() != (int)KeyUtilities.VCDefinition.RegionalVariability.EUROPE)
+            if ((int)KeyUtilities.CommonInfor.GetRegionEnumValue() != (int)KeyUtilities.RegionID.Europe)
             {
                 VCUtility.VCOptionsSetting vc = new VCUtility.VCOptionsSetting();
                 uint enumInvoke;

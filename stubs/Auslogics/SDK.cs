@@ -360,7 +360,7 @@ namespace Auslogics
         }
 
         /// <summary>
-        /// Puts back what the session changed, then deletes it.
+        /// Puts back what the session changed; the session stays until it is deleted.
         /// </summary>
         public bool Restore(int index)
         {
@@ -392,7 +392,7 @@ namespace Auslogics
                         break;
                 }
             }
-            return Delete(index);
+            return true;
         }
 
         public bool Delete(int index)

@@ -84,6 +84,7 @@ namespace MiteVel.Tests
             Assert.True(File.Exists(Path.Combine(_root, "Disk", "sub", "c.tmp")));
             Assert.True(File.Exists(Path.Combine(_root, "Disk", "movie.avi.frag")));
             Assert.Equal("/no/such/file.dll", Value("Gone"));
+            Assert.Equal("1", Run("3", "0").SelectSingleNode("//getresult").InnerText);
             Assert.Equal(0, Run("2", "").SelectNodes("//list").Count);
             Assert.Equal("0", Run("3", "0").SelectSingleNode("//getresult").InnerText);
         }
