@@ -13,7 +13,7 @@ using VCUtility;
 
 namespace MiteVel
 {
-    class ExportHTML
+    class HTMLReport
     {
         #region Var Decylaration
         string reportTempPath = "html\\reportTemplate.html";
@@ -79,7 +79,7 @@ namespace MiteVel
 		string hardDiskHelpTopic = String.Empty;
 
         #region Public Functions
-        public ExportHTML(String generationPath, string report, string htmlName)
+        public HTMLReport(String generationPath, string report, string htmlName)
         {
             bExportFlg = true;
             this.generationHTMLPath = generationPath;
@@ -101,7 +101,7 @@ namespace MiteVel
             CheckPerformance();
         }
 
-        public ExportHTML(string report, string htmlName)
+        public HTMLReport(string report, string htmlName)
         {
             bExportFlg = false;
             this.generationHTMLPath = GetEnvironmentVar("ProgramData") + provisionalPath + htmlName;
@@ -1237,7 +1237,7 @@ namespace MiteVel
             return bRet;
         }
 
-        public bool GenerateHtml()
+        public bool GenerateHtml(bool bGenerate)
         {
             if (!bSourceFileLoaded)
                 return false;

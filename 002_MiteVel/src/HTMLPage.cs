@@ -142,7 +142,7 @@ namespace MiteVel {
                     else
                     {
                         string message = VCCommonFunc.Instance.ReadResourceValue("PELVOVANResource", "NoticeForUACSetting");
-                        PELVOVANBox box = new PELVOVANBox(message, 1);
+                        VAIOBox box = new VAIOBox(message, 1);
                         box.ShowDialog();
                     }
                 }
@@ -289,7 +289,7 @@ namespace MiteVel {
                         SendToBack();
                     } else {
                         string message = VCCommonFunc.Instance.ReadResourceValue("PELVOVANResource", "NoticeForUACSetting");
-                        PELVOVANBox box = new PELVOVANBox(message, 1);
+                        VAIOBox box = new VAIOBox(message, 1);
                         box.ShowDialog();
                     }
                 } else if (launch_url[0] == "LongTest") {
@@ -689,7 +689,7 @@ namespace MiteVel {
                 }
                 else
                 {
-                    PELVOVANBox box = new PELVOVANBox(_VCComm.ReadResourceValue("PELVOVANResource", "AlreadyRunning"), 1);
+                    VAIOBox box = new VAIOBox(_VCComm.ReadResourceValue("PELVOVANResource", "AlreadyRunning"), 1);
                     box.ShowDialog();
                     return;
                 }
@@ -697,7 +697,7 @@ namespace MiteVel {
             else
             {
                 string message = _VCComm.ReadResourceValue("PELVOVANResource", "NoticeForUACSetting");
-                PELVOVANBox box = new PELVOVANBox(message, 1);
+                VAIOBox box = new VAIOBox(message, 1);
                 box.ShowDialog();
             }
         }

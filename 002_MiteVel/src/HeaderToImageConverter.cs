@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Xml;
-using Microsoft.WindowsAPICodePack.Shell;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows;

@@ -80,6 +80,10 @@ namespace MiteVel
                     OnPropertyChanged("btnFunc");
                 }
             }
+            /// <summary>
+            /// Whether the entry's program must run elevated.
+            /// </summary>
+            public bool RequiresElevation { get; set; }
         }
         
         ObservableCollection<lvitems> resultLV;

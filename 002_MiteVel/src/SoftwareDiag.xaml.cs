@@ -40,7 +40,7 @@ namespace MiteVel
             if(true == tmpOneTouchTool.IsOneTouchToolVisible())
             {
                 uint advancedState;
-                VCAgentInstance.SettingMgrInstance.GetUserSettingValue(out advancedState,VCSettingMgrService.SettingEnum.ShowAdvance);
+                VCAgentInstance.SettingMgrInstance.GetUserSettingValue(out advancedState,VCsystray.VCSettingMgrService.SettingEnum.ShowAdvance);
 
                 // Only a setting value of 1 shows a section; any other value hides both.
                 if (1 == advancedState)

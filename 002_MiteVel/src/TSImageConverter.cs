@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Data;
-using Vue.CommonLog;
-using UpdateDialogStateCheck;
 
 namespace MiteVel
 {
@@ -33,8 +31,8 @@ namespace MiteVel
             {
                 // Any value that is not null must be an AdvisorMainPage.lvitems, or this cast
                 // throws InvalidCastException.
-                btnFunc = ((AdvisorMainPage.lvitems)value).btnFunc;
-                hasElevationRequired = ((AdvisorMainPage.lvitems)value).RequiresElevation;
+                btnFunc = ((PELVOVANStatusPage.lvitems)value).btnFunc;
+                hasElevationRequired = ((PELVOVANStatusPage.lvitems)value).RequiresElevation;
             }
 
             // Check for Normal Recovery Link

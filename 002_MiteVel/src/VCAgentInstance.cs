@@ -10,7 +10,6 @@ using MiteVel.SystemTuneupService;
 using System.ServiceModel;
 using MiteVel.CRMAgentService;
 using KeyUtilities;
-using MiteVel.BackGroundServices;
 
 
 namespace MiteVel

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Vue.CommonLog;
-using UpdateDialogStateCheck;
 
 namespace MiteVel.CRM
 {
