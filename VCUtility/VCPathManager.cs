@@ -44,11 +44,12 @@ namespace VCUtility
         }
 
         /// <summary>
-        /// Where the one-click reports are kept; callers append the report's file name.
+        /// Where the one-click reports are kept, the install folder's report folder; callers append
+        /// the report's file name.
         /// </summary>
         public static string ReportFolderPath
         {
-            get { return DataFolder("report"); }
+            get { return Directory.CreateDirectory(InstallFolderPath + "report").FullName + S; }
         }
 
         public static string HddDiagnosticsReportFolderPath

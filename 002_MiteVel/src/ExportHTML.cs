@@ -16,9 +16,9 @@ namespace MiteVel
     class HTMLReport
     {
         #region Var Decylaration
-        string reportTempPath = "html\\reportTemplate.html";
-        string reportFolder = "report\\";
-        string cultureFolder = "langregion\\";
+        string reportTempPath = VCPathManager.InstallFolderPath + "html\\reportTemplate.html";
+        string reportFolder = VCPathManager.ReportFolderPath;
+        string cultureFolder = VCPathManager.InstallFolderPath + "langregion\\";
         string cultureFileName = "\\startup_content.xml";        
         string reportFileName = string.Empty;
         string reportPath = string.Empty;
@@ -42,7 +42,7 @@ namespace MiteVel
         string fontsize2 = "10pt";
         string fontsize3 = "12pt";
 
-		string sourceImagesPath = "html\\images";
+		string sourceImagesPath = VCPathManager.InstallFolderPath + "html\\images";
 
         int globalCounter;
 
@@ -213,7 +213,6 @@ namespace MiteVel
         {
             XMLWrapper langXML = new XMLWrapper();
             langXML.LoadXmlFile(culturePath);
-            langXML.LoadXml(culturePath);
             XMLWrapper mainApp = langXML.FindChild("indexHTML");
             int num = mainApp.NumChildren;
             for (int i = 0; i < num; i++)
@@ -1030,6 +1029,7 @@ namespace MiteVel
             Graphics gr = Graphics.FromHwnd(p.Handle);
             IntPtr _dc = gr.GetHdc();
             int LogicalScreenHeight = GetDeviceCaps(_dc, LOGPIXELSY);
+            gr.ReleaseHdc(_dc);
             return LogicalScreenHeight;
         }
 

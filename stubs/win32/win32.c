@@ -141,11 +141,21 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
     return 1;
 }
 
+/* The free space of the file system that holds the place: the path, or the nearest folder above
+ * it that exists (a Windows drive root such as "C:\" is the root here). */
 int GetDiskFreeSpaceEx(const char *dir, uint64_t *freeAvailable, uint64_t *total, uint64_t *totalFree)
 {
     char *p = unix_path(dir);
     struct statvfs s;
-    int ok = statvfs(*p ? p : ".", &s) == 0;
+    int ok;
+    while (!(ok = statvfs(*p ? p : "/", &s) == 0) && *p)
+    {
+        char *slash = strrchr(p, '/');
+        if (slash)
+            *slash = 0;
+        else
+            *p = 0;
+    }
     free(p);
     if (!ok)
         return 0;
