@@ -43,12 +43,7 @@ namespace MiteVel.Tests
         /// </summary>
         private static bool RunTrayUntil(Func<bool> condition)
         {
-            // A program of the agent's name stands for the agent, whose services this test hosts.
-            string agent = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "MiteVelVCAgent");
-            File.Copy("/bin/sleep", agent);
-            Programs.Run("chmod", "+x " + agent);
-            using (Process standIn = Process.Start(agent, "60"))
-            using (ServiceHost settings = Loopback.Host(Type.GetType("MiteVel.VCAgent.VCSettingMgr, MiteVelVCAgent", true), typeof(VCsystray.VCSettingMgrService.IVCSettingMgr), "net.tcp://127.0.0.1:8731/VCSettingMgr"))
+            using (new AgentServices())
             {
                 Process tray = Programs.Start("VCsystray.exe", "P1=Valid");
                 DateTime end = DateTime.Now.AddSeconds(30);
@@ -60,7 +55,6 @@ namespace MiteVel.Tests
                 System.Threading.Thread.Sleep(500);
                 Assert.False(tray.HasExited);
                 tray.Kill();
-                standIn.Kill();
                 return met;
             }
         }
