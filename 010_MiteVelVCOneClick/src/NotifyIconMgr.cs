@@ -15,16 +15,38 @@ namespace MiteVel.VCOneClick
 
         private readonly NotifyIcon _icon = new NotifyIcon();
 
+        /// <summary>
+        /// The thread that creates this object owns the icon: the check tells of its start and end
+        /// from its own thread, and the icon is shown on the owner's.
+        /// </summary>
+        private readonly Control _owner = new Control();
+
         public NotifyIconMgr()
         {
             _icon.Icon = SystemIcons.Information;
             _icon.Text = "VCOneClick";
+            _owner.CreateControl();
+        }
+
+        private void OnOwner(MethodInvoker action)
+        {
+            if (_owner.InvokeRequired)
+            {
+                _owner.Invoke(action);
+            }
+            else
+            {
+                action();
+            }
         }
 
         private void Show(string text)
         {
-            _icon.Visible = true;
-            _icon.ShowBalloonTip(BALLOON_MS, _icon.Text, text, ToolTipIcon.Info);
+            OnOwner(delegate
+            {
+                _icon.Visible = true;
+                _icon.ShowBalloonTip(BALLOON_MS, _icon.Text, text, ToolTipIcon.Info);
+            });
         }
 
         public void OCCStartNotify()
@@ -39,7 +61,7 @@ namespace MiteVel.VCOneClick
         {
             Show(string.Format(VCCommonFunc.Instance.ReadResourceValue(VCCommonData.PELVOVANResource, "OCCEnd"), issues));
             Thread.Sleep(BALLOON_MS);
-            _icon.Visible = false;
+            OnOwner(delegate { _icon.Visible = false; });
         }
     }
 }

@@ -300,7 +300,7 @@ int PostMessage(int hWnd, int msg, int wParam, int lParam)
      * queue would overtake it, so the window gets a moment to take it first. */
     ((int (*)(void *, int))dlsym(lib, "XSync"))(display, 0);
     x_close(lib, display);
-    usleep(200000);
+    usleep(1000000);
     return sent != 0;
 }
 
