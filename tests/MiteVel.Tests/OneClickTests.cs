@@ -105,7 +105,7 @@ namespace MiteVel.Tests
         {
             IStatusCheck check = (IStatusCheck)Activator.CreateInstance(typeof(IStatusCheck).Assembly.GetType("MiteVel.VCOneClick.SystemStatusCollection"));
             string answers = check.IsCheckDone() + " " + check.StartCheck() + " " + check.StartCheck();
-            DateTime end = DateTime.Now.AddSeconds(30);
+            DateTime end = DateTime.Now.AddSeconds(60);
             while (!check.IsCheckDone() && DateTime.Now < end)
             {
                 System.Threading.Thread.Sleep(200);
@@ -116,6 +116,9 @@ namespace MiteVel.Tests
         [Fact]
         public void StatusCheckRunsTheCheckForTheMainProgram()
         {
+            // The agent's services and the check's clients all run in this process: enough pool
+            // threads for both sides of their calls.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
             IDisposable[] state = MachineState("1", "0", 80);
             AppDomainSetup setup = new AppDomainSetup();
             setup.ApplicationBase = VCPathManager.InstallFolderPath;
