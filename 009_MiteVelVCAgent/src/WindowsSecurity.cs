@@ -48,7 +48,6 @@ namespace MiteVel.VCAgent
 
         public void TryToCommunication()
         {
-            throw new NotSupportedException();
         }
     }
 }
