@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Threading;
-using VAIORecoveryMedia;
+using ValreRen;
 
 namespace MiteVel.VCAgent
 {
@@ -149,7 +149,7 @@ namespace MiteVel.VCAgent
                 // rest of the session. From then on, the space reports show 0 for every drive, and
                 // JundgeIsEnoughHDDSpace returns NotEnough. Only InitialCRMAgnet turns the checks
                 // back on.
-                if (dfe.Status != DiscStatus.Complete)
+                if (dfe.Status != DiscStatus.Succeeded)
                 {
                     _bDecteHDD = false;
                 }
@@ -201,7 +201,7 @@ namespace MiteVel.VCAgent
                     //It is to indicate the status of selected drive
                     if (_bDecteHDD && args.NewState != MediaState.Inserted)
                     {
-                        bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnough;
+                        bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnoughSpace;
                     }
                 }
                 catch
@@ -222,14 +222,14 @@ namespace MiteVel.VCAgent
                         {
                             // NotEnough is the starting value, so on an Inserted event every drive
                             // is reported as 0 without asking the library.
-                            HDDState needCleared = HDDState.NotEnough;
+                            HDDState needCleared = HDDState.NotEnoughSpace;
 
                             if (args.NewState != MediaState.Inserted)
                             {
                                 needCleared = createRecoveryDiscs.IsEnoughHDDSpace(i, out freeSpace);
                             }
 
-                            if (needCleared == HDDState.Enough)
+                            if (needCleared == HDDState.EnoughSpace)
                             {
                                 // The flags use 1 for enough space and 0 otherwise. If the library
                                 // throws for a drive, its slot keeps the array default of 0, and
@@ -282,7 +282,7 @@ namespace MiteVel.VCAgent
                 {
                     if (_bDecteHDD)
                     {
-                        bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnough;
+                        bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnoughSpace;
                     }
 
                 }
@@ -304,7 +304,7 @@ namespace MiteVel.VCAgent
                             // Unlike the media-state handler, this one queries every drive
                             // whatever the new type is.
                             HDDState hddState = createRecoveryDiscs.IsEnoughHDDSpace(i, out freeSpace);
-                            if (hddState == HDDState.Enough)
+                            if (hddState == HDDState.EnoughSpace)
                             {
                                 EbougeHDDSpace[i] = 1;
                             }
@@ -542,9 +542,9 @@ namespace MiteVel.VCAgent
                 {
                     // A failure building the media list turns the flash-drive result into
                     // PartitionError. The power flags read above are still sent.
-                    args = new UFDInitFinishedEventArgs(UFDInitStateEnum.PartitionError);
+                    args = new UFDInitFinishedEventArgs(UFDInitStateEnum.FailedByP1);
                 }
-                _callBack.createUFDMedia_InitializeFinishedEventCallBack(args.Status, bIsACPowerOn_UFD, bIsACPowerOn_DVD, _mediaDVDInfoList);
+                _callBack.createUFDMedia_InitializeFinishedEventCallBack(args.Status, bIsACPowerOn_DVD, bIsACPowerOn_UFD, _mediaDVDInfoList);
             }
         }
 
@@ -573,7 +573,7 @@ namespace MiteVel.VCAgent
                 int errorCode = 1;
                 try
                 {
-                    if (args.Status == UFDFinishedStatus.Successful)
+                    if (args.Status == UFDFinishedStatus.Succeeded)
                     {
                         // This ejects the drive set by SetDriveIndex, not the index passed to
                         // CreateForUFD. The two must be kept in step by the client.
@@ -792,7 +792,7 @@ namespace MiteVel.VCAgent
         /// <returns>HDD space state of the given recorder</returns>
         public HDDState JundgeIsEnoughHDDSpace(int nRecorderIndex, out double iNeedToClear)
         {
-            HDDState hdds = HDDState.NotEnough;
+            HDDState hdds = HDDState.NotEnoughSpace;
 
             // While HDD checks are off, the result is always NotEnough with 0 to clear. The
             // library is not consulted.
@@ -802,7 +802,7 @@ namespace MiteVel.VCAgent
             }
             else
             {
-                hdds = HDDState.NotEnough;
+                hdds = HDDState.NotEnoughSpace;
                 iNeedToClear = 0;
             }
 
@@ -1116,8 +1116,8 @@ namespace MiteVel.VCAgent
         }
         // To detect redundant calls
         private bool disposed = false;
-        private VAIORecoveryMedia.CreateRecoveryDiscs createRecoveryDiscs;
-        private VAIORecoveryMedia.CCreateUFDMedia createUFDMedia;
+        private ValreRen.CreateRecoveryDiscs createRecoveryDiscs;
+        private ValreRen.CCreateUFDMedia createUFDMedia;
         /// <summary>
         /// This field is static, so every session shares one callback channel. The most recent call
         /// to CreateRecoveryDiscsInstance decides which client receives the events from every

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using System.ServiceModel;
-using VAIORecoveryMedia;
+using ValreRen;
 
 namespace MiteVel.VCAgent
 {

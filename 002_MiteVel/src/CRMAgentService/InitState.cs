@@ -31,5 +31,8 @@ namespace MiteVel.CRMAgentService {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         P1IsLocked = 8,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Failed_Partition = 9,
     }
 }

@@ -73,5 +73,8 @@ namespace MiteVel.CRMAgentService {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         RecorderIndexIncorrect = 128023,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Default = 0,
     }
 }

@@ -1,13 +1,14 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using RecoveryEngine;
 
 namespace ValreRen
 {
     public partial class CreateRecoveryDiscs : INotifyPropertyChanged, IDisposable
     {
-        private unsafe CCreateRecoveryDiscsBase* m_pRecoveryDiscs;
-        private unsafe CCreateRecoveryDiscsEvents* m_pEventsHandler;
+        private unsafe CCreateRecoveryDiscsBase m_pRecoveryDiscs;
+        private unsafe CCreateRecoveryDiscsEvents m_pEventsHandler;
         private ArrayList m_arrRecordersList;
         private double m_dDiscProgress;
         private bool m_fCancel;
@@ -15,11 +16,14 @@ namespace ValreRen
         private bool m_bIsACPowerOn;
 
         /// <summary>
-        /// Setting this raises PropertyChanged every time, even when the value is unchanged. The
-        /// property has no getter.
+        /// Setting this raises PropertyChanged every time, even when the value is unchanged.
         /// </summary>
         public bool IsACPowerOn
         {
+            get
+            {
+                return m_bIsACPowerOn;
+            }
             set
             {
                 m_bIsACPowerOn = value;

@@ -36,9 +36,35 @@ namespace ValreRen
 	public enum VRCErrorCodes
 	{
 		/// <summary>
-		/// The codes run without gaps from 128001 to 128023; a new code has to keep that range
-		/// unique.
+		/// The codes run without gaps from 128001 to 128049; a new code has to keep that range
+		/// unique. Default stands for no error.
 		/// </summary>
+		UFDCopyFail = 128049,
+		UFDWriteProtectOn = 128048,
+		UFDNotEnoughTotalSpace = 128047,
+		UFDScrFailed = 128046,
+		UFDInitFailed = 128045,
+		PartitionError = 128044,
+		UFDGeneralError = 128043,
+		UFDNoWritePermission = 128042,
+		UFDNotEnoughSpace = 128041,
+		NoSpaceOnHarddisk = 128040,
+		SaveDrivesXMLFailed = 128039,
+		DrvtxtError = 128038,
+		DelteLangInfo = 128037,
+		DecodeTmpFailed = 128036,
+		DecodeFailed = 128035,
+		GetTempPathFailed = 128034,
+		WriteIniFileFailed = 128033,
+		RemoveFileFailed = 128032,
+		ConfigFileNotExist = 128031,
+		LoadInfFileFailed = 128030,
+		LoadIsoFileFailed = 128029,
+		NoErrorCode = 128028,
+		WriteNumTooBig = 128027,
+		DecryptFail = 128026,
+		NoDriveUse = 128025,
+		ErrorConfig = 128024,
 		RecorderIndexIncorrect = 128023,
 		NoRecordersInList = 128022,
 		MediaBurnerFailure = 128021,
@@ -61,7 +87,8 @@ namespace ValreRen
 		NoBlankMedia = 128004,
 		AccessDenied = 128003,
 		OutOfMemory = 128002,
-		InvalidArg = 128001
+		InvalidArg = 128001,
+		Default = 0
 	}
 
 	public enum LoggingLevel
@@ -74,11 +101,19 @@ namespace ValreRen
 		/// </summary>
 		Warning = 3,
 		Info = 7,
-		Debug = 15
+		Debug = 15,
+		/// <summary>
+		/// The same levels, written to the log file (bit 16).
+		/// </summary>
+		ErrorFile = 17,
+		WarningFile = 19,
+		InformationFile = 23,
+		VerboseFile = 31
 	}
 
 	public enum InitState
 	{
+		Failed_Partition = 9,
 		UnknownException = 7,
 		VRCException = 6,
 		NotEnoughSSDSpace = 5,
@@ -148,7 +183,8 @@ namespace ValreRen
 		Blank,
 		Invalid,
 		NotPresent,
-		DetectingMedia
+		DetectingMedia,
+		Inserted
 	}
 
 	public enum MismatchType
@@ -165,5 +201,52 @@ namespace ValreRen
 		elsNoOpticalDrive,
 		elsUserCancelled,
 		elsCannotGetList
+	}
+
+	public enum UFDInitStateEnum
+	{
+		Succeeded = 1,
+		Failed = 2,
+		FailedByP1 = 3
+	}
+
+	public enum UFDStateEnum
+	{
+		Usable,
+		Unusable
+	}
+
+	public enum UFDWriteAction
+	{
+		NoWriteMessage,
+		BootConfiguring,
+		Formatting,
+		Copyingfiles,
+		WritingBootFiles,
+		Verifying,
+		Completed
+	}
+
+	public enum UFDFinishedResultValue
+	{
+		NoError = 0,
+		NoP1 = 1,
+		SnyHDRcvError = 2,
+		CopyError = 3,
+		NotAdmin = 4,
+		NotConnected = 5,
+		NotWritable = 6,
+		NotEnoughSize = 7,
+		FormatError = 8,
+		WriteBootError = 9,
+		VerifyError = 16,
+		UnKnownException = 17
+	}
+
+	public enum UFDFinishedStatus
+	{
+		Succeeded,
+		Failed,
+		Canceled
 	}
 }

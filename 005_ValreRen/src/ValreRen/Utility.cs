@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using std;
+using RecoveryEngine;
 
 namespace ValreRen
 {
