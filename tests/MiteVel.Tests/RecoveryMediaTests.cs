@@ -117,6 +117,8 @@ namespace MiteVel.Tests
                 {
                     job(client, callbacks);
                 }
+                // As the wizard ends a session: the engine stops watching the recorders.
+                client.CleanUpForVC();
             }
             finally
             {
