@@ -60,6 +60,46 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void TheWarrantyArgumentReachesTheTrayWindow()
+        {
+            var cases = new[] { Tuple.Create(new[] { "P1=Valid" }, "Valid"), Tuple.Create(new[] { "P1=INVALID" }, "Invalid"), Tuple.Create(new[] { "P1=" }, "Unknown"), Tuple.Create(new string[0], "NotQueried") };
+            using (new AgentServices())
+            {
+                foreach (var c in cases)
+                {
+                    // The tray's own configuration, in a domain of its own, as its program has it.
+                    AppDomainSetup setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = VCPathManager.InstallFolderPath + "VCsystray.exe.config" };
+                    AppDomain domain = AppDomain.CreateDomain("tray", null, setup);
+                    domain.SetData("args", c.Item1);
+                    domain.DoCallBack(RunTrayWindow);
+                    Assert.Equal(c.Item2, domain.GetData("state"));
+                    AppDomain.Unload(domain);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs the tray's start with the domain's arguments until its window shows, keeps the
+        /// window's warranty state and closes it.
+        /// </summary>
+        private static void RunTrayWindow()
+        {
+            System.Reflection.Assembly assembly = typeof(tray::VCsystray.Form1).Assembly;
+            System.Reflection.MethodInfo main = assembly.GetType("VCsystray.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            System.Threading.Thread run = new System.Threading.Thread(() => main.Invoke(null, new object[] { AppDomain.CurrentDomain.GetData("args") }));
+            run.SetApartmentState(System.Threading.ApartmentState.STA);
+            run.Start();
+            for (int i = 0; i < 150 && run.IsAlive && System.Windows.Forms.Application.OpenForms.Count == 0; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
+            System.Windows.Forms.Form window = System.Windows.Forms.Application.OpenForms[0];
+            AppDomain.CurrentDomain.SetData("state", window is tray::VCsystray.Form1 ? typeof(tray::VCsystray.Form1).GetField("_p1State", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window).ToString() : window.Text);
+            window.Invoke(new Action(window.Close));
+            run.Join(10000);
+        }
+
+        [Fact]
         public void IniValuesRoundTripThroughTheTraysDeclarations()
         {
             string ini = Path.GetTempFileName();
