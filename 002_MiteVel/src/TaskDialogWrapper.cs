@@ -12,9 +12,10 @@ namespace MiteVel
             string caption,
             string content,
             string instruction,
-            int buttonSet,
+            TaskDialogStandardButtons buttons,
             TaskDialogStandardIcon icon)
         {
+            int buttonSet = (int)buttons;
             TaskDialog td = new TaskDialog();
             // With no window given, the application's main window becomes the owner, so
             // Application.Current must exist when this is called.

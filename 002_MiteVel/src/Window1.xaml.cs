@@ -104,7 +104,7 @@ namespace MiteVel
                     }
                     break;
                 case "recovery":
-                    new CreateRecoveryMedia { Owner = this }.ShowDialog();
+                    new CRM.CreateRecoveryMedia { Owner = this }.ShowDialog();
                     break;
                 case "options":
                     new PELVOVANOptions { Owner = this }.ShowDialog();

@@ -198,7 +198,7 @@ namespace MiteVel.CRM
         /// <summary>
         /// The field order and types of this class must match the arguments the DLL expects.
         /// </summary>
-        public PELVOVANRecoveryMedia.MediaType mediaType;	// Media Type
+        public ValreRen.MediaType mediaType;	// Media Type
         public int nCount;			// Number of Media(one or more)
     }
 }

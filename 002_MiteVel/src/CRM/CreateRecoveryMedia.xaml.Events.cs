@@ -8,9 +8,9 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using VAIORecoveryMedia;
+using ValreRen;
 using VCUtility;
-using MediaState = VAIORecoveryMedia.MediaState;
+using MediaState = ValreRen.MediaState;
 
 namespace MiteVel.CRM
 {
@@ -71,6 +71,14 @@ namespace MiteVel.CRM
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
             VCComm.LaunchHelp(Application.Current.Properties["helpMap"].ToString());
+        }
+
+        /// <summary>
+        /// Closes the wizard; during the initialization OnClosing defers the close to its end.
+        /// </summary>
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
         }
 
         private void btnHelp_Click(object sender, RoutedEventArgs e)
@@ -152,7 +160,7 @@ namespace MiteVel.CRM
             DriveDataItem item = this.CollectionDrive[this.lbOpticalDrive.SelectedIndex];
 
             if (this.IsMediaTypeAllowed(item.MediaType) &&
-                item.MediaStateId == MediaState.Ready)
+                item.MediaStateId == MediaState.Blank)
             {
                 bool verify = false;
 
@@ -361,7 +369,7 @@ namespace MiteVel.CRM
         /// </summary>
         private void lbOpticalDrive_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            HDDState state = HDDState.GENERAL_ERROR;
+            HDDState state = HDDState.UnknownState;
             double freeSpace;
 
             DriveDataItem item = this.lbOpticalDrive.SelectedItem as DriveDataItem;
@@ -387,7 +395,7 @@ namespace MiteVel.CRM
                     }
                 }
 
-                if (state == HDDState.ENOUGH_HDD_SPACE)
+                if (state == HDDState.EnoughSpace)
                 {
                     this.grdHDSpace.Visibility = Visibility.Visible;
                 }
@@ -498,8 +506,8 @@ namespace MiteVel.CRM
         private void btnOptical_Click(object sender, RoutedEventArgs e)
         {
             InitState state = discState.vciInitState;
-            // Requires exactly Initialized, which is stricter than VCIEnabled.
-            if (state == InitState.Initialized)
+            // Requires the Success state, as VCIEnabled does.
+            if (state == InitState.Success)
             {
                 this.SelectOpticalRecoveryOption(ref this.stepId);
                 enableButtons();

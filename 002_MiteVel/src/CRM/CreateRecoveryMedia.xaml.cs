@@ -15,10 +15,10 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using VAIORecoveryMedia;
+using ValreRen;
 using VCUtility;
 using KeyUtilities;
-using MediaState = VAIORecoveryMedia.MediaState;
+using MediaState = ValreRen.MediaState;
 
 namespace MiteVel.CRM
 {
@@ -30,11 +30,11 @@ namespace MiteVel.CRM
         private const string LOGGING_WARNING = "Warning";
         private const string LOGGING_INFO = "Info";
         private const string LOGGING_ERROR = "Error";
-        private const string DVD_SET = "DVDSet";
-        private const string DVDDL_SET = "DVDDLSet";
+        internal const string DVD_SET = "DVDSet";
+        internal const string DVDDL_SET = "DVDDLSet";
         private const string BD_SET = "BDSet";
         private const string CD_SET = "CDSet";
-        private const string USB_SET = "USBSet";
+        internal const string USB_SET = "USBSet";
         private const string IS_AC_POWER_ON = "IsACPowerOn";
         private const string STATE_OF_MEDIA_IN_DRIVE = "StateOfMediaInDrive";
         /// <summary>
@@ -158,7 +158,7 @@ namespace MiteVel.CRM
             set
             {
                 mediaStateId = value;
-                if (mediaStateId != MediaState.Ready)
+                if (mediaStateId != MediaState.Blank)
                 {
                     NotifyPropertyChanged("MediaStateDescr");
                 }
@@ -173,7 +173,7 @@ namespace MiteVel.CRM
 
                 switch (mediaStateId)
                 {
-                    case MediaState.Ready:
+                    case MediaState.Blank:
                         string mediaDescr = GetMediaType();
                         // The blank resource is a format string with one placeholder for the media
                         // name. A Ready drive holding a type other than DVD or DVD DL gets the
@@ -181,11 +181,11 @@ namespace MiteVel.CRM
                         description = string.IsNullOrEmpty(mediaDescr) ? invalid : string.Format(blank, mediaDescr);
                         break;
 
-                    case MediaState.Checking:
+                    case MediaState.DetectingMedia:
                         description = detectingMedia;
                         break;
 
-                    case MediaState.NotWritable:
+                    case MediaState.Invalid:
                         description = invalid;
                         break;
 
@@ -205,11 +205,11 @@ namespace MiteVel.CRM
 
             switch (mediaType)
             {
-                case MediaType.DVDROM:
+                case MediaType.DVDRom:
                     description = dvdRom;
                     break;
 
-                case MediaType.DVDROM_DUAL:
+                case MediaType.DVDRomDualLayer:
                     description = dvdDualRom;
                     break;
             }
@@ -391,18 +391,14 @@ namespace MiteVel.CRM
         }
 
         /// <summary>
-        /// States treated as usable for disc recording, including sets already or partly created.
-        /// btnOptical_Click is stricter and requires Initialized.
+        /// The state usable for disc recording; the recovery service reports no other (sets
+        /// already or partly created are found from the recorded dates).
         /// </summary>
         private bool VCIValidInitState
         {
             get
             {
-                return discState.vciInitState == InitState.Initialized ||
-                    discState.vciInitState == InitState.AlreadyCreated ||
-                    discState.vciInitState == InitState.CreatedOnOtherMedia ||
-                    discState.vciInitState == InitState.PartiallyCreated ||
-                    discState.vciInitState == InitState.InitializedWithWarning;
+                return discState.vciInitState == InitState.Success;
             }
         }
 
@@ -434,7 +430,7 @@ namespace MiteVel.CRM
                 {
                     return false;
                 }
-                return usbState.usbInitialized && usbState.usbInitState == UFDInitStateEnum.Initialized && usbState.ufdSupported;
+                return usbState.usbInitialized && usbState.usbInitState == UFDInitStateEnum.Succeeded && usbState.ufdSupported;
             }
         }
 
@@ -474,7 +470,7 @@ namespace MiteVel.CRM
         }
 
         object _crmClientobj = new object();
-        private HDDState hdState = HDDState.GENERAL_ERROR;
+        private HDDState hdState = HDDState.UnknownState;
         private string diskType = string.Empty;
         private List<MediaId> listMedia = new List<MediaId>();
         private AccFunctions acc = new AccFunctions();
@@ -613,7 +609,7 @@ namespace MiteVel.CRM
     /// </summary>
     private void VCIEnableLog()
     {
-        LoggingLevel level = LoggingLevel.Off;
+        LoggingLevel level = LoggingLevel.None;
         string loggingLevel = VCUtility.VCCommonFunc.GetRegistryValue(CreateRecoveryMedia.LOGGING_LEVEL);
         
         if (!string.IsNullOrEmpty(loggingLevel))
@@ -636,7 +632,7 @@ namespace MiteVel.CRM
 	        }
         }
 
-        if (level != LoggingLevel.Off)
+        if (level != LoggingLevel.None)
         {
             Utility.EnableLog(level);
         }
@@ -655,27 +651,14 @@ namespace MiteVel.CRM
 
 		    switch ((VRCErrorCodes)localEx.ErrorCode)
 		    {
-		    case VRCErrorCodes.DEV_NOT_FOUND     : localMsg = "CreateRecoveryMedia::DEV_NOT_FOUND    : A drive required to burn the selected recovery media could not be detected";	break;
-		    case VRCErrorCodes.USER_ABORT        : localMsg = "CreateRecoveryMedia::USER_ABORT       : Burn aborted by user";		break;
-		    case VRCErrorCodes.OP_IN_PROGRESS    : localMsg = "CreateRecoveryMedia::OP_IN_PROGRESS   : Another operation already in progress";  break;
-		    case VRCErrorCodes.INVALID_PARAM     : localMsg = "CreateRecoveryMedia::INVALID_PARAM    : Invalid Parameter";	break;
-		    case VRCErrorCodes.DEV_IO_ERROR      : localMsg = "CreateRecoveryMedia::DEV_IO_ERROR     : Device response timeout";	break;
-		    case VRCErrorCodes.INSUFF_CACHE      : localMsg = "CreateRecoveryMedia::INSUFF_CACHE     : Insufficient drive cache setting";	break;
-		    case VRCErrorCodes.INSUFF_STORAGE    : localMsg = "CreateRecoveryMedia::INSUFF_STORAGE   : Insufficient Free space in Temp folder";	break;
-		    case VRCErrorCodes.INVALID_MEDIA     : localMsg = "CreateRecoveryMedia::INVALID_MEDIA    : Media is Invalid";	break;
-			case VRCErrorCodes.INVALID_RECT_SIZE_REF	: localMsg = "CreateRecoveryMedia::INVALID_RECT_SIZE_REF : Reference Window size error";	break;
-			case VRCErrorCodes.COMPARE_ERROR	: localMsg = "CreateRecoveryMedia::DATA_COMPARE_ERROR : Verification of data on disc failed";	break;
-			case VRCErrorCodes.PO_DISCONNECTED    : localMsg = "CreateRecoveryMedia::AC_CABLE_REMOVED   : <Please note that AC cable wasn't disconnected>";	break;
-			case VRCErrorCodes.AUDIT_MODE    : localMsg = "CreateRecoveryMedia::AUDIT_MODE         : Audit Mode completed";	break;
-            case VRCErrorCodes.POST_FLASH_ERROR: localMsg = "CreateRecoveryMedia::POST_FLASH_ERROR   : Unable to find raw code for the burned recovery media";	break;
-            case VRCErrorCodes.NO_RAW_CODE_FOUND_ERROR: localMsg = "CreateRecoveryMedia::NO_RAW_CODE_FOUND_ERROR : Unable to find raw code folder for system key";	break;
-			case VRCErrorCodes.RRW_NOT_SUPPORT_ERROR    : localMsg = "CreateRecoveryMedia::RRW_NOT_SUPPORT_ERROR : F flash does not support rewritable media";	break;
-			case VRCErrorCodes.TARGET_FILE_NOT_FOUND : localMsg = "CreateRecoveryMedia::TARGET_FILE_NOT_FOUND : Necessary file is not found";	break;
-			case VRCErrorCodes.RESOURCE_GET_FAILED : localMsg = "CreateRecoveryMedia::RESOURCE_GET_FAILED : Failed to obtain a resource";	break;
-			case VRCErrorCodes.BD_DVDFLASH_EXCEPTION : localMsg = "CreateRecoveryMedia::BD_DVDFLASH_EXCEPTION : Error when booting dvd flash for BD";	break;
-			case VRCErrorCodes.WDTFLASH_FAIL_EXCEPTION : localMsg = "CreateRecoveryMedia::WDTFLASH_FAIL_EXCEPTION : WDTFlash fail";	break;
-			case VRCErrorCodes.POST_FLASH_FAIL_EXCEPTION : localMsg = "CreateRecoveryMedia::POST_FLASH_FAIL_EXCEPTION : POST_FLASH";	break;
-			case VRCErrorCodes.NOT_DEFINED              :
+		    case VRCErrorCodes.NoOpticalDrive    : localMsg = "CreateRecoveryMedia::DEV_NOT_FOUND    : A drive required to burn the selected recovery media could not be detected";	break;
+		    case VRCErrorCodes.DiscCurrentlyBurning    : localMsg = "CreateRecoveryMedia::OP_IN_PROGRESS   : Another operation already in progress";  break;
+		    case VRCErrorCodes.InvalidArg     : localMsg = "CreateRecoveryMedia::INVALID_PARAM    : Invalid Parameter";	break;
+		    case VRCErrorCodes.NoSpaceOnHarddisk    : localMsg = "CreateRecoveryMedia::INSUFF_STORAGE   : Insufficient Free space in Temp folder";	break;
+		    case VRCErrorCodes.NoSupportedMediaType     : localMsg = "CreateRecoveryMedia::INVALID_MEDIA    : Media is Invalid";	break;
+			case VRCErrorCodes.NoACPower    : localMsg = "CreateRecoveryMedia::AC_CABLE_REMOVED   : <Please note that AC cable wasn't disconnected>";	break;
+			case VRCErrorCodes.MissingOrCorruptedFiles : localMsg = "CreateRecoveryMedia::TARGET_FILE_NOT_FOUND : Necessary file is not found";	break;
+			case VRCErrorCodes.Default              :
 			default: break;
 		    }
         }
@@ -702,7 +685,7 @@ namespace MiteVel.CRM
                 usbState.usbInitialized = true;
                 usbState.usbInitState = recoveryFinished.ufdStatus;
 
-                if (usbState.usbInitState == UFDInitStateEnum.Initialized)
+                if (usbState.usbInitState == UFDInitStateEnum.Succeeded)
                 {
                     usbState.acPowerOn = BACPowerForUFD;
                 }
@@ -716,8 +699,8 @@ namespace MiteVel.CRM
                     foreach (MiteVel.CRMAgentService.MediaDVDInfo mD in mdInfo)
                     {
                         media = new MediaId();
-                        media.id = mD.mediaType;
-                        media.media = GetMediaTypeDescr(mD.mediaType);
+                        media.id = (MediaType)mD.mediaType;
+                        media.media = GetMediaTypeDescr((MediaType)mD.mediaType);
                         media.discCount = mD.nCount;
 
                         this.listMedia.Add(media);
@@ -768,13 +751,13 @@ namespace MiteVel.CRM
             USBDriveDataItem usbItem = this.lbUSBDrive.Items[usbArgs.Index] as USBDriveDataItem;
             if (usbItem != null)
             {
-                usbItem.Usable = usbArgs.Status == UFDStateEnum.READY;
+                usbItem.Usable = usbArgs.Status == UFDStateEnum.Usable;
             }
         }
 
         public void createUFDMedia_UFDStateChangedEvent(int index, MiteVel.CRMAgentService.UFDStateEnum status)
         {
-            UFDStateChangedEventArgs usbArgs = new UFDStateChangedEventArgs(index, status);
+            UFDStateChangedEventArgs usbArgs = new UFDStateChangedEventArgs(index, (UFDStateEnum)status);
 
             // Invoke blocks the agent's thread until the UI item is updated.
             this.Dispatcher.Invoke(DispatcherPriority.Send, new BurnDiscDelegate(this.UFDStateChanged), usbArgs);
@@ -838,7 +821,7 @@ namespace MiteVel.CRM
         /// </summary>
         private bool IsMediaTypeAllowed(MediaType type)
         {
-            return (type == MediaType.DVDROM) || (type == MediaType.DVDROM_DUAL);
+            return (type == MediaType.DVDRom) || (type == MediaType.DVDRomDualLayer);
         }
 
         /// <summary>
@@ -1018,7 +1001,7 @@ namespace MiteVel.CRM
                     this.btnNext.IsEnabled = this.listMedia.Count > 0 &&
                         lbOpticalDrive.SelectedItem != null &&
                         item != null &&
-                        item.MediaStateId == MediaState.Ready &&
+                        item.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item.MediaType) &&
                         VCAgentInstance.CRMAPIInstance.JundgeIsEnoughHDDSpace( out freeSpace, lbOpticalDrive.SelectedIndex ) == MiteVel.CRMAgentService.HDDState.EnoughSpace;
                     break;
@@ -1035,7 +1018,7 @@ namespace MiteVel.CRM
 
                     DriveDataItem item1 = this.lbOpticalDrive.SelectedItem as DriveDataItem;
                     if (item1 != null &&
-                        item1.MediaStateId == MediaState.Ready &&
+                        item1.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item1.MediaType) &&
                         VCAgentInstance.CRMAPIInstance.JundgeIsEnoughHDDSpace( out freeSpace2, lbOpticalDrive.SelectedIndex ) == MiteVel.CRMAgentService.HDDState.EnoughSpace )
                     {
@@ -1066,7 +1049,7 @@ namespace MiteVel.CRM
 
                         this.btnNext.IsEnabled = 
                             dataItem != null &&
-                            dataItem.MediaStateId == MediaState.Ready &&
+                            dataItem.MediaStateId == MediaState.Blank &&
                             this.IsMediaTypeAllowed(dataItem.MediaType) &&
                             VCAgentInstance.CRMAPIInstance.JundgeIsEnoughHDDSpace(out freeSpace3, lbOpticalDrive.SelectedIndex) == MiteVel.CRMAgentService.HDDState.EnoughSpace;
                     }
@@ -1109,7 +1092,7 @@ namespace MiteVel.CRM
                     this.btnNext.IsEnabled = this.listMedia.Count > 0 &&
                         lbOpticalDrive.SelectedItem != null &&
                         item != null &&
-                        item.MediaStateId == MediaState.Ready &&
+                        item.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item.MediaType) &&
                         bCompareResult == true;
 
@@ -1125,7 +1108,7 @@ namespace MiteVel.CRM
 
                     DriveDataItem item1 = this.lbOpticalDrive.SelectedItem as DriveDataItem;
                     if (item1 != null &&
-                        item1.MediaStateId == MediaState.Ready &&
+                        item1.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item1.MediaType) && 
                         bCompareResult != false)
                     {
@@ -1152,7 +1135,7 @@ namespace MiteVel.CRM
 
                         this.btnNext.IsEnabled = 
                             dataItem != null &&
-                            dataItem.MediaStateId == MediaState.Ready &&
+                            dataItem.MediaStateId == MediaState.Blank &&
                             this.IsMediaTypeAllowed(dataItem.MediaType) &&
                             bCompareResult == true;
                     }
@@ -1308,7 +1291,7 @@ namespace MiteVel.CRM
 
                 switch (media.id)
                 {
-                    case MediaType.DVDROM:
+                    case MediaType.DVDRom:
 
                         this.grdDVD.Visibility = Visibility.Visible;
                         this.tbDVDReq.Text = media.discCount > 1 ? string.Format(this.VCComm.ReadResourceValue("VAIOResource", "DiscsNumRequired"), media.discCount.ToString()) :
@@ -1316,7 +1299,7 @@ namespace MiteVel.CRM
                         this.imgDVD.Source = this.FindResource(imgResName) as ImageSource;
                         break;
 
-                    case MediaType.DVDROM_DUAL:
+                    case MediaType.DVDRomDualLayer:
 
                         this.grdDVDDL.Visibility = Visibility.Visible;
                         this.tbDVDDLReq.Text = media.discCount > 1 ? string.Format(this.VCComm.ReadResourceValue("VAIOResource", "DiscsNumRequired"), media.discCount.ToString()) :
@@ -1514,7 +1497,7 @@ namespace MiteVel.CRM
         public string GetRegistryValue(string path, string value)
         {
             string strValue = string.Empty;
-            string strSubkey = @"SOFTWARE\Sony Corporation\VAIO Care";
+            string strSubkey = KeyUtilities.CommonInfor.ProductRegistryKey;
 
             if (!string.IsNullOrEmpty(path))
             {
@@ -1546,19 +1529,19 @@ namespace MiteVel.CRM
 
             switch (type)
             {
-                case MediaType.BDROM:
+                case MediaType.BDRom:
                     path = BD_SET;
                     break;
 
-                case MediaType.CDROM:
+                case MediaType.CDRom:
                     path = CD_SET;
                     break;
 
-                case MediaType.DVDROM:
+                case MediaType.DVDRom:
                     path = DVD_SET;
                     break;
 
-                case MediaType.DVDROM_DUAL:
+                case MediaType.DVDRomDualLayer:
                     path = DVDDL_SET;
                     break;
             }
@@ -1628,11 +1611,11 @@ namespace MiteVel.CRM
                 string setString = string.Empty;
                 switch (item.MediaType)
                 {
-                    case MediaType.DVDROM:
+                    case MediaType.DVDRom:
                         setString = CreateRecoveryMedia.DVD_SET;
                         break;
 
-                    case MediaType.DVDROM_DUAL:
+                    case MediaType.DVDRomDualLayer:
                         setString = CreateRecoveryMedia.DVDDL_SET;
                         break;
 
@@ -1688,23 +1671,23 @@ namespace MiteVel.CRM
             string media = string.Empty;
             switch (id)
             {
-                case MediaType.BDROM:
+                case MediaType.BDRom:
                     media = VCComm.ReadResourceValue("VAIOResource", "BDRom");
                     break;
 
-                case MediaType.CDROM:
+                case MediaType.CDRom:
                     media = VCComm.ReadResourceValue("VAIOResource", "CDRom");
                     break;
 
-                case MediaType.DEFAULT:
+                case MediaType.MT_Unknown:
                     media = VCComm.ReadResourceValue("VAIOResource", "Unknown");
                     break;
 
-                case MediaType.DVDROM:
+                case MediaType.DVDRom:
                     media = VCComm.ReadResourceValue("VAIOResource", "DVDRom");
                     break;
 
-                case MediaType.DVDROM_DUAL:
+                case MediaType.DVDRomDualLayer:
                     media = VCComm.ReadResourceValue("VAIOResource", "DVDRomDualLayer");
                     break;
             }
@@ -1716,7 +1699,7 @@ namespace MiteVel.CRM
         /// </summary>
         private void DisplayInitializedFinishedError(InitState state)
         {
-            if (state == InitState.Initialized)
+            if (state == InitState.Success)
             {
                 return;
             }
@@ -1730,11 +1713,11 @@ namespace MiteVel.CRM
                     msgResource = "NoP1Error";
                 break;
 
-                case InitState.SnyRcvCorrupted:
+                case InitState.BravafenHDRcvCorrupted:
                     msgResource = "SnyHDRcvCorrupted";
                     break;
 
-                case InitState.UnspecifiedError:
+                case InitState.UnknownException:
                     msgResource = "UnknownException";
                     break;
 
@@ -1796,7 +1779,7 @@ namespace MiteVel.CRM
                     media = new MediaId();
                     media.id = type;
                     media.media = GetMediaTypeDescr(type);
-                    media.discCount = VCAgentInstance.CRMAPIInstance.GetRecoveryDiscsCountForDVD(type);
+                    media.discCount = VCAgentInstance.CRMAPIInstance.GetRecoveryDiscsCountForDVD((MiteVel.CRMAgentService.MediaType)type);
 
                     this.listMedia.Add(media);
                 }
@@ -1955,14 +1938,14 @@ namespace MiteVel.CRM
 
         public void OnMediaTypeChangeCallBack(MiteVel.CRMAgentService.MediaType newtype, int Recorder, int[] ShowResult, bool bCompareResult)
         {
-            MediaTypeChangeEventArgs args = new MediaTypeChangeEventArgs(newtype, Recorder);
+            MediaTypeChangeEventArgs args = new MediaTypeChangeEventArgs((MediaType)newtype, Recorder);
             this.Dispatcher.Invoke(DispatcherPriority.Send, new BurnDiscDelegateForType(this.UpdateDriveItemMediaType), args, ShowResult, bCompareResult);
         }
         private delegate void BurnDiscDelegateForType(object arg, int[] showArray, bool bCompareResult);
 
         public void OnMediaStateChangeCallBack(MiteVel.CRMAgentService.MediaState newstate, int recorder, int[] showResult, bool bCompareResult)
         {
-            MediaStateChangeEventArgs args = new MediaStateChangeEventArgs(newstate, recorder);
+            MediaStateChangeEventArgs args = new MediaStateChangeEventArgs((MediaState)newstate, recorder);
             this.Dispatcher.Invoke(DispatcherPriority.Send, new BurnDiscDelegateForState(this.UpdateDriveItemMediaState), args, showResult, bCompareResult);
         }
         private delegate void BurnDiscDelegateForState(object arg, int[] showResult, bool bComPareResult);
@@ -1994,8 +1977,8 @@ namespace MiteVel.CRM
                     {
                         DriveDataItem driveData = new DriveDataItem();
                         driveData.DriveName = discDriveInfo[i].driveName;
-                        driveData.MediaStateId = discDriveInfo[i].mediaStateId;
-                        driveData.MediaType = discDriveInfo[i].mediaType;
+                        driveData.MediaStateId = (MediaState)discDriveInfo[i].mediaStateId;
+                        driveData.MediaType = (MediaType)discDriveInfo[i].mediaType;
 
                         this.collectionDrive.Add(driveData);
                     }
@@ -2044,13 +2027,13 @@ namespace MiteVel.CRM
         {
             lock (_SyncRoot)
             {
-                VAIORecoveryMedia.InitEventArgs e = new VAIORecoveryMedia.InitEventArgs(state);
+                ValreRen.InitEventArgs e = new ValreRen.InitEventArgs((InitState)state);
                 this.recoveryFinished.flag |= RecoveryFinished.VCI;
                 this.recoveryFinished.vciStatus = e.State;
                 this.usbState.ufdSupported = usbIsSupported;
                 if (usbIsSupported == false)
                 {
-                    this.recoveryFinished.ufdStatus = VAIORecoveryMedia.UFDInitStateEnum.NoUfdDevice;
+                    this.recoveryFinished.ufdStatus = ValreRen.UFDInitStateEnum.Failed;
                     this.usbState.usbInitialized = true;
                     this.usbState.usbInitState = this.recoveryFinished.ufdStatus;
 
@@ -2063,8 +2046,8 @@ namespace MiteVel.CRM
                         foreach (MiteVel.CRMAgentService.MediaDVDInfo mD in mediaInfo)
                         {
                             media = new MediaId();
-                            media.id = mD.mediaType;
-                            media.media = GetMediaTypeDescr(mD.mediaType);
+                            media.id = (MediaType)mD.mediaType;
+                            media.media = GetMediaTypeDescr((MediaType)mD.mediaType);
                             media.discCount = mD.nCount;
 
                             this.listMedia.Add(media);
