@@ -1,10 +1,12 @@
+extern alias main;
+
 using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using KeyUtilities;
-using MiteVel.CRMAgentService;
+using main::MiteVel.CRMAgentService;
 using Xunit;
 
 namespace MiteVel.Tests

@@ -67,13 +67,7 @@ namespace MiteVel.Tests
             {
                 foreach (var c in cases)
                 {
-                    // The tray's own configuration, in a domain of its own, as its program has it.
-                    AppDomainSetup setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = VCPathManager.InstallFolderPath + "VCsystray.exe.config" };
-                    AppDomain domain = AppDomain.CreateDomain("tray", null, setup);
-                    domain.SetData("args", c.Item1);
-                    domain.DoCallBack(RunTrayWindow);
-                    Assert.Equal(c.Item2, domain.GetData("state"));
-                    AppDomain.Unload(domain);
+                    Assert.Equal(c.Item2, ProgramDomain.Run("VCsystray.exe.config", RunTrayWindow, c.Item1));
                 }
             }
         }
@@ -94,7 +88,7 @@ namespace MiteVel.Tests
                 System.Threading.Thread.Sleep(200);
             }
             System.Windows.Forms.Form window = System.Windows.Forms.Application.OpenForms[0];
-            AppDomain.CurrentDomain.SetData("state", window is tray::VCsystray.Form1 ? typeof(tray::VCsystray.Form1).GetField("_p1State", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window).ToString() : window.Text);
+            AppDomain.CurrentDomain.SetData("result", window is tray::VCsystray.Form1 ? typeof(tray::VCsystray.Form1).GetField("_p1State", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window).ToString() : window.Text);
             window.Invoke(new Action(window.Close));
             run.Join(10000);
         }
