@@ -32,7 +32,7 @@ namespace MiteVel.Tests
 
                 string[] drives = api.GetHDDInfoForOCC();
                 Assert.True(drives.Length >= 2 && drives.Length % 2 == 0);
-                Assert.EndsWith("%", drives[1]);
+                Assert.InRange(int.Parse(drives[1]), 0, 100);
                 ((ICommunicationObject)api).Close();
             }
         }

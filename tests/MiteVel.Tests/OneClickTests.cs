@@ -72,6 +72,11 @@ namespace MiteVel.Tests
                 Assert.NotNull(report.GetChildWithTag("VC").GetChildWithTag("ModelName"));
                 Assert.NotNull(report.GetChildWithTag("VC").GetChildWithTag("BatteryBCF"));
                 Assert.NotEqual("", VCCommonFunc.GetRegistryValue("LastOneClickRun"));
+                // The main program's renderer turns this report into its page.
+                string html = Path.Combine(Path.GetTempPath(), "check" + Guid.NewGuid().ToString("N"), "report.html");
+                Directory.CreateDirectory(Path.GetDirectoryName(html));
+                Assert.True(new HTMLReport(html.Replace('/', '\\'), "Report7.xml", "").GenerateHtml(true));
+                Assert.Contains(Row(report, "RESTORE_POINT").GetAttrValue("Description"), File.ReadAllText(html));
             }
             finally
             {
