@@ -32,22 +32,33 @@ namespace MiteVel.VCAgent
             // Signalled only after every host opened, so waiters can connect at once.
             SetServiceStartSignal();
 
-            // Only processes already running now are waited on; ones started later are not.
+            // Only processes already running now are waited on; ones started later are not. Each is
+            // polled until it has exited: under Mono, WaitForExit on a process this one did not
+            // start returns at once.
             System.Diagnostics.Process[] list;
             list = System.Diagnostics.Process.GetProcessesByName(VCMAIN_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                p.WaitForExit();
+                while (!p.HasExited)
+                {
+                    System.Threading.Thread.Sleep(500);
+                }
             }
             list = System.Diagnostics.Process.GetProcessesByName(VCSYSTRAY_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                p.WaitForExit();
+                while (!p.HasExited)
+                {
+                    System.Threading.Thread.Sleep(500);
+                }
             }
             list = System.Diagnostics.Process.GetProcessesByName(VCONECLICK_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                p.WaitForExit();
+                while (!p.HasExited)
+                {
+                    System.Threading.Thread.Sleep(500);
+                }
             }
 
             // Reached only after all three process groups have exited; if none run, services close

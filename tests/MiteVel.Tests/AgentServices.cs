@@ -1,14 +1,13 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.ServiceModel;
 
 namespace MiteVel.Tests
 {
     /// <summary>
     /// The agent's services hosted in this process on their loopback addresses, with a program of
-    /// the agent's name running, so that the suite's clients find the agent (under Mono a started
-    /// agent closes at once, as it cannot wait for its clients).
+    /// the agent's name running, so that the suite's clients find the agent and start none that
+    /// would take the same ports.
     /// </summary>
     public sealed class AgentServices : IDisposable
     {
@@ -17,10 +16,7 @@ namespace MiteVel.Tests
 
         public AgentServices()
         {
-            string agent = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "MiteVelVCAgent");
-            File.Copy("/bin/sleep", agent);
-            Programs.Run("chmod", "+x " + agent);
-            _standIn = Process.Start(agent, "300");
+            _standIn = Programs.StartNamed("MiteVelVCAgent");
             _hosts = new[]
             {
                 Host("VCSettingMgr", typeof(VCsystray.VCSettingMgrService.IVCSettingMgr), 8731),

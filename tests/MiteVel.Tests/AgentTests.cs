@@ -16,10 +16,13 @@ namespace MiteVel.Tests
         }
 
         [Fact]
-        public void AgentOpensItsConfiguredHostsAndSignalsReady()
+        public void AgentSignalsReadyAndStaysUpWhileAClientRuns()
         {
+            System.Diagnostics.Process tray = Programs.StartNamed("VCsystray");
             System.Diagnostics.Process agent = Programs.Start("MiteVelVCAgent.exe", "");
             Assert.True(SimpleEventSync.WaitEvent(@"Global\VCAgentStateEvent", 30000));
+            Assert.False(agent.WaitForExit(3000));
+            tray.Kill();
             Assert.True(agent.WaitForExit(30000));
             Assert.Equal(0, agent.ExitCode);
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 using VCUtility;
 
 namespace MiteVel.Tests
@@ -15,6 +17,18 @@ namespace MiteVel.Tests
             info.RedirectStandardOutput = true;
             info.WorkingDirectory = workingDirectory ?? VCPathManager.InstallFolderPath;
             return Process.Start(info);
+        }
+
+        /// <summary>
+        /// Starts a process that the suite's programs see under the given name and that runs until
+        /// it is killed (a copy of sleep).
+        /// </summary>
+        public static Process StartNamed(string name)
+        {
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, name);
+            File.Copy("/bin/sleep", file);
+            Run("chmod", "+x " + file);
+            return Process.Start(file, "300");
         }
 
         /// <summary>
