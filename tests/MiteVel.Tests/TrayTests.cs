@@ -39,24 +39,29 @@ namespace MiteVel.Tests
         }
 
         /// <summary>
-        /// Runs the tray against the settings service hosted here, until the condition holds.
+        /// Runs the tray, which starts the agent, until the condition holds; then ends the tray
+        /// and waits until its agent has closed.
         /// </summary>
         private static bool RunTrayUntil(Func<bool> condition)
         {
-            using (new AgentServices())
+            Process tray = Programs.Start("VCsystray.exe", "P1=Valid");
+            DateTime end = DateTime.Now.AddSeconds(30);
+            bool met;
+            while (!(met = condition()) && DateTime.Now < end)
             {
-                Process tray = Programs.Start("VCsystray.exe", "P1=Valid");
-                DateTime end = DateTime.Now.AddSeconds(30);
-                bool met;
-                while (!(met = condition()) && DateTime.Now < end)
+                System.Threading.Thread.Sleep(200);
+            }
+            System.Threading.Thread.Sleep(500);
+            Assert.False(tray.HasExited);
+            tray.Kill();
+            foreach (Process agent in Process.GetProcessesByName("MiteVelVCAgent"))
+            {
+                for (int i = 0; i < 100 && !agent.HasExited; i++)
                 {
                     System.Threading.Thread.Sleep(200);
                 }
-                System.Threading.Thread.Sleep(500);
-                Assert.False(tray.HasExited);
-                tray.Kill();
-                return met;
             }
+            return met;
         }
 
         [Fact]
@@ -114,21 +119,54 @@ namespace MiteVel.Tests
         [Fact]
         public void AuditModeChangesSyncTheSettings()
         {
-            Environment.SetEnvironmentVariable("ProgramFiles", Path.GetTempPath());
+            string programFiles = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pf" + Guid.NewGuid().ToString("N"))).FullName;
+            Environment.SetEnvironmentVariable("ProgramFiles", programFiles);
             string report = VCPathManager.ReportFolderPath + "old.xml";
             File.WriteAllText(report, "<rootNode/>");
-            using (new MachineValues(CommonInfor.ProductRegistryKey, "SysMode", "Normal"))
+            using (new MachineValues(CommonInfor.ProductRegistryKey, "SysMode", "Normal", "ReportNumber", "5"))
             {
                 using (new MachineValues(@"SYSTEM\Setup", "AuditInProgress", "1"))
                 {
                     Assert.True(RunTrayUntil(() => VCCommonFunc.GetRegistryValue("SysMode") == "Audit"));
                     Assert.True(File.Exists(report));
+                    Assert.Contains("\"ReportNumber\"=\"5\"", File.ReadAllText(Path.Combine(programFiles, "Sony", "VAIO Care", "RegData.reg")));
                 }
+                VCCommonFunc.SetRegistryValue("ReportNumber", "9");
                 using (new MachineValues(@"SYSTEM\Setup", "AuditInProgress", "0"))
                 {
                     Assert.True(RunTrayUntil(() => VCCommonFunc.GetRegistryValue("SysMode") == "Normal" && !File.Exists(report)));
+                    Assert.Equal("5", VCCommonFunc.GetRegistryValue("ReportNumber"));
                 }
             }
+        }
+
+        [Fact]
+        public void CollectorSwitchOfTheMenuSetsItsStartType()
+        {
+            // Windows finds sc on its PATH; its stand-in is in the install folder.
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", VCPathManager.InstallFolderPath + Path.PathSeparator + path);
+            string startType = Path.Combine(Path.GetTempPath(), "SampleCollector.start");
+            File.Delete(startType);
+            string results = "";
+            System.Threading.Thread menu = new System.Threading.Thread(() =>
+            {
+                tray::VCsystray.Form1 window = new tray::VCsystray.Form1(tray::VCsystray.Form1.P1State.Valid);
+                System.Windows.Forms.ToolStripMenuItem collector = (System.Windows.Forms.ToolStripMenuItem)typeof(tray::VCsystray.Form1).GetField("_collector", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window);
+                for (int i = 0; i < 2; i++)
+                {
+                    collector.PerformClick();
+                    results += collector.Checked + " " + File.ReadAllText(startType) + ";";
+                }
+                window.Dispose();
+            });
+            // An error of the switch shows a message box that waits for the user.
+            menu.IsBackground = true;
+            menu.SetApartmentState(System.Threading.ApartmentState.STA);
+            menu.Start();
+            Assert.True(menu.Join(30000));
+            Environment.SetEnvironmentVariable("PATH", path);
+            Assert.Equal("True auto;False demand;", results);
         }
     }
 }
