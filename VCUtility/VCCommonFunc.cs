@@ -224,22 +224,31 @@ namespace VCUtility
         /// </summary>
         public string GetEulaPath(string name)
         {
-            foreach (string folder in new string[] { LanguagePath, CurRegionDefLangPath })
-            {
-                if (File.Exists(folder + S + name + ".rtf"))
-                {
-                    return folder + S + name + ".rtf";
-                }
-            }
-            return DefaultLangPath + S + name + ".rtf";
+            return LanguageFile(name + ".rtf");
         }
 
         /// <summary>
-        /// Opens the help page of the topic (help\topic.html of the current language).
+        /// Opens the help page of the topic (help\topic.html, with the same fallback).
         /// </summary>
         public void LaunchHelp(string topic)
         {
-            Process.Start(LanguagePath + S + "help" + S + topic + ".html");
+            Process.Start(LanguageFile("help" + S + topic + ".html"));
+        }
+
+        /// <summary>
+        /// The file of the current language folder, else of the region's default; the suite's
+        /// default folder's when neither holds it.
+        /// </summary>
+        private string LanguageFile(string name)
+        {
+            foreach (string folder in new string[] { LanguagePath, CurRegionDefLangPath })
+            {
+                if (File.Exists(folder + S + name))
+                {
+                    return folder + S + name;
+                }
+            }
+            return DefaultLangPath + S + name;
         }
         #endregion
 
@@ -283,10 +292,17 @@ namespace VCUtility
         }
 
         /// <summary>
-        /// Runs a program; when wait is set, waits for it and returns its output, else "".
+        /// Runs a program; when wait is set, waits for it and returns its output, else "". A bare
+        /// program name is looked for in the install folder first (".exe" added when it has no
+        /// extension), as Windows looks in the application's folder first.
         /// </summary>
         public string LaunchProgram(string command, string arguments, string workingDirectory, bool wait)
         {
+            string installed = VCPathManager.InstallFolderPath + command + (Path.HasExtension(command) ? string.Empty : ".exe");
+            if (Path.GetFileName(command) == command && File.Exists(installed))
+            {
+                command = installed;
+            }
             ProcessStartInfo info = new ProcessStartInfo(command, arguments);
             info.WorkingDirectory = string.IsNullOrEmpty(workingDirectory) ? Directory.GetCurrentDirectory() : workingDirectory;
             info.UseShellExecute = false;

@@ -92,8 +92,9 @@ namespace WindowsSecurityCenter
                     }
                 case TestItemEnum.INTERNET_CONNECTION:
                     return IsConnectedToInternet() == 0 ? RESULT_OK : RESULT_NOT_CONNECTED;
-                // Self-heal ran in the last 30 days.
+                // Self-heal ran in the last 30 days; the fix runs it for the machine's region.
                 case TestItemEnum.SELF_HEAL:
+                    testArg += "+" + _vcCommon.RegionFolder;
                     return IsRecent(VCCommonFunc.GetRegistryValue("LastRunSelfheal")) ? RESULT_OK : RESULT_WARNING;
                 // A recovery media set was created (the wizard records it under the product key).
                 case TestItemEnum.CREATE_RDVD:

@@ -67,6 +67,16 @@ namespace MiteVel
             }
         }
 
+        /// <summary>
+        /// Hands the fix of all of the report's items to the clean-up agent through the elevated
+        /// helper, with the region's texts, as the report window's Fix All does; true when the
+        /// caller is to wait for AdmLoadEvent.
+        /// </summary>
+        public bool LaunchFixAll(string report)
+        {
+            return LaunchAdminLoad("Admload.exe", "Auslogic*fixAll+" + report + "+" + regionFolder + "*wait", true);
+        }
+
         public string LaunchProgram(string command, string arguments, string workingDirectory, bool wait)
         {
             return _vccf.LaunchProgramForBackup(command, arguments, workingDirectory, wait);

@@ -25,7 +25,7 @@ namespace MiteVel
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
             if (!VCAgentInstance.SettingMgrInstance.IsEulaAccepted())
             {
-                VAIOEULA eula = new VAIOEULA(false);
+                VAIOEULA eula = new VAIOEULA(VCCommonFunc.IsFeatureAvailable(VCCommonData.SonyEULA));
                 eula.ShowDialog();
                 if (eula.GetResult() != 1)
                 {

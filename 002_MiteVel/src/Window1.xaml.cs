@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
@@ -55,12 +56,30 @@ namespace MiteVel
         }
 
         /// <summary>
-        /// Searches the help for the text.
+        /// Searches for the text where the software page's choice points: the help (Windows
+        /// support), or the support web site (e-support) where the region offers it. A target that
+        /// cannot be opened is told in a message box.
         /// </summary>
         public void DoSearch(string text)
         {
-            LogItem("Search", "Help", text);
-            VCCommonFunc.Instance.LaunchHelp("search?" + Uri.EscapeDataString(text));
+            SoftwareDiag page = PageFrame.Content as SoftwareDiag;
+            SupportType type = page != null && page.WebRadio.IsSelected ? SupportType.ESupport : SupportType.WindowsSupport;
+            LogItem("Search", type.ToString(), text);
+            try
+            {
+                if (type == SupportType.ESupport)
+                {
+                    new IntelligentURLDirect.IntelligentURLDirect().DirectingURL(VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "ESupportSearchURL") + Uri.EscapeDataString(text), false);
+                }
+                else
+                {
+                    VCCommonFunc.Instance.LaunchHelp("search");
+                }
+            }
+            catch (Exception e)
+            {
+                new VAIOBox(e.Message, VAIOBoxType.OkMsgBox) { Owner = this }.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -72,6 +91,72 @@ namespace MiteVel
             return File.Exists(VCPathManager.ReportFolderPath + name) ? name : string.Empty;
         }
 
+        /// <summary>
+        /// Opens the report window; its Fix All switches the screen list off while the fix runs.
+        /// </summary>
+        private void OpenReport(string report)
+        {
+            HTMLPage page = new HTMLPage(report, false);
+            page.SetMastList += delegate(bool select) { MenuList.IsEnabled = select; };
+            page.Show();
+        }
+
+        /// <summary>
+        /// Runs the one-click check in its status-check service, with its progress in the wait
+        /// window; true when it wrote its report.
+        /// </summary>
+        private bool RunCheck()
+        {
+            VCOneClickService.StatusCheckClient check = VCAgentInstance.OneClickInstance;
+            if (!check.StartCheck())
+            {
+                return false;
+            }
+            CRM.WaitWindow wait = new CRM.WaitWindow { Owner = this };
+            wait.Show();
+            while (!check.IsCheckDone())
+            {
+                int progress = 0;
+                string item = string.Empty;
+                check.GetProgress(ref progress, ref item);
+                ((TextBlock)wait.Content).Text = item + " " + progress + "%";
+                new CRM.Sleep().Sleeper(300);
+            }
+            wait.Close();
+            return check.GetCheckResult() == 1;
+        }
+
+        /// <summary>
+        /// Fixes all of the report's items through the clean-up agent, as the report window's Fix
+        /// All does, then shows the report with what is left.
+        /// </summary>
+        private void FixAll(string report)
+        {
+            AccFunctions acc = new AccFunctions();
+            if (acc.IsUACDisableUnderGuestUser())
+            {
+                new VAIOBox(VCCommonFunc.Instance.ReadResourceValue("PELVOVANResource", "NoticeForUACSetting"), VAIOBoxType.OkMsgBox) { Owner = this }.ShowDialog();
+                return;
+            }
+            LogItem("Status", "FixAll", "Click");
+            EventWaitHandle done = new EventWaitHandle(false, EventResetMode.ManualReset, "AdmLoadEvent");
+            done.Reset();
+            IsHitTestVisible = false;
+            bool wait = acc.LaunchFixAll(report);
+            new Thread(delegate()
+            {
+                if (wait)
+                {
+                    done.WaitOne();
+                }
+                Dispatcher.Invoke((Action)delegate
+                {
+                    IsHitTestVisible = true;
+                    OpenReport(report);
+                });
+            }) { IsBackground = true }.Start();
+        }
+
         private void MenuList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             XmlElement item = MenuList.SelectedItem as XmlElement;
@@ -79,6 +164,7 @@ namespace MiteVel
             {
                 return;
             }
+            Application.Current.Properties["helpMap"] = item.GetAttribute("help");
             string report = LastReport();
             switch (item.GetAttribute("tag"))
             {
@@ -91,16 +177,23 @@ namespace MiteVel
                 case "report":
                     if (report.Length > 0)
                     {
-                        new HTMLPage(report, false).Show();
+                        OpenReport(report);
                     }
                     break;
                 case "status":
-                    if (report.Length > 0)
+                    // The check runs first, so that the page shows this machine's state now.
+                    if (RunCheck())
                     {
+                        report = LastReport();
                         KeyUtilities.XMLWrapper xml = new KeyUtilities.XMLWrapper();
                         xml.LoadXmlFile(VCPathManager.ReportFolderPath + report);
                         xml.FindChild2("VC");
-                        new PELVOVANStatusPage(xml, report) { Owner = this }.ShowDialog();
+                        PELVOVANStatusPage page = new PELVOVANStatusPage(xml, report) { Owner = this };
+                        page.ShowDialog();
+                        if (page.FixAllClick)
+                        {
+                            FixAll(report);
+                        }
                     }
                     break;
                 case "recovery":

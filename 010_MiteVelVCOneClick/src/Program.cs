@@ -86,11 +86,15 @@ namespace MiteVel.VCOneClick
                     _accFunction.LogItem("VCOneClick", "Silent", "Run");
                 }
             }
-            // The host stays open until every main-application process has exited.
+            // The host stays open until every main-application process has exited. Each is polled:
+            // under Mono, WaitForExit on a process this one did not start returns at once.
             Process[] Main_proc = Process.GetProcessesByName(VCMAIN_NAME);
             foreach (Process p in Main_proc)
             {
-                p.WaitForExit();
+                while (!p.HasExited)
+                {
+                    Thread.Sleep(500);
+                }
             }
             host.Close();
         }

@@ -87,5 +87,20 @@ namespace MiteVel.Tests
                 Directory.Delete("C:", true);
             }
         }
+
+        [Fact]
+        public void FixAllIsHandedToTheCleanUpAgentThroughTheElevatedHelper()
+        {
+            // The elevated helper runs already and takes its command through its pipe.
+            System.Diagnostics.Process admload = Programs.Start("Admload.exe", "");
+            for (int i = 0; i < 50 && !VCCommonFunc.Instance.IsProcessRunning("Admload"); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            System.Threading.Thread.Sleep(2000);
+            Assert.True(new main::MiteVel.AccFunctions().LaunchFixAll("Report7.xml"));
+            Assert.True(admload.WaitForExit(30000));
+            Assert.Equal(0, admload.ExitCode);
+        }
     }
 }

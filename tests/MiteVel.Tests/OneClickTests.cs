@@ -1,13 +1,11 @@
-extern alias oneclick;
+extern alias main;
 
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.ServiceModel;
 using KeyUtilities;
 using VCUtility;
 using Xunit;
-using IStatusCheck = oneclick::MiteVel.VCOneClickService.IStatusCheck;
 
 namespace MiteVel.Tests
 {
@@ -77,6 +75,11 @@ namespace MiteVel.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(html));
                 Assert.True(new HTMLReport(html.Replace('/', '\\'), "Report7.xml", "").GenerateHtml(true));
                 Assert.Contains(Row(report, "RESTORE_POINT").GetAttrValue("Description"), File.ReadAllText(html));
+                // The status page's self-heal row starts the self-heal for the machine's region.
+                VCCommonFunc.DeleteRegistryValue("LastRunSelfheal");
+                XMLWrapper selfHeal = Row(report, "SELF_HEAL");
+                new main::MiteVel.AccFunctions().LaunchProgram(selfHeal.GetAttrValue("Link"), selfHeal.GetAttrValue("Arg"), "", true);
+                Assert.NotEqual("", VCCommonFunc.GetRegistryValue("LastRunSelfheal"));
             }
             finally
             {
@@ -102,42 +105,43 @@ namespace MiteVel.Tests
             }
         }
 
-        /// <summary>
-        /// Runs in a domain of its own, whose configuration no other test has touched: starts the
-        /// check as the main program does and records what the check answered.
-        /// </summary>
-        private static void RunCheckForTheMainProgram()
-        {
-            IStatusCheck check = (IStatusCheck)Activator.CreateInstance(typeof(IStatusCheck).Assembly.GetType("MiteVel.VCOneClick.SystemStatusCollection"));
-            string answers = check.IsCheckDone() + " " + check.StartCheck() + " " + check.StartCheck();
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while (!check.IsCheckDone() && DateTime.Now < end)
-            {
-                System.Threading.Thread.Sleep(200);
-            }
-            AppDomain.CurrentDomain.SetData("answers", answers + " " + check.IsCheckDone() + " " + check.IsRunning() + " " + check.GetCheckResult());
-        }
-
         [Fact]
-        public void StatusCheckRunsTheCheckForTheMainProgram()
+        public void MainProgramRunsTheCheckThroughTheOneClickProgram()
         {
-            // The agent's services and the check's clients all run in this process: enough pool
-            // threads for both sides of their calls.
-            System.Threading.ThreadPool.SetMinThreads(32, 32);
             IDisposable[] state = MachineState("1", "0", 80);
-            AppDomainSetup setup = new AppDomainSetup();
-            setup.ApplicationBase = VCPathManager.InstallFolderPath;
-            setup.ConfigurationFile = VCPathManager.InstallFolderPath + "MiteVel.Tests.dll.config";
-            AppDomain domain = AppDomain.CreateDomain("check", null, setup);
+            Process mainProgram = Programs.StartNamed("MiteVelMain");
             try
             {
-                domain.DoCallBack(RunCheckForTheMainProgram);
-                Assert.Equal("False True False True False 1", domain.GetData("answers"));
+                // The one-click program's status check, started as the main program's client does.
+                // The client gets its endpoint's address here: under Mono, a configured contract is
+                // looked up through every loaded assembly's types, which fails on the WPF ones.
+                Assert.True(main::MiteVel.VCAgentInstance.OpenVCOneClickService());
+                main::MiteVel.VCOneClickService.StatusCheckClient check = new main::MiteVel.VCOneClickService.StatusCheckClient(Loopback.Binding(), new System.ServiceModel.EndpointAddress("net.tcp://127.0.0.1:8735/StatusCheck"));
+                Assert.True(check.StartCheck());
+                Assert.False(check.StartCheck());
+                for (int i = 0; i < 300 && !check.IsCheckDone(); i++)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+                int progress = 0;
+                string item = string.Empty;
+                check.GetProgress(ref progress, ref item);
+                Assert.Equal(100, progress);
+                Assert.Equal(1, check.GetCheckResult());
                 Assert.True(File.Exists(Report));
+                check.Close();
             }
             finally
             {
-                AppDomain.Unload(domain);
+                mainProgram.Kill();
+                // The one-click program closes its service once the main program is gone.
+                foreach (Process oneClick in Process.GetProcessesByName("VCOneClick"))
+                {
+                    for (int i = 0; i < 100 && !oneClick.HasExited; i++)
+                    {
+                        System.Threading.Thread.Sleep(200);
+                    }
+                }
                 Array.ForEach(state, d => d.Dispose());
             }
         }

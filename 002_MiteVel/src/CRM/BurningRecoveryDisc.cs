@@ -41,6 +41,20 @@ namespace MiteVel.CRM
         private bool _waitingForMedium;
         private bool _writing;
 
+        /// <summary>
+        /// The texts (resource keys) of the service's writing steps, of discs and of USB drives by
+        /// the step's name; a step without one shows none.
+        /// </summary>
+        private static readonly Dictionary<string, string> _stepTexts = new Dictionary<string, string>
+        {
+            { "ValidatingMedia", "DetectingMediaChange" }, { "InitializingHardware", "Initializing" }, { "CalibratingPower", "Initializing" },
+            { "FormattingMedia", "FormattingMedia" }, { "Formatting", "FormattingMedia" },
+            { "CreatingImage", "WritingData" }, { "WritingImageToDisk", "WritingData" }, { "WrittingData", "WritingData" },
+            { "BootConfiguring", "WritingData" }, { "Copyingfiles", "WritingData" }, { "WritingBootFiles", "WritingData" },
+            { "Finalization", "Finalizing" }, { "VerifyData", "Verifying" }, { "VerifyingFinalization", "Verifying" }, { "Verifying", "Verifying" },
+            { "Completed", "ReadyToUse" }
+        };
+
         private readonly VCCommonFunc _vcComm = VCCommonFunc.Instance;
         private readonly TextBlock _status = new TextBlock { TextWrapping = TextWrapping.Wrap };
         private readonly TextBlock _action = new TextBlock();
@@ -142,7 +156,7 @@ namespace MiteVel.CRM
             _waitingForMedium = false;
             _writing = true;
             _progress.Value = 0;
-            _status.Text = string.Format(_vcComm.ReadResourceValue("VAIOResource", "NotCreatedDiscNum"), _discs[_current] + 1);
+            _status.Text = string.Format(_vcComm.ReadResourceValue("VAIOResource", "WritingDiscNum"), _discs[_current] + 1);
             VCAgentInstance.CRMAPIInstance.BurnDisc(_discs[_current]);
         }
 
@@ -167,6 +181,12 @@ namespace MiteVel.CRM
             _ok.IsEnabled = true;
         }
 
+        private string StepText(string step)
+        {
+            string key;
+            return _stepTexts.TryGetValue(step, out key) ? _vcComm.ReadResourceValue("VAIOResource", key) : string.Empty;
+        }
+
         private void Run(Action action)
         {
             Dispatcher.BeginInvoke(action);
@@ -183,7 +203,7 @@ namespace MiteVel.CRM
 
         public void OnWriteStatusChangedCallBack(CRMAgentService.WriteAction wa)
         {
-            Run(delegate { _action.Text = wa.ToString(); });
+            Run(delegate { _action.Text = StepText(wa.ToString()); });
         }
 
         /// <summary>
@@ -269,7 +289,7 @@ namespace MiteVel.CRM
 
         public void createUFDMedia_UFDWriteStatusEvent(CRMAgentService.UFDWriteAction action)
         {
-            Run(delegate { _action.Text = action.ToString(); });
+            Run(delegate { _action.Text = StepText(action.ToString()); });
         }
 
         public void createUFDMedia_UpdateProgressEvent(int iprogress)
