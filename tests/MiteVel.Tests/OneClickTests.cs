@@ -135,13 +135,7 @@ namespace MiteVel.Tests
             {
                 mainProgram.Kill();
                 // The one-click program closes its service once the main program is gone.
-                foreach (Process oneClick in Process.GetProcessesByName("VCOneClick"))
-                {
-                    for (int i = 0; i < 100 && !oneClick.HasExited; i++)
-                    {
-                        System.Threading.Thread.Sleep(200);
-                    }
-                }
+                Programs.WaitUntilGone("VCOneClick");
                 Array.ForEach(state, d => d.Dispose());
             }
         }

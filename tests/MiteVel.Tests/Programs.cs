@@ -32,6 +32,20 @@ namespace MiteVel.Tests
         }
 
         /// <summary>
+        /// Waits until the processes of that name, which this one did not start, have exited.
+        /// </summary>
+        public static void WaitUntilGone(string name)
+        {
+            foreach (Process p in Process.GetProcessesByName(name))
+            {
+                for (int i = 0; i < 100 && !p.HasExited; i++)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+            }
+        }
+
+        /// <summary>
         /// Runs a command of the machine to its end.
         /// </summary>
         public static void Run(string command, string arguments)

@@ -54,13 +54,7 @@ namespace MiteVel.Tests
             System.Threading.Thread.Sleep(500);
             Assert.False(tray.HasExited);
             tray.Kill();
-            foreach (Process agent in Process.GetProcessesByName("MiteVelVCAgent"))
-            {
-                for (int i = 0; i < 100 && !agent.HasExited; i++)
-                {
-                    System.Threading.Thread.Sleep(200);
-                }
-            }
+            Programs.WaitUntilGone("MiteVelVCAgent");
             return met;
         }
 
