@@ -444,7 +444,8 @@ namespace VCUtility
         }
 
         /// <summary>
-        /// Whether the file carries a valid code-signing signature of the maker.
+        /// Whether the file carries a valid code-signing signature of the maker that still covers
+        /// its content.
         /// </summary>
         public bool VerifyDigitalSignature(string fileName)
         {
@@ -455,7 +456,8 @@ namespace VCUtility
                 chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                 chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid;
                 chain.ChainPolicy.ApplicationPolicy.Add(new System.Security.Cryptography.Oid("1.3.6.1.5.5.7.3.3"));
-                return signer.Subject.IndexOf("sony", StringComparison.InvariantCultureIgnoreCase) != -1 && chain.Build(signer);
+                return signer.Subject.IndexOf("sony", StringComparison.InvariantCultureIgnoreCase) != -1 && chain.Build(signer)
+                    && Authenticode.IsContentIntact(fileName);
             }
             catch (Exception)
             {

@@ -76,7 +76,9 @@ namespace SelfHeal
 
                 startinfo.Arguments = strCmdLine;
                 startinfo.UseShellExecute = false;
-                startinfo.RedirectStandardOutput = true;
+                // Output is taken only when it is read below; an unread pipe would stall the
+                // program once it fills.
+                startinfo.RedirectStandardOutput = waitforWindow;
                 startinfo.CreateNoWindow = true;
                 startinfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 myProcess.StartInfo = startinfo;
@@ -120,7 +122,9 @@ namespace SelfHeal
 
                 startinfo.Arguments = strCmdLine;
                 startinfo.UseShellExecute = false;
-                startinfo.RedirectStandardOutput = true;
+                // Output is taken only when it is read below; an unread pipe would stall the
+                // program once it fills.
+                startinfo.RedirectStandardOutput = waitforWindow;
                 startinfo.CreateNoWindow = true;
                 startinfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 myProcess.StartInfo = startinfo;
@@ -154,7 +158,7 @@ namespace SelfHeal
             try
             {
                 X509Certificate X509CertSubject = X509Certificate.CreateFromSignedFile(fileName);
-                if (null != X509CertSubject && IsCertificateChainValid(X509CertSubject))
+                if (null != X509CertSubject && IsCertificateChainValid(X509CertSubject) && KeyUtilities.Authenticode.IsContentIntact(fileName))
                 {
                     if (!string.IsNullOrEmpty(X509CertSubject.Subject))
                     {

@@ -277,11 +277,17 @@ namespace SelfHeal
             {
                 try
                 {
-                    // Start to update process
-                    CreateBackgroundworker();
+                    // Start to update process; a run still working keeps its worker
+                    if (null == _bw || !_bw.IsBusy)
+                    {
+                        CreateBackgroundworker();
+                    }
                     if (!_bw.IsBusy)
                     {
                         _status = StatusTag.InProgress;
+                        _successInstallNum = 0;
+                        _failInstallNum = 0;
+                        _installedUpdatesNumber = 0;
                         _bw.RunWorkerAsync(patches);
                     }
                 }
@@ -440,6 +446,8 @@ namespace SelfHeal
                                     _keyOp = regXmlNode.GetAttrValue("Operator");
                                     _keyName = regXmlNode.GetAttrValue("Key");
                                     _keyValue = regXmlNode.GetAttrValue("Value");
+                                    // A condition that cannot be read is not met
+                                    keyExist = false;
                                     if (ParseRegistryPath(keyPath))
                                     {
                                         switch (_keyType)
@@ -461,7 +469,7 @@ namespace SelfHeal
                                 }
                                 catch
                                 {
-                                    // Do nothing for exception, just skip this node
+                                    // keyExist stays false, so the patch is not offered
                                 }
 
                                 if (keyExist)
@@ -490,7 +498,7 @@ namespace SelfHeal
                                         string xmlFileVersion = fileXmlNode.GetAttrValue("Version");
                                         FileVersionInfo info = FileVersionInfo.GetVersionInfo(filePath);
                                         Version xmlVersion = new Version(xmlFileVersion);
-                                        Version pcVersipn = new Version(info.FileVersion);
+                                        Version pcVersipn = new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
                                         if (CheckVersionValue(fileOperator, pcVersipn, xmlVersion))
                                         {
                                             keyExist = true;
@@ -541,7 +549,7 @@ namespace SelfHeal
                         // Directly goto the next node
                         return;
                     }
-                    else if (uriResult.Scheme == Uri.UriSchemeHttp)
+                    else if (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps)
                     {
                         isUrl = true;
                     }
@@ -1156,7 +1164,10 @@ namespace SelfHeal
 
                 Patch[] pt = _installedPatchesList.ToArray();
                 AsyncUpdatedEventArgs args = new AsyncUpdatedEventArgs(_successInstallNum, _failInstallNum, _status, pt);
-                UpdatePatchesCompleted(sender, args);
+                if (null != UpdatePatchesCompleted)
+                {
+                    UpdatePatchesCompleted(sender, args);
+                }
 
                 if (File.Exists((VCUtility.VCPathManager.SelfHealFolderPath) + _xmlFileName))
                 {

@@ -109,6 +109,37 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void OnlyPatchesSignedAsTheyAreInstall()
+        {
+            using (CodeSigning signing = new CodeSigning())
+            {
+                WithServer(server =>
+                {
+                    byte[] signed = signing.Sign(VCPathManager.InstallFolderPath + "Regedit.exe");
+                    byte[] altered = (byte[])signed.Clone();
+                    // One letter of the DOS stub's text changed after signing.
+                    altered[0x50] ^= 0x20;
+                    string id = Guid.NewGuid().ToString("N");
+                    string list = "<Updates>";
+                    foreach (Tuple<string, byte[]> patch in new[] { Tuple.Create("signed" + id, signed), Tuple.Create("altered" + id, altered) })
+                    {
+                        string path = Path.Combine(server.Folder, "patch" + patch.Item1 + ".exe");
+                        File.WriteAllBytes(path, patch.Item2);
+                        list += string.Format(PatchXml, server.Url, patch.Item1, FileCrc.FileCRC(path).ToString("X8"), "Critical");
+                    }
+                    server.Put("VOU/VPC-SH1.xml", list + "</Updates>");
+
+                    SelfHealClient client = new SelfHealClient();
+                    AsyncUpdatedEventArgs done = Install(client, client.GetPatchesByPriority(Priority.Critical), false);
+                    Assert.Equal(1, done.SuccessNum);
+                    Assert.Equal(1, done.FailedNum);
+                    Assert.Equal("patchsigned" + id + ".exe", done.InstalledPatchesList[0].FileName);
+                    return 0;
+                });
+            }
+        }
+
+        [Fact]
         public void ElevatedHelperRunsSelfHealAndSignals()
         {
             WithServer(server =>
