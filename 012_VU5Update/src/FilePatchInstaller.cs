@@ -38,7 +38,7 @@ namespace VU5Update
                             FileVersionInfo pcFileVersion = FileVersionInfo.GetVersionInfo(fullFileStr);
 
                             Version xmlFileVersion = new Version(fileVer);
-                            Version pcFileVer = new Version(pcFileVersion.FileVersion);
+                            Version pcFileVer = new Version(pcFileVersion.FileMajorPart, pcFileVersion.FileMinorPart, pcFileVersion.FileBuildPart, pcFileVersion.FilePrivatePart);
 
                             if (CheckVersionValue(pcFileVer, xmlFileVersion))
                             {

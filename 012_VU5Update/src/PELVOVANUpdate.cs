@@ -182,6 +182,10 @@ namespace VU5Update
                             return;
                         }
                     }
+                    else
+                    {
+                        return;
+                    }
 
                     // The second DLL path is read from the same key, under the value VCDLLPath.
                     string strDLLPath1 = GetPathRegistData(VU5_REG_PATH, @"VCDLLPath");
@@ -197,6 +201,10 @@ namespace VU5Update
                             {
                                 return;
                             }
+                        }
+                        else
+                        {
+                            return;
                         }
 
                         // The application id comes from the other registry key. It is passed as
@@ -404,9 +412,8 @@ namespace VU5Update
                 RegistryKey regPathKey = Registry.LocalMachine.OpenSubKey(strRegPath, false);
                 if (null != regPathKey)
                 {
-                    // A missing value throws inside the try block, and the method then returns an
-                    // empty string.
-                    strReturn = regPathKey.GetValue(strSubKey).ToString();
+                    // A missing value gives an empty string.
+                    strReturn = Convert.ToString(regPathKey.GetValue(strSubKey));
 
                     regPathKey.Close();
                 }

@@ -32,11 +32,16 @@ namespace VU5Update
             GC.SuppressFinalize(this);
         }
         /// <summary>
-        /// Each call builds a new worker with fresh handlers. Status becomes InProgress only when
-        /// RunWorkerAsync is about to run.
+        /// A call while an installation is still running leaves it running; otherwise a new worker
+        /// is built with fresh handlers. Status becomes InProgress only when RunWorkerAsync is
+        /// about to run.
         /// </summary>
         public void StartUpdatesInstallation()
         {
+            if (bw != null && bw.IsBusy)
+            {
+                return;
+            }
             status = PatchUpdater.Status.Undefined;
             try
             {
@@ -72,11 +77,17 @@ namespace VU5Update
         private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
             Trace.Listeners.Add(log.LogTextListener);
-            log.LogText(@"***** Start Patch Updates Install ******");
-            int ret = PatchInstaller.InstallUpdates(sender, e);
-            log.LogText(@"***** End Patch Updates Install (" + ret + @") ******");
-            Trace.Flush();
-            Trace.Listeners.Remove(log.LogTextListener);
+            try
+            {
+                log.LogText(@"***** Start Patch Updates Install ******");
+                int ret = PatchInstaller.InstallUpdates(sender, e);
+                log.LogText(@"***** End Patch Updates Install (" + ret + @") ******");
+                Trace.Flush();
+            }
+            finally
+            {
+                Trace.Listeners.Remove(log.LogTextListener);
+            }
         }
 
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -111,7 +122,7 @@ namespace VU5Update
         /// </summary>
         public void CancelUpdatesInstallation()
         {
-            if (bw.WorkerSupportsCancellation)
+            if (bw != null && bw.WorkerSupportsCancellation)
             {
                 bw.CancelAsync();
             }

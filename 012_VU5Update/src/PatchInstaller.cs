@@ -437,7 +437,12 @@ namespace VU5Update
                         }
                     }
 
-                    WritePELVOVANRegKey(patch);
+                    // Only a download that passed its CRC check is marked, so a failed one is
+                    // fetched again.
+                    if (bSuccess)
+                    {
+                        WritePELVOVANRegKey(patch);
+                    }
                     log.LogText(targetPath + " has been downloaded");
                 }
             }
@@ -493,7 +498,11 @@ namespace VU5Update
                     return false;
                 }
 
-                LaunchProgram(filePath.ToString() + "\\" + fileName, string.Empty, filePath.ToString(), true);
+                if (LaunchProgram(filePath.ToString() + "\\" + fileName, string.Empty, filePath.ToString(), true) == null)
+                {
+                    log.LogText(fileName + " could not be started.");
+                    return false;
+                }
                 InstalledUpdatesNumber++;
                 updatePercent = (int)(((float)InstalledUpdatesNumber) / ((float)listPatch.Count) * 100d);
 
@@ -646,7 +655,8 @@ namespace VU5Update
             try
             {
                 X509Certificate ca = X509Certificate.CreateFromSignedFile(fileName);
-                if (ca != null && !string.IsNullOrEmpty(ca.Subject) && ca.Subject.IndexOf("sony", StringComparison.InvariantCultureIgnoreCase) != -1)
+                if (ca != null && !string.IsNullOrEmpty(ca.Subject) && ca.Subject.IndexOf("sony", StringComparison.InvariantCultureIgnoreCase) != -1
+                    && Authenticode.IsContentIntact(fileName))
                 {
                     X509Certificate2 signerCert = new X509Certificate2(ca);
                     X509Chain chain = new X509Chain();
@@ -679,15 +689,18 @@ namespace VU5Update
                 }
                 info.Arguments = strCmdLine;
                 info.UseShellExecute = false;
-                info.RedirectStandardOutput = true;
+                // Output is taken only when it is read below; an unread pipe would stall the
+                // program once it fills.
+                info.RedirectStandardOutput = waitforWindow;
                 info.CreateNoWindow = true;
                 info.WindowStyle = ProcessWindowStyle.Hidden;
                 pr.StartInfo = info;
                 pr.Start();
                 if (waitforWindow)
                 {
-                    pr.WaitForExit();
+                    // Read to the end first: the program cannot end while its output pipe is full.
                     string strResult = pr.StandardOutput.ReadToEnd();
+                    pr.WaitForExit();
                     return strResult;
                 }
                 return "";
@@ -695,7 +708,8 @@ namespace VU5Update
             catch (Exception)
             {
             }
-            return "";
+            // null: the program could not be started.
+            return null;
 
         }
 
@@ -715,7 +729,9 @@ namespace VU5Update
                 }
                 info.Arguments = strCmdLine;
                 info.UseShellExecute = false;
-                info.RedirectStandardOutput = true;
+                // Output is taken only when it is read below; an unread pipe would stall the
+                // program once it fills.
+                info.RedirectStandardOutput = waitforWindow;
                 info.CreateNoWindow = true;
                 info.WindowStyle = ProcessWindowStyle.Hidden;
                 pr.StartInfo = info;

@@ -65,13 +65,14 @@ namespace VU5Update
 
         public void Dispose()
         {
-            if (objStream != null)
-            {
-                objStream.Dispose();
-            }
+            // The listener flushes into the stream, so it goes first.
             if (textListener != null)
             {
                 textListener.Dispose();
+            }
+            if (objStream != null)
+            {
+                objStream.Dispose();
             }
             GC.SuppressFinalize(this);
         }

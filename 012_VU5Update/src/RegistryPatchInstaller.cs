@@ -38,6 +38,8 @@ namespace VU5Update
                         keyName = child.GetAttrValue("Key");
                         keyValue = child.GetAttrValue("Value");
 
+                        // A condition that cannot be read is not met.
+                        bFound = false;
                         if (ParseRegistryPath(pathStr))
                         {
                             switch (keyType)
@@ -147,6 +149,7 @@ namespace VU5Update
                 if( tempKey != null )
                 {
                     strRet = tempKey.GetValue(keyName) as string;
+                    tempKey.Close();
                 }
             }
             catch (Exception)
@@ -180,6 +183,7 @@ namespace VU5Update
                 if (tempKey != null)
                 {
                     object dwordObj = tempKey.GetValue(keyName);
+                    tempKey.Close();
                     if (dwordObj is int)
                     {
                         dRet = unchecked((UInt32)(int)dwordObj);

@@ -15,8 +15,8 @@ namespace MiteVel.Tests
 
         public CodeSigning()
         {
-            Programs.Run("openssl", "req -quiet -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=Sony-Test-Signer -addext extendedKeyUsage=codeSigning -addext basicConstraints=CA:TRUE"
-                + " -keyout " + _folder + "/key.pem -out " + _folder + "/cert.pem");
+            Programs.Run("sh", "-c \"openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=Sony-Test-Signer -addext extendedKeyUsage=codeSigning"
+                + " -addext basicConstraints=CA:TRUE -keyout " + _folder + "/key.pem -out " + _folder + "/cert.pem 2>/dev/null\"");
             _certificate = new X509Certificate2(_folder + "/cert.pem");
             using (X509Store store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
             {

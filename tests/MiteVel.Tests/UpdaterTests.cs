@@ -103,10 +103,66 @@ namespace MiteVel.Tests
             {
                 Assert.False(new PELVOVANUpdate().IfVU5Available);
             }
+            // Either library failing to load leaves the engine unavailable.
+            string engine = VCPathManager.InstallFolderPath + "libupdateengine.so";
+            string missing = VCPathManager.InstallFolderPath + "missing.so";
+            using (new MachineValues(KeyUtilities.CommonInfor.ProductRegistryKey, "UpdateAppId", "MiteVel"))
+            {
+                using (new MachineValues(EngineKey, "SSUDLLPath", missing, "VCDLLPath", engine))
+                {
+                    Assert.False(new PELVOVANUpdate().IfVU5Available);
+                }
+                using (new MachineValues(EngineKey, "SSUDLLPath", engine, "VCDLLPath", missing))
+                {
+                    Assert.False(new PELVOVANUpdate().IfVU5Available);
+                }
+            }
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }
-    
+
+        [Fact]
+        public void PatchUpdaterInstallsOnlyPatchesSignedAsTheyAre()
+        {
+            const string patch = "<Patch Type='REG' FileName='{0}.exe' fileCRC='{1}' OS='*' Arch='32'><Reg Path='HKEY_LOCAL_MACHINE\\SOFTWARE\\MiteVelPatchTest' Type='REG_SZ' Operator='EQ' Key='Level' Value='1'/></Patch>";
+            using (CodeSigning signing = new CodeSigning())
+            using (LocalServer server = new LocalServer())
+            using (new MachineValues(@"SOFTWARE\MiteVelPatchTest", "Level", "1"))
+            using (new MachineValues(KeyUtilities.CommonInfor.BiosRegistryKey, "SystemProductName", "VPC-UPD2"))
+            using (new MachineValues(KeyUtilities.CommonInfor.ProductRegistryKey, "Region", "5388", "SelfHealServer", server.Url))
+            {
+                // The patch program writes more than a pipe holds.
+                string program = Path.Combine(Path.GetTempPath(), "chatty" + Guid.NewGuid().ToString("N"));
+                File.WriteAllText(program + ".cs", "class P { static void Main() { System.Console.Write(new string('x', 1 << 20)); } }");
+                Programs.Run("mcs", "-out:" + program + ".exe " + program + ".cs");
+                byte[] signed = signing.Sign(program + ".exe");
+                byte[] altered = (byte[])signed.Clone();
+                // One letter of the DOS stub's text changed after signing.
+                altered[0x50] ^= 0x20;
+                string id = Guid.NewGuid().ToString("N");
+                string list = "<Updates>";
+                foreach (Tuple<string, byte[]> file in new[] { Tuple.Create("signed" + id, signed), Tuple.Create("altered" + id, altered) })
+                {
+                    // Already downloaded, so no download is needed before the signature check.
+                    string path = Path.Combine(Directory.CreateDirectory(Path.Combine(VCPathManager.VCProgramDataPath, "Update", file.Item1)).FullName, file.Item1 + ".exe");
+                    File.WriteAllBytes(path, file.Item2);
+                    list += string.Format(patch, file.Item1, KeyUtilities.FileCrc.FileCRC(path).ToString("X8"));
+                }
+                server.Put("VOU/VPC-UPD2.xml", list + "</Updates>");
+
+                PatchUpdater updater = new PatchUpdater();
+                Assert.Equal(2, updater.GetNumOfAvailableUpdates());
+                updater.StartUpdatesInstallation();
+                for (int i = 0; i < 300 && updater.CurrentStatus == PatchUpdater.Status.InProgress; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Equal(PatchUpdater.Status.Completed, updater.CurrentStatus);
+                Assert.Equal(1, updater.InstalledUpdatesNumber);
+                File.Delete(program + ".exe");
+            }
+        }
+
         [Fact]
         public void PatchUpdaterCountsApplicablePatchesOfTheServedList()
         {
@@ -116,8 +172,11 @@ namespace MiteVel.Tests
             using (new MachineValues(KeyUtilities.CommonInfor.BiosRegistryKey, "SystemProductName", "VPC-UPD1"))
             using (new MachineValues(KeyUtilities.CommonInfor.ProductRegistryKey, "Region", "5388", "SelfHealServer", server.Url))
             {
-                server.Put("VOU/VPC-UPD1.xml", "<Updates>" + string.Format(patch, 1, "1") + string.Format(patch, 2, "2") + string.Format(patch, 3, "1") + "</Updates>");
-                Assert.Equal(2, new PatchUpdater().GetNumOfAvailableUpdates());
+                // A file condition on a file without a version string reads it as version 0.
+                string unversioned = Path.GetTempFileName();
+                string filePatch = "<Patch Type='FILE' FileName='patch4.exe' OS='*' Arch='32'><File Path='" + unversioned + "' Operator='LE' Version='1.0'/></Patch>";
+                server.Put("VOU/VPC-UPD1.xml", "<Updates>" + string.Format(patch, 1, "1") + string.Format(patch, 2, "2") + string.Format(patch, 3, "1") + filePatch + "</Updates>");
+                Assert.Equal(3, new PatchUpdater().GetNumOfAvailableUpdates());
             }
             using (new MachineValues(KeyUtilities.CommonInfor.ProductRegistryKey, "Region", "5388", "SelfHealServer", "http://127.0.0.1:9/"))
             {
