@@ -268,6 +268,8 @@ namespace AuslogicAgent
                                 {
                                     VCUtility.VCCommonFunc.DeleteRegistryValue("LastDiskScan");
                                 }
+                                _acc.disableStandbyHibernate(false);
+                                _acc.disableScreensaver(false);
                                 exit_application();
                             }
                         }
@@ -806,13 +808,14 @@ namespace AuslogicAgent
                     GetRescuList();
                 }
                 _metrics.UpdateMetrics();
-                // Environment.Exit ends the whole process. Calls to exit_application from worker
-                // threads therefore never return, and the code after them does not run.
-                System.Environment.Exit(0);
             }
             catch
             {
             }
+            // Environment.Exit ends the whole process, also when the steps above failed. Calls to
+            // exit_application from worker threads therefore never return, and the code after
+            // them does not run.
+            System.Environment.Exit(0);
         }
         #endregion
 
