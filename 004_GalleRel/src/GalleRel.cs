@@ -318,6 +318,10 @@ namespace GalleRel
                     Dictionary<string, int> processDictionary = new Dictionary<string, int>();
                     for (int i = 0; i < processArray.Length; i++)
                     {
+                        if (processArray[i].MainModule == null)
+                        {
+                            continue;
+                        }
                         // The key is name|invocations|rounded minutes, with rounded minutes as the
                         // value. A duplicate key makes Add throw, which lands in the catch below
                         // and adds an extra mostInv placeholder.
@@ -361,8 +365,8 @@ namespace GalleRel
                     String strReg = String.Format("{0}/{1:D2}/{2:D2} {3:D2}:{4:D2}:{5:D2}", firstBoot.Year, firstBoot.Month, firstBoot.Day, firstBoot.Hour, firstBoot.Minute, firstBoot.Second);
                     VCCommonFunc.SetRegistryValue("FirstBoot", strReg);
                     // When FirstBoot was just written, the rest of this call uses the current time
-                    // as the first boot.
-                    strFirstBoot = DateTime.Now.ToString();
+                    // as the first boot, in the form just written.
+                    strFirstBoot = strReg;
                 }
 
                 DateTime eFirstDate = new DateTime();
@@ -575,7 +579,7 @@ namespace GalleRel
                     }
                 }
 
-                if (constructForMetrics && !String.IsNullOrEmpty(procRef.MainModule.Name))
+                if (constructForMetrics && procRef.MainModule != null && !String.IsNullOrEmpty(procRef.MainModule.Name))
                 {
                     _m.LogItem("MiteVel", sectionName, procRef.MainModule.Name + "|" + procRef.nInvocations + "|" + Math.Round(procRef.Runtime.TotalMinutes));                    
                 }
@@ -584,7 +588,7 @@ namespace GalleRel
                 {
                     keyName = procRef.ProcessDescription;
                 }
-                else if (!String.IsNullOrEmpty(procRef.MainModule.Name))
+                else if (procRef.MainModule != null && !String.IsNullOrEmpty(procRef.MainModule.Name))
                 {
                     keyName = procRef.MainModule.Name;
                 }
@@ -663,7 +667,7 @@ namespace GalleRel
                 {
                     keyName = procRef.ProcessDescription;
                 }
-                else if (!String.IsNullOrEmpty(procRef.MainModule.Name))
+                else if (procRef.MainModule != null && !String.IsNullOrEmpty(procRef.MainModule.Name))
                 {
                     keyName = procRef.MainModule.Name;
                 }
@@ -1234,6 +1238,7 @@ namespace GalleRel
             {
                 return;
             }
+            bool bCollectorRunning = false;
             try
             {
                 string strSummarizeDate = VCCommonFunc.GetRegistryValue("summarizeDate");
@@ -1252,8 +1257,6 @@ namespace GalleRel
                     // covers the span from that date to now.
                     if (Convert.ToDateTime(strSummarizeDate, _culture).AddDays(7) <= DateTime.Now)
                     {
-                        bool bCollectorRunning = false;
-
                         // The collector is stopped during summarizing and restarted afterwards,
                         // but only if it was running before.
                         if (IsCollectorRunning())
@@ -1304,6 +1307,11 @@ namespace GalleRel
                 DateTime firstBoot = DateTime.Now;
                 String strReg = String.Format(_culture, "{0}/{1:D2}/{2:D2} {3:D2}:{4:D2}:{5:D2}", firstBoot.Year, firstBoot.Month, firstBoot.Day, firstBoot.Hour, firstBoot.Minute, firstBoot.Second);
                 VCCommonFunc.SetRegistryValue("summarizeDate", strReg);
+                // A collector stopped for the summary runs again.
+                if (bCollectorRunning)
+                {
+                    ToggleCollector(true);
+                }
             }
 
         }

@@ -103,6 +103,26 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void FirstReportUnderAnotherCultureIsWhole()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (new MachineValues(CommonInfor.ProductRegistryKey, "FirstBoot", null))
+                {
+                    GalleRel.GalleRel gr = new GalleRel.GalleRel();
+                    gr.SetIntelData(DateTime.Now, DateTime.Now);
+                    Assert.Equal("0", Attr(gr.ConstructReport(), "TotalStartupApp", "apps"));
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void SortAndEncodeRules()
         {
             List<KeyValuePair<string, int>> sorted = GalleRel.GalleRel.SortDictionary(new Dictionary<string, int> { { "a", 1 }, { "b", 3 }, { "c", 2 } });
