@@ -318,7 +318,12 @@ class AuslogicsOpt
 			}
         }
 
-        // cleaning is done, disable timer
+        // cleaning is done: end the session that a running clean began, as DoneCleaning does, and
+        // disable timer
+        if (TimerClean.Enabled)
+        {
+            Auslogics.SDK.Instance.RescueCenter.EndSession(true);
+        }
         TimerClean.Enabled = false;
         DoneClean = true;
     }
@@ -448,9 +453,12 @@ class AuslogicsOpt
 		Scanner scanner = CurrentScanner();
         string currentItem = null;
         
-        // determine what we will show on the screen
+        // determine what we will show on the screen; with nothing to scan the scan is done
         if (scanner == null)
+        {
+            DoneScanning();
             return;
+        }
 
 		// get the name of the current scanner task
 		switch (scanner.ToString())

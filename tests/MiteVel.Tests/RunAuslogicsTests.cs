@@ -62,6 +62,8 @@ namespace MiteVel.Tests
         [Fact]
         public void ScanCleanAndRestoreWorkOnTheGivenFolder()
         {
+            // A mask that selects nothing ends with nothing scanned.
+            Assert.Equal("0", Run("0", "0").SelectSingleNode("//getresultnum").InnerText);
             XmlDocument scan = Run("0", "15");
             Assert.Contains("Disk cleaner: 3 problems found", scan.SelectSingleNode("//getresult").InnerText);
             Assert.Contains("Registry cleaner: 1 problems found", scan.SelectSingleNode("//getresult").InnerText);

@@ -107,7 +107,10 @@ namespace RunAuslogics {
                 if (File.Exists(resultPath))
                     File.Delete(resultPath);
             } catch (Exception) {
-                // Returning false makes the caller try again.
+                // Returning false makes the caller try again, with redirection restored first.
+                if (acc.IsWow64()) {
+                    Wow64RevertWow64FsRedirection(OldValue);
+                }
                 return false;
             }
             System.IO.StreamWriter file = new System.IO.StreamWriter(resultPath, false);
@@ -179,7 +182,7 @@ namespace RunAuslogics {
                         for (int i = 0; i < items.Count; i++) {
                             result += "<list>";
                             result += "<date>" + items.Get(i).Created.ToString() + "</date>";
-                            result += "<desc>" + items.Get(i).Description.ToString() + "</desc>";
+                            result += "<desc>" + System.Security.SecurityElement.Escape(items.Get(i).Description.ToString()) + "</desc>";
                             result += "<size>" + items.Get(i).FileSize.ToString() + "</size>";
                             result += "<changes>" + items.Get(i).Changes.ToString() + "</changes>";
                             result += "</list>";
