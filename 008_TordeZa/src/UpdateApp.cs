@@ -91,6 +91,7 @@ namespace TordeZa
                         }
                         catch (Exception)
                         {
+                            DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
                         }
                         CheckingUpdate = false;
                         Application.Exit();
@@ -162,7 +163,12 @@ namespace TordeZa
                     else if (!CancelUpgrade)
                             DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
                 }
-                catch (Exception){}
+                catch (Exception)
+                {
+                    // A failure after the user cancelled is expected and shown to no one.
+                    if (!CancelUpgrade)
+                        DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
+                }
                 // Clear this before Close so UpdateApp_FormClosing does not ask the user to
                 // confirm cancelling.
                 CheckingUpdate = false;
