@@ -871,12 +871,26 @@ namespace MiteVel.VCAgent
             try
             {
                 // This returns before initialization ends. The result arrives through
-                // InitializeFinishedEvent. The catch covers only creating and starting the thread,
-                // not Initialize itself.
+                // InitializeFinishedEvent. The catch covers only creating and starting the thread;
+                // a failed Initialize is reported from the thread as a failed initialization.
                 new Thread(delegate()
                 {
                     //Initialize on a background thread.
-                    createRecoveryDiscs.Initialize();
+                    try
+                    {
+                        createRecoveryDiscs.Initialize();
+                    }
+                    catch (Exception)
+                    {
+                        try
+                        {
+                            OnInitializeFinished(this, new InitEventArgs(InitState.UnknownException));
+                        }
+                        catch (Exception)
+                        {
+                            // The client is gone.
+                        }
+                    }
                 }) { IsBackground = true }.Start();
             }
             catch
@@ -1040,10 +1054,25 @@ namespace MiteVel.VCAgent
         public void CreateForUFD(int nDriveIndex)
         {
             // This returns at once. Completion is reported through UFDFinishedEvent, and progress
-            // through UpdateProgressEvent.
+            // through UpdateProgressEvent; a write the library could not finish is reported as a
+            // failed one.
             new Thread(delegate()
             {
-                createUFDMedia.CreateUFD(nDriveIndex);
+                try
+                {
+                    createUFDMedia.CreateUFD(nDriveIndex);
+                }
+                catch (Exception)
+                {
+                    try
+                    {
+                        createUFDMedia_UFDFinishedEvent(this, new UFDFinishedEventArgs(UFDFinishedResultValue.UnKnownException, UFDFinishedStatus.Failed));
+                    }
+                    catch (Exception)
+                    {
+                        // The client is gone.
+                    }
+                }
             }) { IsBackground = true }.Start();
         }
 
@@ -1119,11 +1148,10 @@ namespace MiteVel.VCAgent
         private ValreRen.CreateRecoveryDiscs createRecoveryDiscs;
         private ValreRen.CCreateUFDMedia createUFDMedia;
         /// <summary>
-        /// This field is static, so every session shares one callback channel. The most recent call
-        /// to CreateRecoveryDiscsInstance decides which client receives the events from every
-        /// instance.
+        /// The callback channel of this session's client, taken by CreateRecoveryDiscsInstance;
+        /// each session's events go to its own client.
         /// </summary>
-        private static volatile ICRMEventHandlerCallBack _callBack = null;
+        private volatile ICRMEventHandlerCallBack _callBack = null;
 
         protected virtual void Dispose(bool disposing)
         {

@@ -782,6 +782,7 @@ namespace MiteVel.VCAgent
                     rk = Registry.LocalMachine.CreateSubKey(OPTION_REG_PATH, RegistryKeyPermissionCheck.ReadWriteSubTree);
                     rk.SetValue(m_ValueList[eValue].strRegName, uSetValue, RegistryValueKind.DWord);
                     bRetValue = 1;
+                    rk.Close();
                 }
             }
             catch
@@ -821,6 +822,9 @@ namespace MiteVel.VCAgent
             process.StartInfo.CreateNoWindow = true;
             process.StartInfo.Arguments = arguments;
             process.Start();
+            // Both redirected outputs are drained, so a long answer cannot fill a pipe and stall.
+            process.BeginErrorReadLine();
+            process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             process.Close();
             return;
@@ -1120,6 +1124,7 @@ namespace MiteVel.VCAgent
                     reg.SetValue(item, val);
                     brtn = true;
                 }
+                reg.Close();
             }
             catch
             {

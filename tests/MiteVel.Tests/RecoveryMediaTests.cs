@@ -193,6 +193,25 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void EachSessionHearsItsOwnEvents()
+        {
+            Devices(new[] { "content" }, new[] { new[] { "DVD RW", "DVDRom" } }, null);
+            Run((client, callbacks) =>
+            {
+                CRMAPIClient other = new CRMAPIClient(new InstanceContext(new Callbacks()), Loopback.Binding(), new EndpointAddress(Address));
+                client.CreateRecoverUFDInstance();
+                client.CreateRecoveryDiscsInstance("");
+                client.SubscribeToVCIEventsForCreate();
+                other.CreateRecoverUFDInstance();
+                other.CreateRecoveryDiscsInstance("");
+                client.InitializeForDVD();
+                Assert.Equal(InitState.Success, callbacks.WaitFor("Initialized")[0]);
+                other.CleanUpForVC();
+                other.Abort();
+            });
+        }
+
+        [Fact]
         public void UsbDriveIsWrittenAndEjected()
         {
             string root = Devices(new[] { "boot files", "recovery image" }, new[] { new[] { "DVD RW", null } }, new[] { new[] { "USB1", "16000000000", "" }, new[] { "USB2", "16000000000", "readonly" } });
@@ -224,6 +243,10 @@ namespace MiteVel.Tests
                 Assert.Equal(Tree(Path.Combine(root, "partition")), Tree(Path.Combine(root, "removable", "USB1", "data")));
                 Assert.True(File.Exists(Path.Combine(root, "removable", "USB1", "ejected")));
                 Assert.Equal(new object[] { Path.Combine(root, "removable", "USB2") }, client.GetUFDList());
+
+                // The first drive has left the list since it was read: the write fails.
+                client.CreateForUFD(1);
+                Assert.Equal(new object[] { UFDFinishedResultValue.UnKnownException, UFDFinishedStatus.Failed, 1 }, callbacks.WaitFor("UFDFinished"));
             });
         }
     }
