@@ -30,57 +30,62 @@ namespace MiteVel.VCOneClick
 				// runs against a started service.
 				VCCommonFunc.Instance.OpenVCAgentServic();
 
-				// If _galleRelInstance has been created
-				if (_galleRelInstance != null)
+				// The whole check and rebuild runs under the lock, so no other thread's
+				// recovery can clear or replace the client between a test and its use.
+				lock (_galleRelSyncRoot)
 				{
-					// Check the agentProcess is still alive or not first
-					// Try to ACK the process and service become ok or not
-					try
+					// If _galleRelInstance has been created
+					if (_galleRelInstance != null)
 					{
-						// The probe throws CommunicationException if the agent behind this client
-						// can no longer be reached. Recovery then aborts and clears the field, so
-						// the null branch below builds a new client in the same call.
-						_galleRelInstance.TryToCommunication();
+						// Check the agentProcess is still alive or not first
+						// Try to ACK the process and service become ok or not
+						try
+						{
+							// The probe throws CommunicationException if the agent behind this client
+							// can no longer be reached. Recovery then aborts and clears the field, so
+							// the null branch below builds a new client in the same call.
+							_galleRelInstance.TryToCommunication();
+						}
+						catch (CommunicationException)
+						{ // Meaning, process has been killed or unexpected error occurs
+							TryRecoveryIntelCommunication();
+						}
 					}
-					catch (CommunicationException)
-					{ // Meaning, process has been killed or unexpected error occurs
-						TryRecoveryIntelCommunication();
-					}
-				}
 
-				// If it is the very first time, _galleRelInstance will be null
-				// We can create it and do other initialization there
-				if (_galleRelInstance == null)
-				{
-					// Double-checked creation: the field is volatile, and it is tested again
-					// inside the lock. Two threads arriving together therefore create only one
-					// first client.
-					lock (_galleRelSyncRoot)
+					// If it is the very first time, _galleRelInstance will be null
+					// We can create it and do other initialization there
+					if (_galleRelInstance == null)
 					{
-						if (_galleRelInstance == null)
+						// Double-checked creation: the field is volatile, and it is tested again
+						// inside the lock. Two threads arriving together therefore create only one
+						// first client.
+						lock (_galleRelSyncRoot)
+						{
+							if (_galleRelInstance == null)
+								_galleRelInstance = new GalleRelAgentClient();
+						}
+					}
+					// Monitor Instance was created
+					// Check further to see if this instance was created lasted
+					// Meaning GalleRelProcess was restarted
+					else if (_galleRelInstance.State == CommunicationState.Faulted ||
+											_galleRelInstance.State == CommunicationState.Closed)
+					{
+						// A WCF client that is Faulted or Closed cannot be reopened. Abort tears it
+						// down without the exception that Close can throw on a faulted channel, so a
+						// fresh client takes its place.
+						_galleRelInstance.Abort();
+
+						lock (_galleRelSyncRoot)
+						{
 							_galleRelInstance = new GalleRelAgentClient();
+						}
 					}
-				}
-				// Monitor Instance was created
-				// Check further to see if this instance was created lasted
-				// Meaning GalleRelProcess was restarted
-				else if (_galleRelInstance.State == CommunicationState.Faulted ||
-										_galleRelInstance.State == CommunicationState.Closed)
-				{
-					// A WCF client that is Faulted or Closed cannot be reopened. Abort tears it
-					// down without the exception that Close can throw on a faulted channel, so a
-					// fresh client takes its place.
-					_galleRelInstance.Abort();
 
-					lock (_galleRelSyncRoot)
-					{
-						_galleRelInstance = new GalleRelAgentClient();
-					}
+					// The returned reference can be replaced on a later access. Callers that hold it
+					// across calls may keep a client that has since been aborted.
+					return _galleRelInstance;
 				}
-
-				// The returned reference can be replaced on a later access. Callers that hold it
-				// across calls may keep a client that has since been aborted.
-				return _galleRelInstance;
 			}
 		}
 
@@ -95,49 +100,54 @@ namespace MiteVel.VCOneClick
 			{
 				VCCommonFunc.Instance.OpenVCAgentServic();
 
-				// If _systemTurnupInstance has been created
-				if (_systemTurnupInstance != null)
+				// The whole check and rebuild runs under the lock, so no other thread's
+				// recovery can clear or replace the client between a test and its use.
+				lock (_systemTurnupSyncToot)
 				{
-					// Check the agentProcess is still alive or not first
-					// Try to ACK the process and service become ok or not
-					try
+					// If _systemTurnupInstance has been created
+					if (_systemTurnupInstance != null)
 					{
-						// This does the same probe and recovery as GalleRelInstance. A failed
-						// probe nulls the field, so a new SystemTuneupClient is built below.
-						_systemTurnupInstance.TryToCommunication();
+						// Check the agentProcess is still alive or not first
+						// Try to ACK the process and service become ok or not
+						try
+						{
+							// This does the same probe and recovery as GalleRelInstance. A failed
+							// probe nulls the field, so a new SystemTuneupClient is built below.
+							_systemTurnupInstance.TryToCommunication();
+						}
+						catch (CommunicationException)
+						{ // Meaning, process has been killed or unexpected error occurs
+							TryRecoverySystemTuneupCommunication();
+						}
 					}
-					catch (CommunicationException)
-					{ // Meaning, process has been killed or unexpected error occurs
-						TryRecoverySystemTuneupCommunication();
-					}
-				}
 
-				// If it is the very first time, _systemTurnupInstance will be null
-				// We can create it and do other initialization there
-				if (_systemTurnupInstance == null)
-				{
-					lock (_systemTurnupSyncToot)
+					// If it is the very first time, _systemTurnupInstance will be null
+					// We can create it and do other initialization there
+					if (_systemTurnupInstance == null)
 					{
-						if (_systemTurnupInstance == null)
+						lock (_systemTurnupSyncToot)
+						{
+							if (_systemTurnupInstance == null)
+								_systemTurnupInstance = new SystemTuneupClient();
+						}
+					}
+					// System Tuneup Instance was created
+					// Check further to see if this instance was created lasted
+					// Meaning the agent was restarted
+					else if (_systemTurnupInstance.State == CommunicationState.Faulted ||
+											_systemTurnupInstance.State == CommunicationState.Closed)
+					{
+						// Abort before replacing, because a Faulted or Closed client cannot be reused.
+						_systemTurnupInstance.Abort();
+
+						lock (_systemTurnupSyncToot)
+						{
 							_systemTurnupInstance = new SystemTuneupClient();
+						}
 					}
-				}
-				// System Tuneup Instance was created
-				// Check further to see if this instance was created lasted
-				// Meaning the agent was restarted
-				else if (_systemTurnupInstance.State == CommunicationState.Faulted ||
-										_systemTurnupInstance.State == CommunicationState.Closed)
-				{
-					// Abort before replacing, because a Faulted or Closed client cannot be reused.
-					_systemTurnupInstance.Abort();
 
-					lock (_systemTurnupSyncToot)
-					{
-						_systemTurnupInstance = new SystemTuneupClient();
-					}
+					return _systemTurnupInstance;
 				}
-
-				return _systemTurnupInstance;
 			}
 		}
 
@@ -152,46 +162,51 @@ namespace MiteVel.VCOneClick
 			{
 				VCCommonFunc.Instance.OpenVCAgentServic();
 
-				// If _windowsSecurityInstance has been created
-				if (_windowsSecurityInstance != null)
+				// The whole check and rebuild runs under the lock, so no other thread's
+				// recovery can clear or replace the client between a test and its use.
+				lock (_windowsSecuritySyncRoot)
 				{
-					try
+					// If _windowsSecurityInstance has been created
+					if (_windowsSecurityInstance != null)
 					{
-						// A failed probe clears the field through TryRecoveryWSCCommunication, so
-						// the null branch recreates the client.
-						_windowsSecurityInstance.TryToCommunication();
+						try
+						{
+							// A failed probe clears the field through TryRecoveryWSCCommunication, so
+							// the null branch recreates the client.
+							_windowsSecurityInstance.TryToCommunication();
+						}
+						catch (CommunicationException)
+						{
+							TryRecoveryWSCCommunication();
+						}
 					}
-					catch (CommunicationException)
-					{
-						TryRecoveryWSCCommunication();
-					}
-				}
 
-				// If it is the very first time, _windowsSecurityInstance will be null
-				// We can create it and do other initialization there
-				if (_windowsSecurityInstance == null)
-				{
-					lock (_windowsSecuritySyncRoot)
+					// If it is the very first time, _windowsSecurityInstance will be null
+					// We can create it and do other initialization there
+					if (_windowsSecurityInstance == null)
 					{
-						if (_windowsSecurityInstance == null)
+						lock (_windowsSecuritySyncRoot)
+						{
+							if (_windowsSecurityInstance == null)
+								_windowsSecurityInstance = new WindowsSecurityClient();
+						}
+					}
+					// Windows Security Instance was created
+					// Check further to see if this instance was created lasted
+					// Meaning the agent was restarted
+					else if (_windowsSecurityInstance.State == CommunicationState.Faulted ||
+											_windowsSecurityInstance.State == CommunicationState.Closed)
+					{
+						_windowsSecurityInstance.Abort();
+
+						lock (_windowsSecuritySyncRoot)
+						{
 							_windowsSecurityInstance = new WindowsSecurityClient();
+						}
 					}
-				}
-				// Windows Security Instance was created
-				// Check further to see if this instance was created lasted
-				// Meaning the agent was restarted
-				else if (_windowsSecurityInstance.State == CommunicationState.Faulted ||
-										_windowsSecurityInstance.State == CommunicationState.Closed)
-				{
-					_windowsSecurityInstance.Abort();
 
-					lock (_windowsSecuritySyncRoot)
-					{
-						_windowsSecurityInstance = new WindowsSecurityClient();
-					}
+					return _windowsSecurityInstance;
 				}
-
-				return _windowsSecurityInstance;
 			}
 		}
 
@@ -206,47 +221,52 @@ namespace MiteVel.VCOneClick
 			{
 				VCCommonFunc.Instance.OpenVCAgentServic();
 
-				// If _settingMgrInstance has been created
-				if (_settingMgrInstance != null)
+				// The whole check and rebuild runs under the lock, so no other thread's
+				// recovery can clear or replace the client between a test and its use.
+				lock (_settingMgrSyncRoot)
 				{
-					try
+					// If _settingMgrInstance has been created
+					if (_settingMgrInstance != null)
 					{
-						// A failed probe clears the field through
-						// TryRecoverySettingMgrCommunication, so the null branch recreates the
-						// client.
-						_settingMgrInstance.TryToCommunication();
+						try
+						{
+							// A failed probe clears the field through
+							// TryRecoverySettingMgrCommunication, so the null branch recreates the
+							// client.
+							_settingMgrInstance.TryToCommunication();
+						}
+						catch (CommunicationException)
+						{
+							TryRecoverySettingMgrCommunication();
+						}
 					}
-					catch (CommunicationException)
-					{
-						TryRecoverySettingMgrCommunication();
-					}
-				}
 
-				// If it is the very first time, _settingMgrInstance will be null
-				// We can create it and do other initialization there
-				if (_settingMgrInstance == null)
-				{
-					lock (_settingMgrSyncRoot)
+					// If it is the very first time, _settingMgrInstance will be null
+					// We can create it and do other initialization there
+					if (_settingMgrInstance == null)
 					{
-						if (_settingMgrInstance == null)
+						lock (_settingMgrSyncRoot)
+						{
+							if (_settingMgrInstance == null)
+								_settingMgrInstance = new VCSettingMgrClient();
+						}
+					}
+					// Setting Manager Instance was created
+					// Check further to see if this instance was created lasted
+					// Meaning the agent was restarted
+					else if (_settingMgrInstance.State == CommunicationState.Faulted ||
+											_settingMgrInstance.State == CommunicationState.Closed)
+					{
+						_settingMgrInstance.Abort();
+
+						lock (_settingMgrSyncRoot)
+						{
 							_settingMgrInstance = new VCSettingMgrClient();
+						}
 					}
-				}
-				// Setting Manager Instance was created
-				// Check further to see if this instance was created lasted
-				// Meaning the agent was restarted
-				else if (_settingMgrInstance.State == CommunicationState.Faulted ||
-										_settingMgrInstance.State == CommunicationState.Closed)
-				{
-					_settingMgrInstance.Abort();
 
-					lock (_settingMgrSyncRoot)
-					{
-						_settingMgrInstance = new VCSettingMgrClient();
-					}
+					return _settingMgrInstance;
 				}
-
-				return _settingMgrInstance;
 			}
 		}
 
@@ -262,49 +282,54 @@ namespace MiteVel.VCOneClick
 			{
 				VCCommonFunc.Instance.OpenVCAgentServic();
 
-				// If _commonAPIInstance has been created
-				if (_commonAPIInstance != null)
+				// The whole check and rebuild runs under the lock, so no other thread's
+				// recovery can clear or replace the client between a test and its use.
+				lock (_commonAPISyncRoot)
 				{
-					try
+					// If _commonAPIInstance has been created
+					if (_commonAPIInstance != null)
 					{
-						// A failed probe clears the field through
-						// TryRecoveryCommonAPICommunication, so the null branch recreates the
-						// client.
-						_commonAPIInstance.TryToCommunication();
+						try
+						{
+							// A failed probe clears the field through
+							// TryRecoveryCommonAPICommunication, so the null branch recreates the
+							// client.
+							_commonAPIInstance.TryToCommunication();
+						}
+						catch (CommunicationException)
+						{
+							// Process was existed -> service cannot communication
+							// Running service anyway
+							TryRecoveryCommonAPICommunication();
+						}
 					}
-					catch (CommunicationException)
-					{
-						// Process was existed -> service cannot communication
-						// Running service anyway
-						TryRecoveryCommonAPICommunication();
-					}
-				}
 
-				// If it is the very first time, _commonAPIInstance will be null
-				// We can create it and do other initialization there
-				if (_commonAPIInstance == null)
-				{
-					lock (_commonAPISyncRoot)
+					// If it is the very first time, _commonAPIInstance will be null
+					// We can create it and do other initialization there
+					if (_commonAPIInstance == null)
 					{
-						if (_commonAPIInstance == null)
+						lock (_commonAPISyncRoot)
+						{
+							if (_commonAPIInstance == null)
+								_commonAPIInstance = new CommonAPIClient();
+						}
+					}
+					// Common API Instance was created
+					// Check further to see if this instance was created lasted
+					// Meaning Common API Agent was restarted
+					else if (_commonAPIInstance.State == CommunicationState.Faulted ||
+											_commonAPIInstance.State == CommunicationState.Closed)
+					{
+						_commonAPIInstance.Abort();
+
+						lock (_commonAPISyncRoot)
+						{
 							_commonAPIInstance = new CommonAPIClient();
+						}
 					}
-				}
-				// Common API Instance was created
-				// Check further to see if this instance was created lasted
-				// Meaning Common API Agent was restarted
-				else if (_commonAPIInstance.State == CommunicationState.Faulted ||
-										_commonAPIInstance.State == CommunicationState.Closed)
-				{
-					_commonAPIInstance.Abort();
 
-					lock (_commonAPISyncRoot)
-					{
-						_commonAPIInstance = new CommonAPIClient();
-					}
+					return _commonAPIInstance;
 				}
-
-				return _commonAPIInstance;
 			}
 		}
 
