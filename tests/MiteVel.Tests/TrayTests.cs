@@ -152,6 +152,10 @@ namespace MiteVel.Tests
                     collector.PerformClick();
                     results += collector.Checked + " " + File.ReadAllText(startType) + ";";
                 }
+                // The collector stopped after the menu showed it on: switching it off leaves it off.
+                collector.Checked = true;
+                collector.PerformClick();
+                results += collector.Checked + " " + File.ReadAllText(startType) + ";";
                 window.Dispose();
             });
             // An error of the switch shows a message box that waits for the user.
@@ -160,7 +164,7 @@ namespace MiteVel.Tests
             menu.Start();
             Assert.True(menu.Join(30000));
             Environment.SetEnvironmentVariable("PATH", path);
-            Assert.Equal("True auto;False demand;", results);
+            Assert.Equal("True auto;False demand;False demand;", results);
         }
     }
 }

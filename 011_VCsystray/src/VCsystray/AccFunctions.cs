@@ -83,10 +83,11 @@ namespace VCsystray
 				GUID = Guid.NewGuid().ToString().ToUpper();
 				mpkey.SetValue("GUID", GUID);
 			}
+			mpkey.Close();
 		}
 
 		public void IniWriteValue(string Section, string Key, String Value) {
-			 System.Windows.Forms.MessageBox.Show(WritePrivateProfileString(Section, Key, Value, path).ToString());
+			 WritePrivateProfileString(Section, Key, Value, path);
 		}
 
         public string IniReadValue(string Section, string Key) {
@@ -252,7 +253,17 @@ namespace VCsystray
 		{
            Process[] proc = Process.GetProcessesByName(Processname);
            foreach(Process p in proc )
-              p.Kill();
+           {
+              // One that has ended since the list was taken, or that this user may not end, is
+              // passed over.
+              try
+              {
+                 p.Kill();
+              }
+              catch (Exception)
+              {
+              }
+           }
 		}
 
 		public bool isCollectorRunning()
@@ -274,7 +285,7 @@ namespace VCsystray
                 control.stop();
                 LaunchProgram("sc", "config SampleCollector start= demand", "", true);
             }
-            else {
+            else if (OnOrOff) {
                 try {
                     int nSleepPeriod = 3600;
                     int nSampleInterval = 5;
