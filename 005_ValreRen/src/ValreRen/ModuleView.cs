@@ -39,7 +39,7 @@ namespace ValreRen
 				NotifyPropertyChanged("IsSelected");
 			}
 		}
-		private bool IsInstalled
+		public bool IsInstalled
 		{
 			get
 			{
