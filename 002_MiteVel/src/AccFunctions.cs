@@ -77,6 +77,18 @@ namespace MiteVel
             return LaunchAdminLoad("Admload.exe", "Auslogic*fixAll+" + report + "+" + regionFolder + "*wait", true);
         }
 
+        /// <summary>
+        /// Waits until the elevated helper signals AdmLoadEvent, or has ended without signalling
+        /// it (it crashed), then closes the event's handle.
+        /// </summary>
+        public void WaitForAdmLoad(EventWaitHandle done)
+        {
+            while (!done.WaitOne(1000) && _vccf.IsProcessRunning("Admload"))
+            {
+            }
+            done.Close();
+        }
+
         public string LaunchProgram(string command, string arguments, string workingDirectory, bool wait)
         {
             return _vccf.LaunchProgramForBackup(command, arguments, workingDirectory, wait);

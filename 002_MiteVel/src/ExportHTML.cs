@@ -1030,6 +1030,8 @@ namespace MiteVel
             IntPtr _dc = gr.GetHdc();
             int LogicalScreenHeight = GetDeviceCaps(_dc, LOGPIXELSY);
             gr.ReleaseHdc(_dc);
+            gr.Dispose();
+            p.Dispose();
             return LogicalScreenHeight;
         }
 
@@ -1195,7 +1197,9 @@ namespace MiteVel
             DirectoryInfo dir = new DirectoryInfo(sourceImagesPath);
             FileInfo[] fInfo = dir.GetFiles();
 
-            if (Directory.Exists(this.imagesPath))
+            // An export folder's own images folder is the user's: its files stay, and ours are
+            // written over same-named ones.
+            if (Directory.Exists(this.imagesPath) && !bExportFlg)
             {
                 Directory.Delete(this.imagesPath, true);
                 Directory.CreateDirectory(this.imagesPath);
@@ -1207,7 +1211,7 @@ namespace MiteVel
             
             foreach (System.IO.FileInfo fileinfo in fInfo)
             {
-                File.Copy(sourceImagesPath + @"\" + fileinfo.Name, this.imagesPath + @"\" + fileinfo.Name);
+                File.Copy(sourceImagesPath + @"\" + fileinfo.Name, this.imagesPath + @"\" + fileinfo.Name, true);
             }
         }
 
@@ -1271,7 +1275,9 @@ namespace MiteVel
 
             }
             catch (Exception ex)
-            { }
+            {
+                return false;
+            }
             return true;
         }
 

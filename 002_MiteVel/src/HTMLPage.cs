@@ -659,7 +659,7 @@ namespace MiteVel {
                           
                             if (bAccept)
                             {
-                                eventHandleNet.WaitOne();
+                                acc.WaitForAdmLoad(eventHandleNet);
                             }
                         
                             parentWindow.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (Action)(() =>
@@ -684,7 +684,12 @@ namespace MiteVel {
                         Window1.LogItem("HTMLReport", "FixAll", "Click");
                     }
                     catch
-                    { }
+                    {
+                        // What was locked above for the fix is unlocked again.
+                        System.Windows.Application.Current.Windows[0].IsHitTestVisible = true;
+                        Enabled = true;
+                        parentWindow.MyBlockSysTrayAction = false;
+                    }
 
                 }
                 else
@@ -703,6 +708,7 @@ namespace MiteVel {
         }
         #region event handles
         private void HTMLPage_FormClosed(object sender, FormClosedEventArgs e) {
+            System.Windows.Application.Current.Windows[0].IsHitTestVisibleChanged -= HTMLPage_IsHitTestVisibleChanged;
             if(_bDeleteFlag) {
                 File.Delete(VCPathManager.HtmlReportFolderPath + _htmlName);
                 _bDeleteFlag = false;

@@ -209,6 +209,8 @@ namespace MiteVel
                 if (resultLV[i].btnName == itemFunc)
                 {
                     resultLV.RemoveAt(i);
+                    // The next row has moved into this index.
+                    i--;
                 }
             }
 

@@ -182,7 +182,7 @@ namespace MiteVel
                             {
                                 if (ret)
                                 {
-                                    eth.WaitOne();
+                                    acc.WaitForAdmLoad(eth);
                                 }
                                 // IsHitTestVisible belongs to the UI thread, so it is set through
                                 // the Dispatcher.
@@ -198,6 +198,7 @@ namespace MiteVel
                         }
                         catch
                         {
+                            System.Windows.Application.Current.MainWindow.IsHitTestVisible = true;
                         }
 
                     }

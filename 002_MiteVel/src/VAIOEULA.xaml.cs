@@ -150,6 +150,8 @@ namespace MiteVel
         // This is a static system event. The background is reloaded whenever the colour preference
         // changes.
         SystemEvents.UserPreferenceChanged += new UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
+        // The static event would keep a closed window alive, so the handler leaves with it.
+        Closed += delegate { SystemEvents.UserPreferenceChanged -= SystemEvents_UserPreferenceChanged; };
             HC_LoadBackground();
         }
 

@@ -167,9 +167,10 @@ namespace MiteVel
                     _crmAPIInstance.Abort();
                     lock (_crmObject)
                     {
-                        // A faulted CRM client is rebuilt on the existing InstanceContext, so the
-                        // same callback object keeps receiving calls after the channel is
-                        // replaced.
+                        // A faulted CRM client is rebuilt on a new InstanceContext over the same
+                        // callback object, since the old context closed with the aborted channel;
+                        // the callback object keeps receiving calls after the channel is replaced.
+                        _instanceCRMContext = new InstanceContext(_callbackCRM);
                         _crmAPIInstance = new CRMAPIClient(_instanceCRMContext);
                     }
                 }

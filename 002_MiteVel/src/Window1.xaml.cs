@@ -147,7 +147,7 @@ namespace MiteVel
             {
                 if (wait)
                 {
-                    done.WaitOne();
+                    acc.WaitForAdmLoad(done);
                 }
                 Dispatcher.Invoke((Action)delegate
                 {

@@ -46,7 +46,9 @@ namespace MiteVel.Tests
             Type contacts = typeof(main::MiteVel.ContactSony.ContactItem).Assembly.GetType("MiteVel.ContactSony.ContactsInfo");
             object info = contacts.GetProperty("Instance").GetValue(null);
             ObservableCollection<main::MiteVel.ContactSony.ContactItem> web = (ObservableCollection<main::MiteVel.ContactSony.ContactItem>)contacts.GetProperty("OnTheWebCollection").GetValue(info);
-            AppDomain.CurrentDomain.SetData("result", web.Select(c => c.ContactName + " " + c.ContactURL).ToArray());
+            // The unchanged list needs no update, also on a machine of another culture.
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            AppDomain.CurrentDomain.SetData("result", web.Select(c => c.ContactName + " " + c.ContactURL).Concat(new[] { "update " + contacts.GetProperty("NeedUpdate").GetValue(info) }).ToArray());
         }
 
         private static string Item(string name, string rule)
@@ -65,7 +67,7 @@ namespace MiteVel.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(registration.Replace('\\', '/')));
             File.WriteAllText(registration.Replace('\\', '/'), "<Registration><PurchaseDate>" + DateTime.Now.AddYears(-2).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "</PurchaseDate></Registration>");
             Programs.Run("cp", "\"" + registration.Replace('\\', '/') + "\" \"" + registration + "\"");
-            File.WriteAllText(list, "<Contacts Timestamp='01/01/2026' Text='Contact'><Section Key='OnTheWeb' Text='On the web'>"
+            File.WriteAllText(list, "<Contacts Timestamp='01/12/2026' Text='Contact'><Section Key='OnTheWeb' Text='On the web'>"
                 + "<Item Key='machine7'><Rule Type='MachineID' Operator='Include'><ID Value='8' /><ID Value='7' /></Rule><Link Value='machine7' /><Url Value='http://support.example.com/*model*' /></Item>"
                 + Item("machine8", "Type='MachineID' Operator='Include'><ID Value='8' />")
                 + Item("notMachine7", "Type='MachineID' Operator='Exclude'><ID Value='7' />")
@@ -77,7 +79,7 @@ namespace MiteVel.Tests
                 using (new AgentServices())
                 using (new MachineValues(CommonInfor.BiosRegistryKey, "SystemSKU", "7", "SystemProductName", "PC-1"))
                 {
-                    Assert.Equal(new[] { "machine7 http://support.example.com/PC1", "withinThreeYears " }, ProgramDomain.Run("MiteVelMain.exe.config", ListWebContacts, null));
+                    Assert.Equal(new[] { "machine7 http://support.example.com/PC1", "withinThreeYears ", "update False" }, ProgramDomain.Run("MiteVelMain.exe.config", ListWebContacts, null));
                 }
             }
             finally

@@ -32,6 +32,23 @@ namespace MiteVel.Tests
         }
 
         [Fact]
+        public void ExportKeepsTheUsersFilesAndReportsAFailedWrite()
+        {
+            string name = "render" + Guid.NewGuid().ToString("N") + ".xml";
+            File.WriteAllText(VCPathManager.ReportFolderPath + name, string.Format(Report, "0", ""));
+            string folder = Path.Combine(Path.GetTempPath(), "export" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "images"));
+            File.WriteAllText(Path.Combine(folder, "images", "holiday.jpg"), "mine");
+            Assert.True(new HTMLReport(Path.Combine(folder, "report.html").Replace('/', '\\'), name, "").GenerateHtml(true));
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(folder, "images", "holiday.jpg")));
+            Assert.True(File.Exists(Path.Combine(folder, "images", "green.png")));
+
+            // A folder already has the report's name.
+            Directory.CreateDirectory(Path.Combine(folder, "taken.html"));
+            Assert.False(new HTMLReport(Path.Combine(folder, "taken.html").Replace('/', '\\'), name, "").GenerateHtml(true));
+        }
+
+        [Fact]
         public void ReportRendersItsChecksAndCategories()
         {
             int greens;

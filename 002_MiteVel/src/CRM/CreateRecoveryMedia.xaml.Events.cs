@@ -32,11 +32,24 @@ namespace MiteVel.CRM
             try
             {
                 // Runs on a background thread so the UI thread stays free for the callbacks that
-                // Invoke onto it. Exceptions inside the thread are not caught here.
+                // Invoke onto it. A failed call brings no init-finished callback, so the thread
+                // itself closes the wait window and lets the wizard close.
                 Thread thread = new Thread(() =>
                 {
-                    //Initialize API for writing recover images.
-                    VCAgentInstance.CRMAPIInstance.InitializeForDVD();
+                    try
+                    {
+                        //Initialize API for writing recover images.
+                        VCAgentInstance.CRMAPIInstance.InitializeForDVD();
+                    }
+                    catch (Exception ex)
+                    {
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            this.LogException(ex);
+                            this.CloseWaitWindow();
+                            this._bInitialFinish = true;
+                        }));
+                    }
                 });
                 thread.IsBackground = true;
                 thread.Start();
@@ -510,8 +523,12 @@ namespace MiteVel.CRM
             if (state == InitState.Success)
             {
                 this.SelectOpticalRecoveryOption(ref this.stepId);
-                enableButtons();
-                this.DisplayWizardStep(StepId.SelectOpticalDrive);
+                // The option closes the wizard when no recorder can be selected.
+                if (this.stepId == StepId.SelectOpticalDrive)
+                {
+                    enableButtons();
+                    this.DisplayWizardStep(StepId.SelectOpticalDrive);
+                }
             }
             else
             {

@@ -279,6 +279,12 @@ namespace MiteVel.ContactSony
             bool needUpdate = false;
             XmlTextReader openReader = null;
 
+            // No contacts file passed validation: there is nothing to reload.
+            if (string.IsNullOrEmpty(_contactsFileFullPath))
+            {
+                return false;
+            }
+
             try
             {
                 openReader = new XmlTextReader(_contactsFileFullPath);
@@ -296,10 +302,11 @@ namespace MiteVel.ContactSony
                             string timestampStr;
                             timestampStr = openReader.GetAttribute("Timestamp");
 
-                            // Only the Timestamp of the first Contacts element is compared. If the
-                            // file's time is equal to or older than the loaded one, nothing is
-                            // reloaded. Only a strictly newer time sets the flag.
-                            if (DateTime.Compare(DateTime.Parse(timestampStr), _timeStamp) <= 0)
+                            // Only the Timestamp of the first Contacts element is compared, read
+                            // with the en-US rules of the load. If the file has none, or its time
+                            // is equal to or older than the loaded one, nothing is reloaded. Only
+                            // a strictly newer time sets the flag.
+                            if (string.IsNullOrEmpty(timestampStr) || DateTime.Compare(DateTime.Parse(timestampStr, new CultureInfo("en-US")), _timeStamp) <= 0)
                             {
                                 break;
                             }

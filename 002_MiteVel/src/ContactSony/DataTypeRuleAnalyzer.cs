@@ -88,11 +88,15 @@ namespace MiteVel.ContactSony
                     try
                     {
                         // This is only reached when the en-US parse throws, and it reads
-                        // day-first. If it also fails, fromDate keeps its default of 1 January
-                        // 0001, and the compare still runs against that.
+                        // day-first. If it also fails, the rule fails.
                         fromDate = DateTime.ParseExact(targetValue, "dd/MM/yyyy", new CultureInfo("en-US"));
+                        isParseSuccess = true;
                     }
                     catch {}
+                }
+                if (!isParseSuccess)
+                {
+                    return false;
                 }
 
                 // An operator left as UNKNOWN by TurnToOperatorEnum falls to the default case, so
@@ -274,8 +278,9 @@ namespace MiteVel.ContactSony
                         result = false;
                         break;
                 }
-                // A strict comparison, so it is false at the exact limit instant.
-                if (DateTime.Compare(DateTime.Now, compareLimitDateTime) > 0)
+                // A strict comparison, so it is false at the exact limit instant. A limit left
+                // unset (an unknown unit, or a date that cannot be read) fails the rule.
+                if (compareLimitDateTime != DateTime.MinValue && DateTime.Compare(DateTime.Now, compareLimitDateTime) > 0)
                 {
                     result = true;
                 }
@@ -417,7 +422,8 @@ namespace MiteVel.ContactSony
                         result = false;
                         break;
                 }
-                if (DateTime.Compare(DateTime.Now, compareLimitDateTime) >= 0)
+                // A limit left unset fails the rule, as in MoreThanOperate.
+                if (compareLimitDateTime != DateTime.MinValue && DateTime.Compare(DateTime.Now, compareLimitDateTime) >= 0)
                 {
                     result = true;
                 }
