@@ -56,14 +56,7 @@ namespace MiteVel.VCOneClick
 					// We can create it and do other initialization there
 					if (_galleRelInstance == null)
 					{
-						// Double-checked creation: the field is volatile, and it is tested again
-						// inside the lock. Two threads arriving together therefore create only one
-						// first client.
-						lock (_galleRelSyncRoot)
-						{
-							if (_galleRelInstance == null)
-								_galleRelInstance = new GalleRelAgentClient();
-						}
+						_galleRelInstance = new GalleRelAgentClient();
 					}
 					// Monitor Instance was created
 					// Check further to see if this instance was created lasted
@@ -76,10 +69,7 @@ namespace MiteVel.VCOneClick
 						// fresh client takes its place.
 						_galleRelInstance.Abort();
 
-						lock (_galleRelSyncRoot)
-						{
-							_galleRelInstance = new GalleRelAgentClient();
-						}
+						_galleRelInstance = new GalleRelAgentClient();
 					}
 
 					// The returned reference can be replaced on a later access. Callers that hold it
@@ -125,11 +115,7 @@ namespace MiteVel.VCOneClick
 					// We can create it and do other initialization there
 					if (_systemTurnupInstance == null)
 					{
-						lock (_systemTurnupSyncToot)
-						{
-							if (_systemTurnupInstance == null)
-								_systemTurnupInstance = new SystemTuneupClient();
-						}
+						_systemTurnupInstance = new SystemTuneupClient();
 					}
 					// System Tuneup Instance was created
 					// Check further to see if this instance was created lasted
@@ -140,10 +126,7 @@ namespace MiteVel.VCOneClick
 						// Abort before replacing, because a Faulted or Closed client cannot be reused.
 						_systemTurnupInstance.Abort();
 
-						lock (_systemTurnupSyncToot)
-						{
-							_systemTurnupInstance = new SystemTuneupClient();
-						}
+						_systemTurnupInstance = new SystemTuneupClient();
 					}
 
 					return _systemTurnupInstance;
@@ -185,11 +168,7 @@ namespace MiteVel.VCOneClick
 					// We can create it and do other initialization there
 					if (_windowsSecurityInstance == null)
 					{
-						lock (_windowsSecuritySyncRoot)
-						{
-							if (_windowsSecurityInstance == null)
-								_windowsSecurityInstance = new WindowsSecurityClient();
-						}
+						_windowsSecurityInstance = new WindowsSecurityClient();
 					}
 					// Windows Security Instance was created
 					// Check further to see if this instance was created lasted
@@ -199,10 +178,7 @@ namespace MiteVel.VCOneClick
 					{
 						_windowsSecurityInstance.Abort();
 
-						lock (_windowsSecuritySyncRoot)
-						{
-							_windowsSecurityInstance = new WindowsSecurityClient();
-						}
+						_windowsSecurityInstance = new WindowsSecurityClient();
 					}
 
 					return _windowsSecurityInstance;
@@ -245,11 +221,7 @@ namespace MiteVel.VCOneClick
 					// We can create it and do other initialization there
 					if (_settingMgrInstance == null)
 					{
-						lock (_settingMgrSyncRoot)
-						{
-							if (_settingMgrInstance == null)
-								_settingMgrInstance = new VCSettingMgrClient();
-						}
+						_settingMgrInstance = new VCSettingMgrClient();
 					}
 					// Setting Manager Instance was created
 					// Check further to see if this instance was created lasted
@@ -259,10 +231,7 @@ namespace MiteVel.VCOneClick
 					{
 						_settingMgrInstance.Abort();
 
-						lock (_settingMgrSyncRoot)
-						{
-							_settingMgrInstance = new VCSettingMgrClient();
-						}
+						_settingMgrInstance = new VCSettingMgrClient();
 					}
 
 					return _settingMgrInstance;
@@ -308,11 +277,7 @@ namespace MiteVel.VCOneClick
 					// We can create it and do other initialization there
 					if (_commonAPIInstance == null)
 					{
-						lock (_commonAPISyncRoot)
-						{
-							if (_commonAPIInstance == null)
-								_commonAPIInstance = new CommonAPIClient();
-						}
+						_commonAPIInstance = new CommonAPIClient();
 					}
 					// Common API Instance was created
 					// Check further to see if this instance was created lasted
@@ -322,10 +287,7 @@ namespace MiteVel.VCOneClick
 					{
 						_commonAPIInstance.Abort();
 
-						lock (_commonAPISyncRoot)
-						{
-							_commonAPIInstance = new CommonAPIClient();
-						}
+						_commonAPIInstance = new CommonAPIClient();
 					}
 
 					return _commonAPIInstance;
