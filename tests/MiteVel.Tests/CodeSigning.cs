@@ -35,6 +35,16 @@ namespace MiteVel.Tests
             return File.ReadAllBytes(signed);
         }
 
+        /// <summary>
+        /// A copy of a signed file with one letter of its DOS stub's text changed after signing.
+        /// </summary>
+        public static byte[] Altered(byte[] signed)
+        {
+            byte[] altered = (byte[])signed.Clone();
+            altered[0x50] ^= 0x20;
+            return altered;
+        }
+
         public void Dispose()
         {
             using (X509Store store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))

@@ -116,9 +116,7 @@ namespace MiteVel.Tests
                 WithServer(server =>
                 {
                     byte[] signed = signing.Sign(VCPathManager.InstallFolderPath + "Regedit.exe");
-                    byte[] altered = (byte[])signed.Clone();
-                    // One letter of the DOS stub's text changed after signing.
-                    altered[0x50] ^= 0x20;
+                    byte[] altered = CodeSigning.Altered(signed);
                     string id = Guid.NewGuid().ToString("N");
                     string list = "<Updates>";
                     foreach (Tuple<string, byte[]> patch in new[] { Tuple.Create("signed" + id, signed), Tuple.Create("altered" + id, altered) })

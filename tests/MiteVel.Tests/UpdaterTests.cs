@@ -136,9 +136,7 @@ namespace MiteVel.Tests
                 File.WriteAllText(program + ".cs", "class P { static void Main() { System.Console.Write(new string('x', 1 << 20)); } }");
                 Programs.Run("mcs", "-out:" + program + ".exe " + program + ".cs");
                 byte[] signed = signing.Sign(program + ".exe");
-                byte[] altered = (byte[])signed.Clone();
-                // One letter of the DOS stub's text changed after signing.
-                altered[0x50] ^= 0x20;
+                byte[] altered = CodeSigning.Altered(signed);
                 string id = Guid.NewGuid().ToString("N");
                 string list = "<Updates>";
                 foreach (Tuple<string, byte[]> file in new[] { Tuple.Create("signed" + id, signed), Tuple.Create("altered" + id, altered) })
