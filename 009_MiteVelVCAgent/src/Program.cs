@@ -13,6 +13,17 @@ namespace MiteVel.VCAgent
         {
             SimpleEventSync.SetEvent(@"Global\VCAgentStateEvent");
         }
+        /// <summary>
+        /// Polls the process until it has exited: under Mono, WaitForExit on a process this one
+        /// did not start returns at once.
+        /// </summary>
+        private static void WaitUntilExited(System.Diagnostics.Process p)
+        {
+            while (!p.HasExited)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+        }
         static void Main(string[] args)
         {
             int nProcess = 0;
@@ -32,33 +43,22 @@ namespace MiteVel.VCAgent
             // Signalled only after every host opened, so waiters can connect at once.
             SetServiceStartSignal();
 
-            // Only processes already running now are waited on; ones started later are not. Each is
-            // polled until it has exited: under Mono, WaitForExit on a process this one did not
-            // start returns at once.
+            // Only processes already running now are waited on; ones started later are not.
             System.Diagnostics.Process[] list;
             list = System.Diagnostics.Process.GetProcessesByName(VCMAIN_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                while (!p.HasExited)
-                {
-                    System.Threading.Thread.Sleep(500);
-                }
+                WaitUntilExited(p);
             }
             list = System.Diagnostics.Process.GetProcessesByName(VCSYSTRAY_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                while (!p.HasExited)
-                {
-                    System.Threading.Thread.Sleep(500);
-                }
+                WaitUntilExited(p);
             }
             list = System.Diagnostics.Process.GetProcessesByName(VCONECLICK_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
-                while (!p.HasExited)
-                {
-                    System.Threading.Thread.Sleep(500);
-                }
+                WaitUntilExited(p);
             }
 
             // Reached only after all three process groups have exited; if none run, services close
