@@ -50,7 +50,7 @@ namespace AuslogicAgent
             set { _cancelTrigger = value; }
         }
 
-        public void disableCancelButtton(bool disable)
+        public void disableCancelButton(bool disable)
         {
             btnCancel.IsEnabled = !disable;
         }

@@ -1,17 +1,13 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using AuslogicAgent.bin;
 using AuslogicOpt;
 using KeyUtilities;
 using Metrics;
-
 
 namespace AuslogicAgent
 {
@@ -66,26 +62,26 @@ namespace AuslogicAgent
             }
         }
 
-        public void GetRescuList()
+        public void GetRescueList()
         {
             string strResult = string.Empty;
             string strRescueItems = @"Refresh*";
-            AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
+            AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
             // The list is only rebuilt when the scanner is idle and reports a change. Otherwise
             // nothing is written.
-            if (z.IsDoneScanning() && AuslogicOpt.AuslogicOpt.IsListChanged)
+            if (auslogicOpt.IsDoneScanning() && AuslogicOpt.AuslogicOpt.IsListChanged)
             {
-                z.runRescueList();
+                auslogicOpt.runRescueList();
                 // Gives the scanner time to start before polling whether it is done.
                 Thread.Sleep(1000);
 
-                while (!z.IsDoneScanning())
+                while (!auslogicOpt.IsDoneScanning())
                 {
                     Thread.Sleep(5000);
                 }
 
                 // The "Refresh*" prefix comes before the XML list handed to SetCommand.
-                strResult = strRescueItems + z.getAuslogicXML();
+                strResult = strRescueItems + auslogicOpt.getAuslogicXML();
                 if (!string.IsNullOrEmpty(strResult))
                 {
                     VCUtility.VCCommonFunc.SetCommand(strResult);
@@ -101,32 +97,32 @@ namespace AuslogicAgent
 
             Thread t = new Thread(new ThreadStart(delegate()
             {
-                AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.
+                AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.
                 LanguagePath);
-                z.RunScan(item);
+                auslogicOpt.RunScan(item);
 
                 // Checks for a cancel that came during scanner start-up, before the polling loop.
                 if (pb.CancelTrigger)
                 {
-                    z.StopScanning();
+                    auslogicOpt.StopScanning();
                     VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Canceling"));
-                    while (!z.IsDoneCleaning())
+                    while (!auslogicOpt.IsDoneCleaning())
                     {
                         Thread.Sleep(5000);
                     }
                     exit_application();
                 }
 
-                while (!z.IsDoneScanning())
+                while (!auslogicOpt.IsDoneScanning())
                 {
-                    int scanPercent = z.GetScanPercent();
+                    int scanPercent = auslogicOpt.GetScanPercent();
                     VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", scanPercent.ToString());
                     Thread.Sleep(100);
                     if (pb.CancelTrigger)
                     {
-                        z.StopScanning();
+                        auslogicOpt.StopScanning();
                         VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "CancelingCleaning"));
-                        while (!z.IsDoneCleaning())
+                        while (!auslogicOpt.IsDoneCleaning())
                         {
                             Thread.Sleep(5000);
                         }
@@ -137,12 +133,12 @@ namespace AuslogicAgent
                 VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", "100");
                 Thread.Sleep(1000);
                 int iForFixCount = 0;
-                string scanResult = z.GetResult();
+                string scanResult = auslogicOpt.GetResult();
                 if (string.IsNullOrEmpty(scanResult))
                 {
                     scanResult = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "TestNA");
                 }
-                iForFixCount = z.GetResultNumber();
+                iForFixCount = auslogicOpt.GetResultNumber();
 
                 // A non-zero fix count switches the result box to the yes/no form (2) instead of
                 // the plain notice (1).
@@ -158,35 +154,35 @@ namespace AuslogicAgent
                 }
                 ));
 
-                int iReapir = 0;
+                int boxType = 0;
                 if (iForFixCount != 0)
                 {
-                    iReapir = 2;
+                    boxType = 2;
                 }
                 else
                 {
-                    iReapir = 1;
+                    boxType = 1;
                 }
 
                 int iResult = 0;
 
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate()
                 {
-                    VAIOBox vb = new VAIOBox(scanResult, iReapir);
+                    VAIOBox vb = new VAIOBox(scanResult, boxType);
                     vb.ShowDialog();
                     iResult = vb.GetResult();
                 }
                 ));
 
                 // Begin fixes.
-                if (iReapir == 2 && iResult == 1)
+                if (boxType == 2 && iResult == 1)
                 {
                     // The screensaver and standby are held off while fixes run, and restored at
                     // the end of this branch. They are also restored before the defrag-only exit
                     // below.
                     _acc.disableScreensaver(true);
                     _acc.disableStandbyHibernate(true);
-                    bool windefgOn = _acc.getWinDefragStatus();
+                    bool winDefragOn = _acc.getWinDefragStatus();
                     // Bit 1 of item is disk defragment, the same code that RunClean maps to
                     // DiskDefrag.
                     if ((item & 1) == 1)
@@ -213,7 +209,7 @@ namespace AuslogicAgent
                             // other selected items.
                             item &= ~1;
                         }
-                        else if (windefgOn)
+                        else if (winDefragOn)
                         {
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate()
                             {
@@ -246,19 +242,19 @@ namespace AuslogicAgent
                         VCUtility.VCCommonFunc.SetRegistryValue("PBText",
                         VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "InitializingCleaner"));
                         Thread.Sleep(1000);
-                        z.RunClean(item);
+                        auslogicOpt.RunClean(item);
                         Thread.Sleep(1000);
 
-                        while (!z.IsDoneCleaning())
+                        while (!auslogicOpt.IsDoneCleaning())
                         {
-                            int cleanPercent = z.GetCleanPercent();
+                            int cleanPercent = auslogicOpt.GetCleanPercent();
                             VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", cleanPercent.ToString());
                             Thread.Sleep(100);
                             if (pb.CancelTrigger)
                             {
-                                z.StopCleaning();
+                                auslogicOpt.StopCleaning();
                                 VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "CancelingCleaning"));
-                                while (!z.IsDoneCleaning())
+                                while (!auslogicOpt.IsDoneCleaning())
                                 {
                                     Thread.Sleep(5000);
                                 }
@@ -281,7 +277,7 @@ namespace AuslogicAgent
                         // guard holds on the normal path.
                         if (!pb.CancelTrigger)
                         {
-                            string resClean = z.GetCleanResult();
+                            string resClean = auslogicOpt.GetCleanResult();
                             if (string.IsNullOrEmpty(resClean))
                             {
                                 resClean = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "TestNA");
@@ -320,29 +316,29 @@ namespace AuslogicAgent
             VAIOPB pb = new VAIOPB();
             Thread t = new Thread(new ThreadStart(() =>
                 {
-                    string aorone = null;
+                    string stepName = null;
 
                     // Only single-bit codes 1, 2, 4 and 8 have a name. Any other code leaves the
                     // name null and the action empty.
                     switch (a)
                     {
                         case 1:
-                            aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskDefragment");
+                            stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskDefragment");
                             action = "DiskDefrag";
                             break;
 
                         case 2:
-                            aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskCleaner");
+                            stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskCleaner");
                             action = "DiskClean";
                             break;
 
                         case 4:
-                            aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryDefragment");
+                            stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryDefragment");
                             action = "RegistryDefrag";
                             break;
 
                         case 8:
-                            aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryCleaner");
+                            stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryCleaner");
                             action = "RegistryClean";
                             break;
 
@@ -350,25 +346,24 @@ namespace AuslogicAgent
                             break;
                     }
 
-                    VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Initializing") + " " + aorone);
-                    System.Threading.Thread.Sleep(1000);
+                    VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Initializing") + " " + stepName);
+                    Thread.Sleep(1000);
 
-                    AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
-                    z.RunClean(a);
+                    AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
+                    auslogicOpt.RunClean(a);
                     Thread.Sleep(2000);
 
-                    while (!z.IsDoneCleaning())
+                    while (!auslogicOpt.IsDoneCleaning())
                     {
-                        int percentAgian = 0;
-                        percentAgian = z.GetCleanPercent();
-                        VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", percentAgian.ToString());
+                        int cleanPercent = auslogicOpt.GetCleanPercent();
+                        VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", cleanPercent.ToString());
 
                         Thread.Sleep(1000);
 
                         if (pb.CancelTrigger)
                         {
-                            z.StopCleaning();
-                            while (!z.IsDoneCleaning())
+                            auslogicOpt.StopCleaning();
+                            while (!auslogicOpt.IsDoneCleaning())
                             {
                                 Thread.Sleep(5000);
                             }
@@ -382,8 +377,8 @@ namespace AuslogicAgent
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate()
                             {
                                 pb.Visibility = Visibility.Hidden;
-                                VAIOBox vb1 = new VAIOBox(aorone + " "+VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "wascanceled"),1);
-                                vb1.ShowDialog();
+                                VAIOBox vb = new VAIOBox(stepName + " " + VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "wascanceled"), 1);
+                                vb.ShowDialog();
                             }
                             ));
                             exit_application();
@@ -396,16 +391,15 @@ namespace AuslogicAgent
                         {
                             pb.Visibility = Visibility.Hidden;
 
-                            VAIOBox vb2 = null;
-                            vb2 = new VAIOBox(z.GetCleanResult(), 1);
-                            vb2.ShowDialog();
+                            VAIOBox vb = new VAIOBox(auslogicOpt.GetCleanResult(), 1);
+                            vb.ShowDialog();
                         }
                         ));
                     }
                     VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", "100");
                     // Defragment steps log "True". Cleaner steps log their result text with line
                     // breaks turned into commas.
-                    LogItem("SystemTuneUp", action, action.Contains("Defrag") ? "True" : z.GetCleanResult().Replace("\r\n", ","));
+                    LogItem("SystemTuneUp", action, action.Contains("Defrag") ? "True" : auslogicOpt.GetCleanResult().Replace("\r\n", ","));
                     exit_application();
                 }));
             t.Start();
@@ -419,31 +413,30 @@ namespace AuslogicAgent
                 _refreshList = true;
                 VAIOPB pb = new VAIOPB();
                 // Cancel is disabled for the whole undo and enabled again before exit.
-                pb.disableCancelButtton(true);
+                pb.disableCancelButton(true);
 
-                Thread t;
-                t = new Thread(new ThreadStart(delegate()
+                Thread t = new Thread(new ThreadStart(delegate()
                 {
-                    AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
-                    z.rescueItem(selectedIndex);
+                    AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
+                    auslogicOpt.rescueItem(selectedIndex);
                     Thread.Sleep(1000);
 
-                    while (!z.IsDoneScanning())
+                    while (!auslogicOpt.IsDoneScanning())
                     {
                         Thread.Sleep(5000);
                     }
 
                     // If auslogic utility is finished and it returns 1. perform other action.
-                    if (z.GetResult() == "1")
+                    if (auslogicOpt.GetResult() == "1")
                     {
                         VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Restoring"));
                         VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", "100");
                         // Deleting the rescue item is also asynchronous, so the scanner is polled
                         // again before the result is shown.
-                        z.deleteRescueItem(selectedIndex);
+                        auslogicOpt.deleteRescueItem(selectedIndex);
 
                         Thread.Sleep(1000);
-                        while (!z.IsDoneScanning())
+                        while (!auslogicOpt.IsDoneScanning())
                         {
                             Thread.Sleep(5000);
                         }
@@ -470,7 +463,7 @@ namespace AuslogicAgent
 
                     this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate()
                     {
-                        pb.disableCancelButtton(false);
+                        pb.disableCancelButton(false);
                     }));
                     exit_application();
                 }));
@@ -496,7 +489,7 @@ namespace AuslogicAgent
             {
                 try
                 {
-                    // Start Scannning by WSC.
+                    // Start scanning by WSC.
                     WindowsSecurityCenter.WindowsSecurityCenter wsc = new WindowsSecurityCenter.WindowsSecurityCenter();
                     wsc.SetLanguage(VCUtility.VCCommonFunc.Instance.LanguagePath, VCUtility.VCCommonFunc.Instance.CultureFolder);
                     Thread scanT;
@@ -583,9 +576,9 @@ namespace AuslogicAgent
                                 {
                                     pb.Visibility = Visibility.Hidden;
                                     VAIOBox vb = null;
-                                    // Result 103 gets a "connect" prompt. Every other non-zero
-                                    // result gets a "fix" prompt naming the check.
-                                    if (res == 103)
+                                    // A not-connected result gets a "connect" prompt. Every other
+                                    // non-zero result gets a "fix" prompt naming the check.
+                                    if (res == WindowsSecurityCenter.WindowsSecurityCenter.RESULT_NOT_CONNECTED)
                                     {
                                         vb = new VAIOBox(testDescription, VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "ClickConnect"), testCommand, testArg);
                                     }
@@ -636,7 +629,7 @@ namespace AuslogicAgent
                         int scanPercent = System.Convert.ToInt32((decimal.Divide(2 * i, 70)) * 100);
                         VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", scanPercent.ToString());
 
-                        // Incase we asked a user to retry a particular check.
+                        // In case we asked a user to retry a particular check.
                         if (!retry)
                         {
                             // testItem is a single-bit code that doubles each pass (1, 2, 4, ...).
@@ -689,15 +682,15 @@ namespace AuslogicAgent
                         {
                             if (pb.CancelTrigger)
                             {
-                                AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
-                                z.StopCleaning();
+                                AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
+                                auslogicOpt.StopCleaning();
 
                                 // StopCleaning is sent again every 2 s until the cleaner reports
                                 // done, before the step thread is joined.
-                                while (!z.IsDoneCleaning())
+                                while (!auslogicOpt.IsDoneCleaning())
                                 {
                                     Thread.Sleep(2000);
-                                    z.StopCleaning();
+                                    auslogicOpt.StopCleaning();
 
                                 }
                                 cleanT.Join();
@@ -719,7 +712,7 @@ namespace AuslogicAgent
 
                     if (!pb.CancelTrigger)
                     {
-                        GetRescuList();
+                        GetRescueList();
                     }
                 }
                 catch
@@ -738,47 +731,46 @@ namespace AuslogicAgent
 
         private void RunAuslogic(int a, ref string returnString)
         {
-            string aorone = null;
+            string stepName = null;
             switch (a)
             {
                 case 1:
-                    aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskDefragment");
+                    stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskDefragment");
                     _acc.toggleWinDefrag(false);
                     _num++;
                     break;
                 case 2:
-                    aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskCleaner");
+                    stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "DiskCleaner");
                     _num++;
                     break;
                 case 4:
-                    aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryDefragment");
+                    stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryDefragment");
                     _num++;
                     break;
                 case 8:
-                    aorone = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryCleaner");
+                    stepName = VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "RegistryCleaner");
                     _num++;
                     break;
                 case 3:
                     break;
             }
 
-            returnString = aorone;
-            VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Initializing") + " " + aorone);
-            System.Threading.Thread.Sleep(1000);
+            returnString = stepName;
+            VCUtility.VCCommonFunc.SetRegistryValue("PBText", VCUtility.VCCommonFunc.Instance.ReadResourceValue("VAIOResource", "Initializing") + " " + stepName);
+            Thread.Sleep(1000);
 
-            AuslogicOpt.AuslogicOpt z = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
-            z.RunClean(a);
+            AuslogicOpt.AuslogicOpt auslogicOpt = new AuslogicOpt.AuslogicOpt(VCUtility.VCCommonFunc.Instance.LanguagePath);
+            auslogicOpt.RunClean(a);
             Thread.Sleep(2000);
 
-            while (!z.IsDoneCleaning())
+            while (!auslogicOpt.IsDoneCleaning())
             {
-                int percentAgian = 0;
-                percentAgian = z.GetCleanPercent();
+                int cleanPercent = auslogicOpt.GetCleanPercent();
                 // Maps the current step into the 40–100 band. Each step gets 60 / _total points,
                 // so with _total = 4 a step is 15 points. At the second step (_num = 2) and 50%
                 // done: 40 + 15 + (int)(0.5 * 15) = 40 + 15 + 7 = 62. With _total = 3 each step is
                 // 20 points, so the last step still ends at 100.
-                int setPercent = 40 + (_num - 1) * (60 / _total) + (int)((float)percentAgian / 100.0 * (60 / _total));
+                int setPercent = 40 + (_num - 1) * (60 / _total) + (int)(cleanPercent / 100.0 * (60 / _total));
                 VCUtility.VCCommonFunc.SetRegistryValue("PBPercent", setPercent.ToString());
 
                 Thread.Sleep(1000);
@@ -805,7 +797,7 @@ namespace AuslogicAgent
                 // so the next undo sees current items.
                 if (_refreshList)
                 {
-                    GetRescuList();
+                    GetRescueList();
                 }
                 _metrics.UpdateMetrics();
             }
@@ -823,12 +815,12 @@ namespace AuslogicAgent
         {
             // Outside the Europe region, results are only sent when the upload setting is YES. In
             // Europe the send flag keeps its default of true.
-            if ((int)KeyUtilities.CommonInfor.GetRegionEnumValue() != (int)KeyUtilities.RegionID.Europe)
+            if (KeyUtilities.CommonInfor.GetRegionEnumValue() != KeyUtilities.RegionID.Europe)
             {
                 VCUtility.VCOptionsSetting vc = new VCUtility.VCOptionsSetting();
-                uint enumInvoke;
-                vc.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.UPLOAD_RESULT, out enumInvoke);
-                if (enumInvoke != (uint)VCUtility.VCOptionsSetting.Upload_Result_Type.YES)
+                uint uploadResult;
+                vc.GetSettingValue(VCUtility.VCOptionsSetting.SettingEnum.UPLOAD_RESULT, out uploadResult);
+                if (uploadResult != (uint)VCUtility.VCOptionsSetting.Upload_Result_Type.YES)
                 {
                     _sendSonyInfo = false;
                 }
@@ -859,42 +851,42 @@ namespace AuslogicAgent
 
             if (!string.IsNullOrEmpty(command))
             {
-                int iResult = 0;
+                int commandValue = 0;
 
                 // The expected form is "command+value", for example "clickOCC+2". Anything without
                 // a '+' exits.
-                string[] cmmand = command.Split('+');
+                string[] commandParts = command.Split('+');
 
 
-                if (cmmand.Length > 1)
+                if (commandParts.Length > 1)
                 {
                     // For fixAll the part after '+' is a report file name, not a number, so it is
                     // not converted. A non-numeric value for the other commands throws, and the
                     // constructor's catch swallows it.
-                    if (!string.IsNullOrEmpty(cmmand[1]) && !cmmand[0].Equals("fixAll"))
+                    if (!string.IsNullOrEmpty(commandParts[1]) && !commandParts[0].Equals("fixAll"))
                     {
-                        iResult = Convert.ToInt32(cmmand[1]);
+                        commandValue = Convert.ToInt32(commandParts[1]);
                     }
 
-                    if (cmmand[0].Equals("manual"))
+                    if (commandParts[0].Equals("manual"))
                     {
-                        CheckupClick(iResult);
+                        CheckupClick(commandValue);
                     }
-                    else if (cmmand[0].Equals("clickOCC"))
+                    else if (commandParts[0].Equals("clickOCC"))
                     {
-                        RunClean(iResult);
+                        RunClean(commandValue);
                     }
-                    else if (cmmand[0].Equals("undo"))
+                    else if (commandParts[0].Equals("undo"))
                     {
-                        UndoPrevious(iResult);
+                        UndoPrevious(commandValue);
                     }
-                    else if (cmmand[0].Equals("fixAll"))
+                    else if (commandParts[0].Equals("fixAll"))
                     {
-                        FixAll(cmmand[1]);
+                        FixAll(commandParts[1]);
                     }
-                    else if (cmmand[0].Equals("getList"))
+                    else if (commandParts[0].Equals("getList"))
                     {
-                        GetRescuList();
+                        GetRescueList();
                         exit_application();
                     }
                     else
