@@ -22,23 +22,23 @@ namespace GalleRel
         /// This is one instance shared by every GalleRel object, and each constructor initializes
         /// it again.
         /// </summary>
-        private static Metrics.Metrics _m = new Metrics.Metrics();
+        private static Metrics.Metrics _metrics = new Metrics.Metrics();
 
         private Analyzer.Interval _intervalfirst;
         private Analyzer.Interval _intervalsecond;
-        private XMLWrapper _vc;
+        private XMLWrapper _report;
         private VCCommonFunc _vcCommon = VCCommonFunc.Instance;
         private VCOptionsSetting _vcSetting = new VCOptionsSetting();
-        private List<string> _strList;
+        private List<string> _crashList;
         private List<string> _ignoreList;
         private CultureInfo _culture = new CultureInfo("en-US");
 
         public GalleRel()
         {
-            _vc = new XMLWrapper();
-            _vc.Tag = "Performance";
+            _report = new XMLWrapper();
+            _report.Tag = "Performance";
             LoadIgnoreList();
-            _m.Initialize("PELVOVAN Care", VCCommonFunc.GetRegistryValue("Version"),
+            _metrics.Initialize("PELVOVAN Care", VCCommonFunc.GetRegistryValue("Version"),
             CommonInfor.GetRegionEnumValue().ToString(), _vcCommon.CultureFolder);
         }
 
@@ -47,11 +47,11 @@ namespace GalleRel
             _vcCommon = new VCCommonFunc(languagePath, false);
             _vcCommon.CultureFolder = cultureFolder;
 
-            _vc = new XMLWrapper();
-            _vc.Tag = "Performance";
+            _report = new XMLWrapper();
+            _report.Tag = "Performance";
             LoadIgnoreList();
 
-            _m.Initialize("PELVOVAN Care", VCCommonFunc.GetRegistryValue("Version"),
+            _metrics.Initialize("PELVOVAN Care", VCCommonFunc.GetRegistryValue("Version"),
             CommonInfor.GetRegionEnumValue().ToString(), _vcCommon.CultureFolder);
 
         }
@@ -99,7 +99,7 @@ namespace GalleRel
                     // as the extension.
                     if (fn.IndexOf(".xml") > 0)
                     {
-                        System.IO.File.Delete(fn);
+                        File.Delete(fn);
                     }
                 }
 
@@ -126,7 +126,7 @@ namespace GalleRel
             ServiceControllerStatus stat;
             control.status(out stat);
 
-            return (stat == ServiceControllerStatus.Running);
+            return stat == ServiceControllerStatus.Running;
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace GalleRel
             {
                 // The collector is switched only when its current state is the opposite one.
                 // Asking to stop an already stopped service returns false and does nothing.
-                if (OnOrOff == false && status == ServiceControllerStatus.Running)
+                if (!OnOrOff && status == ServiceControllerStatus.Running)
                 {
                     // Stop
                     LaunchProgram("net", "stop SampleCollector", "", true);
@@ -156,7 +156,7 @@ namespace GalleRel
                     bRet = true;
                 }
 
-                if (OnOrOff == true && status == ServiceControllerStatus.Stopped)
+                if (OnOrOff && status == ServiceControllerStatus.Stopped)
                 {
                     // Start
                     // will automatically start
@@ -183,7 +183,7 @@ namespace GalleRel
                     ProcessStartInfo pStartInfo = new ProcessStartInfo(command);
                     if (string.IsNullOrEmpty(startupPath))
                     {
-                        pStartInfo.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                        pStartInfo.WorkingDirectory = Directory.GetCurrentDirectory();
                     }
                     else
                     {
@@ -202,7 +202,7 @@ namespace GalleRel
 
                     // Both branches read all of standard output. ReadToEnd returns only when the
                     // process closes its output, so callers get the full text either way.
-                    if (waitForWindow == true)
+                    if (waitForWindow)
                     {
                         proc.WaitForExit();
 
@@ -252,21 +252,21 @@ namespace GalleRel
 
                     // Network bandwidth is scaled by 0.001 to match the KB/sec label. Disk
                     // bandwidth below is scaled by 0.000001 for MB/sec.
-                    Fmtrow(fNetOld * 0.001, nBiQualOld,
+                    FormatRow(fNetOld * 0.001, nBiQualOld,
                             fNetNew * 0.001, nBiQualNew,
                             out oldstr, out newstr, out pctstr);
                     if(constructForMetrics)
-                    _m.LogItem("MiteVel", "NetworkBandwidth", newstr.Trim());
+                    _metrics.LogItem("MiteVel", "NetworkBandwidth", newstr.Trim());
 
                     AddRecord("NetworkBandwidth", _vcCommon.ReadResourceValue("PELVOVANResource", "NetworkBandwidth"),
                                         oldstr.Trim() + " KB/sec", newstr.Trim() + " KB/sec", pctstr.Trim());
 
-                    Fmtrow(fDiskOld * 0.000001, dBiQualOld,
+                    FormatRow(fDiskOld * 0.000001, dBiQualOld,
                             fDiskNew * 0.000001, dBiQualNew,
                             out oldstr, out newstr, out pctstr);
                    
                     if (constructForMetrics)
-                    _m.LogItem("MiteVel", "DiskBandwidth", newstr.Trim());
+                    _metrics.LogItem("MiteVel", "DiskBandwidth", newstr.Trim());
 
                     AddRecord("DiskBandwidth", _vcCommon.ReadResourceValue("PELVOVANResource", "DiskBandwidth"),
                                         oldstr.Trim() + " MB/sec", newstr.Trim() + " MB/sec", pctstr.Trim());
@@ -274,12 +274,12 @@ namespace GalleRel
                     // CPU load is a fraction. Available CPU is (1 - load) * 100, so a load of 0.25
                     // shows as 75.00%. Confidence is fixed at 3 so both values are always
                     // formatted.
-                    Fmtrow((1.0 - fLoadOld) * 100.0, 3,
+                    FormatRow((1.0 - fLoadOld) * 100.0, 3,
                             (1.0 - fLoadNew) * 100.0, 3,
                             out oldstr, out newstr, out pctstr);
                    
                     if (constructForMetrics)
-                    _m.LogItem("MiteVel", "CPUAvailable", newstr.Trim());
+                    _metrics.LogItem("MiteVel", "CPUAvailable", newstr.Trim());
 
                     AddRecord("CPUAvailable", _vcCommon.ReadResourceValue("PELVOVANResource", "CPUAvailable"),
                                         oldstr.Trim() + "%", newstr.Trim() + "%", pctstr.Trim());
@@ -300,7 +300,7 @@ namespace GalleRel
             }
             catch
             {
-                XMLWrapper wrapper = _vc.NewChild("busyproc", "");
+                XMLWrapper wrapper = _report.NewChild("busyproc", "");
                 wrapper.AddAttribute("HelpTopic", "MostCPUIntensivePrograms");
                 wrapper.AddAttribute("Name", _vcCommon.ReadResourceValue("PELVOVANResource", "notAvailable"));
             }
@@ -331,13 +331,13 @@ namespace GalleRel
                     List<KeyValuePair<string, int>> processList = SortDictionary(processDictionary);
                     foreach (KeyValuePair<string, int> item in processList)
                     {
-                        _m.LogItem("MiteVel", "FrequentlyUsedApps", item.Key);
+                        _metrics.LogItem("MiteVel", "FrequentlyUsedApps", item.Key);
                     }                    
                 }
             }
             catch
             {
-                XMLWrapper wrapper = _vc.NewChild("mostInv", "");
+                XMLWrapper wrapper = _report.NewChild("mostInv", "");
                 wrapper.AddAttribute("HelpTopic", "MostFrequentlyUsedApplications");
                 wrapper.AddAttribute("Name", _vcCommon.ReadResourceValue("PELVOVANResource", "notAvailable"));
             }
@@ -350,7 +350,7 @@ namespace GalleRel
             }
             catch
             {
-                XMLWrapper wrapper = _vc.NewChild("mostBusyBack", "");
+                XMLWrapper wrapper = _report.NewChild("mostBusyBack", "");
                 wrapper.AddAttribute("HelpTopic", "MostIntensiveBackgroundPrograms");
                 wrapper.AddAttribute("Name", _vcCommon.ReadResourceValue("PELVOVANResource", "notAvailable"));
             }
@@ -390,7 +390,7 @@ namespace GalleRel
                     eFirstAvg = GetAvgTimeAll("100", ref totalCutEventLog);
                 }
 
-                XMLWrapper e = _vc.NewChild("BootTime", "");
+                XMLWrapper e = _report.NewChild("BootTime", "");
                 // The boot and shutdown queries both reuse totalCutEventLog2, and each call resets
                 // it. Each metric is logged before the next query overwrites it.
                 TimeSpan eAvg = GetAvgTime(DateTime.Now.AddDays(-30), DateTime.Now, "100", ref totalCutEventLog2);
@@ -400,10 +400,10 @@ namespace GalleRel
 
                 if (constructForMetrics)
                 {
-                    _m.LogItem("MiteVel", "InitialStartupTime", eFirstAvg.TotalSeconds.ToString());
-                    _m.LogItem("MiteVel", "InitialStartupTimeCutoff", totalCutEventLog.ToString());
-                    _m.LogItem("MiteVel", "StartupTime", eAvg.TotalSeconds.ToString());
-                    _m.LogItem("MiteVel", "StartupTimeCutoff", totalCutEventLog2.ToString());
+                    _metrics.LogItem("MiteVel", "InitialStartupTime", eFirstAvg.TotalSeconds.ToString());
+                    _metrics.LogItem("MiteVel", "InitialStartupTimeCutoff", totalCutEventLog.ToString());
+                    _metrics.LogItem("MiteVel", "StartupTime", eAvg.TotalSeconds.ToString());
+                    _metrics.LogItem("MiteVel", "StartupTimeCutoff", totalCutEventLog2.ToString());
                 }
 
                 // A negative difference, where boot is faster than at first boot, also yields
@@ -427,7 +427,7 @@ namespace GalleRel
                     e.AddAttribute("result", "2");
                 }
 
-                e = _vc.NewChild("ShutdownTime", "");
+                e = _report.NewChild("ShutdownTime", "");
                 e.AddAttribute("HelpTopic", "WindowsShutdownTime");
                 TimeSpan sAvg = GetAvgTime(DateTime.Now.AddDays(-30), DateTime.Now, "200", ref totalCutEventLog2);
                 TimeSpan sFirstAvg = GetAvgTime(eFirstDate.AddDays(-1), eFirstDate, "200", ref totalCutEventLog);
@@ -440,10 +440,10 @@ namespace GalleRel
 
                 if (constructForMetrics)
                 {
-                    _m.LogItem("MiteVel", "InitialShutdownTime", sFirstAvg.TotalSeconds.ToString());
-                    _m.LogItem("MiteVel", "InitialShutdownTimeCutoff", totalCutEventLog.ToString());
-                    _m.LogItem("MiteVel", "ShutdownTime", sAvg.TotalSeconds.ToString());
-                    _m.LogItem("MiteVel", "ShutdownTimeCutoff", totalCutEventLog2.ToString());
+                    _metrics.LogItem("MiteVel", "InitialShutdownTime", sFirstAvg.TotalSeconds.ToString());
+                    _metrics.LogItem("MiteVel", "InitialShutdownTimeCutoff", totalCutEventLog.ToString());
+                    _metrics.LogItem("MiteVel", "ShutdownTime", sAvg.TotalSeconds.ToString());
+                    _metrics.LogItem("MiteVel", "ShutdownTimeCutoff", totalCutEventLog2.ToString());
                 }
 
                 // These are the same bands as for boot time, applied to shutdown averages.
@@ -464,59 +464,59 @@ namespace GalleRel
                 }
 
                 // App Startup
-                e = _vc.NewChild("TotalStartupApp", "");
+                e = _report.NewChild("TotalStartupApp", "");
                 e.AddAttribute("HelpTopic", "TotalStartupApplications");
                 e.AddAttribute("apps", StartupProgramCount().ToString());
 
                 // 30 day crash Application Error
-                e = _vc.NewChild("TotalCrashApp", "");
+                e = _report.NewChild("TotalCrashApp", "");
                 e.AddAttribute("HelpTopic", "ApplicationFailures");
 
                 // 30 day
-                _strList = new List<string>();               
-                // _strList is shared state: GetCrashList and GetWindowsCrashList append to it, so
+                _crashList = new List<string>();               
+                // _crashList is shared state: GetCrashList and GetWindowsCrashList append to it, so
                 // it must be new or cleared before each count.
                 GetCrashList(DateTime.Now.AddDays(-30), DateTime.Now);
-                int errcountNow = _strList.Count;
-                e.AddAttribute("crashNow", _strList.Count.ToString());
+                int errcountNow = _crashList.Count;
+                e.AddAttribute("crashNow", _crashList.Count.ToString());
 
                 // 60 day
-                _strList.Clear();
+                _crashList.Clear();
                 DateTime st = DateTime.Now.AddDays(-60);
                 DateTime et = DateTime.Now; 
                 // The earlier crash window runs from 60 days ago to 30 days ago.
                 GetCrashList(st, et.AddDays(-30));
-                int errcountBefore = _strList.Count;
-                e.AddAttribute("crashBefore", _strList.Count.ToString());               
+                int errcountBefore = _crashList.Count;
+                e.AddAttribute("crashBefore", _crashList.Count.ToString());               
 
                 // This is the difference between the two windows. For example, 5 now and 2 before
                 // gives 3.
                 e.AddAttribute("crashDiff", Convert.ToString(errcountNow - errcountBefore));
 
                 // WindowsFailure
-                e = _vc.NewChild("TotalWindowCrash", "");
+                e = _report.NewChild("TotalWindowCrash", "");
                 e.AddAttribute("HelpTopic", "WindowsFailures");
-                _strList.Clear();
+                _crashList.Clear();
                 GetWindowsCrashList(DateTime.Now.AddDays(-30), DateTime.Now, "1003");
-                errcountNow = _strList.Count;
-                e.AddAttribute("crashNow", _strList.Count.ToString());
+                errcountNow = _crashList.Count;
+                e.AddAttribute("crashNow", _crashList.Count.ToString());
                 if (constructForMetrics)
                 {
-                    _m.LogItem("MiteVel", "WindowsFailure", errcountNow.ToString());
+                    _metrics.LogItem("MiteVel", "WindowsFailure", errcountNow.ToString());
                 }
 
                 // Pending metrics are flushed only when the report finishes without an exception.
-                _m.UpdateMetrics();
-                return _vc;
+                _metrics.UpdateMetrics();
+                return _report;
             }
             catch 
             {                
-                return _vc;
+                return _report;
             }
         }
 
         // compute change of values between 2 intervals
-        private void Fmtrow(double oldval, int oldconf,
+        private void FormatRow(double oldval, int oldconf,
                     double newval, int newconf,
                     out string oldstr, out string newstr, out string pctstr)
         {
@@ -581,7 +581,7 @@ namespace GalleRel
 
                 if (constructForMetrics && procRef.MainModule != null && !String.IsNullOrEmpty(procRef.MainModule.Name))
                 {
-                    _m.LogItem("MiteVel", sectionName, procRef.MainModule.Name + "|" + procRef.nInvocations + "|" + Math.Round(procRef.Runtime.TotalMinutes));                    
+                    _metrics.LogItem("MiteVel", sectionName, procRef.MainModule.Name + "|" + procRef.nInvocations + "|" + Math.Round(procRef.Runtime.TotalMinutes));                    
                 }
 
                 if (!String.IsNullOrEmpty(procRef.ProcessDescription))
@@ -609,7 +609,7 @@ namespace GalleRel
             // sort
             if (dataDic.Count == 0)
             {
-                XMLWrapper wrapper = _vc.NewChild(sectionName, "");
+                XMLWrapper wrapper = _report.NewChild(sectionName, "");
                 if (sectionName.Equals("busyproc"))
                 {
                     wrapper.AddAttribute("HelpTopic", "MostCPUIntensivePrograms");
@@ -631,7 +631,7 @@ namespace GalleRel
                 {
                     break;
                 }
-                XMLWrapper wrapper = _vc.NewChild(sectionName, "");
+                XMLWrapper wrapper = _report.NewChild(sectionName, "");
                 if (sectionName.Equals("busyproc"))
                 {
                     wrapper.AddAttribute("HelpTopic", "MostCPUIntensivePrograms");
@@ -648,7 +648,7 @@ namespace GalleRel
 
         private void AddRecord(string name, string task, string oldstr, string newstr, string changestr)
         {
-            XMLWrapper wrapper = _vc.NewChild("check", "");
+            XMLWrapper wrapper = _report.NewChild("check", "");
             wrapper.AddAttribute("HelpTopic", name);
             wrapper.AddAttribute("Task", task);
             wrapper.AddAttribute("Result1", oldstr);
@@ -692,7 +692,7 @@ namespace GalleRel
             // An empty result writes a single "not available" node in place of the list.
             if (dataDic.Count == 0)
             {
-                XMLWrapper wrapper = _vc.NewChild("mostInv", "");
+                XMLWrapper wrapper = _report.NewChild("mostInv", "");
                 wrapper.AddAttribute("HelpTopic", "MostFrequentlyUsedApplications");
                 wrapper.AddAttribute("Name", _vcCommon.ReadResourceValue("PELVOVANResource", "notAvailable"));
                 return;
@@ -704,7 +704,7 @@ namespace GalleRel
                 {
                     break;
                 }
-                XMLWrapper wrapper = _vc.NewChild("mostInv", "");
+                XMLWrapper wrapper = _report.NewChild("mostInv", "");
                 wrapper.AddAttribute("HelpTopic", "MostFrequentlyUsedApplications");
                 wrapper.AddAttribute("Name", data.Key);
                 wrapper.AddAttribute("Invocation", data.Value.ToString());
@@ -784,7 +784,7 @@ namespace GalleRel
                                     // the one holding the time.
                                     node = node.GetParent();
                                     node = node.NextSibling();
-                                    _strList.Add(node.GetChildContentByIndex(0)); // first index is bucket ID
+                                    _crashList.Add(node.GetChildContentByIndex(0)); // first index is bucket ID
                                 }
                             }
                             catch
@@ -796,15 +796,15 @@ namespace GalleRel
                 }
                 // With no matching system events, minidump files created inside the window are
                 // counted instead, one entry per file.
-                if(_strList.Count == 0)
+                if(_crashList.Count == 0)
                 {
-                    System.IO.DirectoryInfo directory = new System.IO.DirectoryInfo(@"c:\windows\minidump");
-                    System.IO.FileInfo[] files = directory.GetFiles("*.*");
-                    foreach(System.IO.FileInfo file in files)
+                    DirectoryInfo directory = new DirectoryInfo(@"c:\windows\minidump");
+                    FileInfo[] files = directory.GetFiles("*.*");
+                    foreach (FileInfo file in files)
                     {
                         if (start <= file.CreationTime && file.CreationTime <= end)
                         {
-                            _strList.Add(file.CreationTime.ToString());
+                            _crashList.Add(file.CreationTime.ToString());
                         }
                     }
                 }
@@ -881,7 +881,7 @@ namespace GalleRel
                                 }
                                 else
                                 {                                 
-                                    sum = sum + int.Parse(stTime);                                 
+                                    sum = sum + nTotal;                                 
                                     count++;
                                 }
                             }
@@ -906,7 +906,7 @@ namespace GalleRel
                 // do nothing
             }
 
-            return TimeSpan.FromMilliseconds((double)nAvg);
+            return TimeSpan.FromMilliseconds(nAvg);
         }
 
         private TimeSpan GetAvgTimeAll(string ID, ref int totalCutEventLog)
@@ -976,10 +976,10 @@ namespace GalleRel
                 // do nothing
             }
 
-            return TimeSpan.FromMilliseconds((double)nAvg);
+            return TimeSpan.FromMilliseconds(nAvg);
         }
 
-        // reutrn number of apps on startup
+        // return number of apps on startup
         private int StartupProgramCount()
         {
             int numStartup = 0;
@@ -1032,11 +1032,11 @@ namespace GalleRel
 
                                 if (start <= st && st <= end)
                                 { 
-                                    if (_strList != null)
+                                    if (_crashList != null)
                                     {
                                         // The entry is just a running index. Callers use only the
-                                        // count of _strList.
-                                        _strList.Add(nRet.ToString());
+                                        // count of _crashList.
+                                        _crashList.Add(nRet.ToString());
                                     }
                                     nRet++;
                                 }
@@ -1137,10 +1137,10 @@ namespace GalleRel
                     // The packaged file is encrypted only when compression reports no error, more
                     // than one file went into the archive, and the zip exists on disk. Otherwise
                     // the method returns false and leaves any zip where it is.
-                    if ((ret.ErrorValue == false) && (ret.FileCountValue > 1) && (File.Exists((VCPathManager.IntelDataFolderPath + @"\" +  tmpGzipOut))))
+                    if ((ret.ErrorValue == false) && (ret.FileCountValue > 1) && File.Exists(VCPathManager.IntelDataFolderPath + @"\" + tmpGzipOut))
                     {
                         Aes engine = Aes.CreateAESEncryptionObject();
-                        byte[] byteArray = System.IO.File.ReadAllBytes((VCPathManager.IntelDataFolderPath + @"\" + tmpGzipOut));
+                        byte[] byteArray = File.ReadAllBytes(VCPathManager.IntelDataFolderPath + @"\" + tmpGzipOut);
                         // Each byte becomes one char with the same code, 0 to 255, so the string
                         // has exactly one char per byte of the archive.
                         StringBuilder tempStr = new StringBuilder(byteArray.Length);
@@ -1149,7 +1149,7 @@ namespace GalleRel
                             tempStr.Append((char)val); //The conversion for the bytes to a string may mess up while retyping it in the server enviroment
                         }
                         File.WriteAllText(VCPathManager.IntelDataFolderPath + @"\" + outFileName, engine.Encrypt(tempStr.ToString()));
-                        File.Delete((VCPathManager.IntelDataFolderPath + @"\" + tmpGzipOut));
+                        File.Delete(VCPathManager.IntelDataFolderPath + @"\" + tmpGzipOut);
                         bRet = true;
                     }
                 }
@@ -1216,17 +1216,17 @@ namespace GalleRel
             _vcCommon.GetPELVOVANInfo(ref modelName, ref guid, ref cpu, ref speed);
         }
 
-         public void TmrMetrics_Procedure(int period) 
+        public void TmrMetrics_Procedure(int period) 
         {
             IntelPerf(period);        
         }
 
         public void AddUnResolvedBIdsToMetrics()
         {
-            // The crash list fills _strList, which must already exist or nothing is recorded.
+            // The crash list fills _crashList, which must already exist or nothing is recorded.
             GetCrashList(DateTime.Now.AddDays(-30), DateTime.Now);
             AddBucketIdToMetricsFile(DateTime.Now.AddDays(-30), DateTime.Now);
-            _m.UpdateMetrics();
+            _metrics.UpdateMetrics();
         }
 
         public void Summarize()
@@ -1352,13 +1352,13 @@ namespace GalleRel
 
                                 if (start <= st && st <= end)
                                 {
-                                    XMLWrapper tmpEvenData = aNode.FindChild("EventData");
-                                    string strIssue = tmpEvenData.GetChildContentByIndex(0);
+                                    XMLWrapper eventData = aNode.FindChild("EventData");
+                                    string strIssue = eventData.GetChildContentByIndex(0);
                                     // Only events with a non-empty first EventData value are
                                     // logged, keyed by that value.
                                     if (!String.IsNullOrEmpty(strIssue))
                                     {
-                                        _m.LogItem("UnresolvedIssues", strIssue, tmp.ToString());
+                                        _metrics.LogItem("UnresolvedIssues", strIssue, tmp.ToString());
                                     }
                                 }
                             }
