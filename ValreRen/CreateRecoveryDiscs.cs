@@ -7,8 +7,8 @@ namespace ValreRen
 {
     public partial class CreateRecoveryDiscs : INotifyPropertyChanged, IDisposable
     {
-        private unsafe CCreateRecoveryDiscsBase m_pRecoveryDiscs;
-        private unsafe CCreateRecoveryDiscsEvents m_pEventsHandler;
+        private CCreateRecoveryDiscsBase m_pRecoveryDiscs;
+        private CCreateRecoveryDiscsEvents m_pEventsHandler;
         private ArrayList m_arrRecordersList;
         private double m_dDiscProgress;
         private bool m_fCancel;
@@ -71,29 +71,23 @@ namespace ValreRen
         /// </summary>
         public CreateRecoveryDiscs(string sBlockShutdownReason)
         {
-            unsafe
-            {
-                m_pRecoveryDiscs = null;
-                m_pEventsHandler = null;
-                m_arrRecordersList = null;
-                m_dDiscProgress = 0;
-                m_bDoDiscVerification = false;
-                InitObject(sBlockShutdownReason);
-            }
+            m_pRecoveryDiscs = null;
+            m_pEventsHandler = null;
+            m_arrRecordersList = null;
+            m_dDiscProgress = 0;
+            m_bDoDiscVerification = false;
+            InitObject(sBlockShutdownReason);
         }
 
         public CreateRecoveryDiscs()
         {
-            unsafe
-            {
-                m_pRecoveryDiscs = null;
-                m_pEventsHandler = null;
-                m_arrRecordersList = null;
-                m_dDiscProgress = 0;
-                m_bDoDiscVerification = false;
-                // This overload passes null as the shutdown block reason to InitObject.
-                InitObject(null);
-            }
+            m_pRecoveryDiscs = null;
+            m_pEventsHandler = null;
+            m_arrRecordersList = null;
+            m_dDiscProgress = 0;
+            m_bDoDiscVerification = false;
+            // This overload passes null as the shutdown block reason to InitObject.
+            InitObject(null);
         }
 
         public delegate void WriteStatusEventHandler(Object sender, WriteStatusEventArgs args);
@@ -264,10 +258,7 @@ namespace ValreRen
         {
             if (disposing)
             {
-                unsafe
-                {
-                    UninitObject();
-                }
+                UninitObject();
             }
         }
 

@@ -19,22 +19,19 @@ namespace ValreRen
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsRightRecoveryPartition()
 		{
-			bool result = Module1.VRC_IsRightRecoveryPartition();
-			return result;
+			return Module1.VRC_IsRightRecoveryPartition();
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool DoesDriveExist()
 		{
-			bool result = Module1.VRC_DoesDriveExist();
-			return result;
+			return Module1.VRC_DoesDriveExist();
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool DoesRecoveryPartitionExist()
 		{
-			bool result = Module1.VRC_DoesRecoveryPartitionExist();
-			return result;
+			return Module1.VRC_DoesRecoveryPartitionExist();
 		}
 
 		public static void Cleanup()
