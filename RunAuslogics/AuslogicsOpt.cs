@@ -64,11 +64,8 @@ class AuslogicsOpt
 
 	public string GetListName()
 	{
-		string s;
 		// Uses the first entry only. Unmatched names map to an empty string.
-		s = replaceName(_list[0].Name);
-
-		return s;
+		return replaceName(_list[0].Name);
 	}
 	
 	private string replaceName(string name)
@@ -351,8 +348,6 @@ class AuslogicsOpt
         return DoneClean;
     }
 
-    /////////////////////////////////////////////////////////////
-
 	private void TimerScan_Tick(Object sender, EventArgs e)
 	{
 		// Checking the flag stops the tick from doing work after completion, even if a tick is
@@ -445,9 +440,7 @@ class AuslogicsOpt
 			return null;
 	}
 
-    ///////////////////////////////////////////////////////////////////
-    /// Calls for updating screen about progress             //////////
-    ///////
+    // Calls for updating screen about progress
 	private void DisplayScanProgress()
 	{
 		Scanner scanner = CurrentScanner();
@@ -484,11 +477,9 @@ class AuslogicsOpt
 			// Progress text and percent are published as registry values named PBText and
 			// PBPercent.
 			acc.SetRegistryValue("PBText", acc.ReadResourceValue("PELVOVANResource", "Checking") + " " + currentItem);
-			int sp = scanner.Progress;
-			acc.SetRegistryValue("PBPercent", sp.ToString());
+			acc.SetRegistryValue("PBPercent", scanner.Progress.ToString());
 
-			TaskStates ts = scanner.TaskState;
-			switch (ts)
+			switch (scanner.TaskState)
 			{
 				// If we are still doing the scan, wait 1 second and go back and do this again
 				case TaskStates.Idle:
@@ -500,7 +491,7 @@ class AuslogicsOpt
 				case TaskStates.Stopped:
 					// ScanNext returns false once the index reaches _list.Count, which ends the
 					// scan.
-					if (ScanNext() == false)
+					if (!ScanNext())
                     {
 						DoneScanning();
                     }
@@ -539,12 +530,10 @@ class AuslogicsOpt
         // Update progress bar with info from sdk
 		if (cleaner != null)
 		{
-			acc.SetRegistryValue ("PBText", acc.ReadResourceValue("PELVOVANResource", "Cleaning") + " " + currentItem);
-			int sp = cleaner.Progress;
-			acc.SetRegistryValue("PBPercent", sp.ToString());
-			
-			TaskStates ts = cleaner.TaskState;
-			switch (ts)
+			acc.SetRegistryValue("PBText", acc.ReadResourceValue("PELVOVANResource", "Cleaning") + " " + currentItem);
+			acc.SetRegistryValue("PBPercent", cleaner.Progress.ToString());
+
+			switch (cleaner.TaskState)
 			{
 				// If we are still doing the clean, wait 1 second and go back and do this again
 				case TaskStates.Idle:
@@ -566,7 +555,7 @@ class AuslogicsOpt
                     }
 					// CleanNext returns false once the index reaches _list.Count, which closes the
 					// session through DoneCleaning.
-					if (CleanNext() == false)
+					if (!CleanNext())
                     {
 						DoneCleaning();
                     }

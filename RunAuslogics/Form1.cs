@@ -29,7 +29,7 @@ namespace RunAuslogics {
 
             // ScanClean decides whether to wait for the clean or for the scan.
             if (ScanClean) {                
-                if (true == aSDK.IsDoneCleaning()) {
+                if (aSDK.IsDoneCleaning()) {
                     string result = "";
                     int resultnum = 0;
                     // Stopping the timer first keeps a later tick from writing the result again.
@@ -41,13 +41,13 @@ namespace RunAuslogics {
                     result += "</auslogics>";
                     // This retries until the old result file can be deleted and the new one
                     // written.
-                    while (true != SendData(result)) 
+                    while (!SendData(result)) 
                         ;
                     Application.Exit();
                 }
             }
             else {
-                if (true == aSDK.IsDoneScanning()) {
+                if (aSDK.IsDoneScanning()) {
                     string result = "";
                     int resultnum = 0;
                     timer1.Enabled = false;
@@ -61,7 +61,7 @@ namespace RunAuslogics {
                     try { result += "<getlistvalue>" + aSDK.GetListValue().ToString() + "</getlistvalue>"; } catch { result += "<getlistvalue>0</getlistvalue>"; };
                     result += "</auslogics>";
                             
-                    while (true != SendData(result)) 
+                    while (!SendData(result)) 
                         ;
                     Application.Exit();
                 }
@@ -80,10 +80,10 @@ namespace RunAuslogics {
             }
             string filename = "cancelAuslogics.dat";
             try {
-                if (System.IO.File.Exists(filename)) {
+                if (File.Exists(filename)) {
                     // The cancel file is deleted, so one request stops only once; if deletion
                     // fails, it is checked again on the next tick.
-                    System.IO.File.Delete(filename);
+                    File.Delete(filename);
                     ret = true;
                 }
             } catch (Exception) {
@@ -113,7 +113,7 @@ namespace RunAuslogics {
                 }
                 return false;
             }
-            System.IO.StreamWriter file = new System.IO.StreamWriter(resultPath, false);
+            StreamWriter file = new StreamWriter(resultPath, false);
             file.Write(data);
             file.Close();
             if (acc.IsWow64()) {
@@ -135,7 +135,7 @@ namespace RunAuslogics {
                 return;
             }
 
-            if (true == aSDK.IsDoneScanning()) {
+            if (aSDK.IsDoneScanning()) {
                 timer3.Enabled = false;
                 aSDK.RunClean();
                 timer1.Enabled = true;
@@ -188,39 +188,37 @@ namespace RunAuslogics {
                             result += "</list>";
                         }
                         result += "</auslogics>";
-                        while (true != SendData(result)) ;
+                        while (!SendData(result)) ;
                     } else {
                         Auslogics.SDK.Instance.RescueCenter.Items.Populate();
-                        Auslogics.RescueCenterItems items;
-                        items = aSDK.getRestoreList();
+                        Auslogics.RescueCenterItems items = aSDK.getRestoreList();
                         string result = "";
                         result += "<auslogics>";
                         // The XML reports 1 on success and 0 on failure.
-                        if (items.Restore(Convert.ToInt32(args[2])) == true) {
+                        if (items.Restore(Convert.ToInt32(args[2]))) {
                             result += "<getresult>1</getresult>";
                         }
                         else {
                             result += "<getresult>0</getresult>";
                         }
                         result += "</auslogics>";
-                        while (true != SendData(result)) ;
+                        while (!SendData(result)) ;
                     }
                     // Modes 2 and 3 finish inside Load and close the form as soon as Load returns.
                     BeginInvoke(new MethodInvoker(Close));
                     break;
                 case "3":
                     Auslogics.SDK.Instance.RescueCenter.Items.Populate();
-                    Auslogics.RescueCenterItems itemsd;
-                    itemsd = aSDK.getRestoreList();
+                    Auslogics.RescueCenterItems itemsd = aSDK.getRestoreList();
                     string result2 = "";
                     result2 += "<auslogics>";
-                    if (itemsd.Delete(Convert.ToInt32(args[2])) == true) {
+                    if (itemsd.Delete(Convert.ToInt32(args[2]))) {
                         result2 += "<getresult>1</getresult>";
                     } else {
                         result2 += "<getresult>0</getresult>";
                     }                    
                     result2 += "</auslogics>";
-                    while (true != SendData(result2)) ;
+                    while (!SendData(result2)) ;
                     BeginInvoke(new MethodInvoker(Close));
                     break;
             }
