@@ -67,7 +67,7 @@ namespace SelfHeal
                 ProcessStartInfo startinfo = new ProcessStartInfo(command);
                 if (startuppath == "")
                 {
-                    startinfo.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                    startinfo.WorkingDirectory = Directory.GetCurrentDirectory();
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace SelfHeal
                 // program once it fills.
                 startinfo.RedirectStandardOutput = waitforWindow;
                 startinfo.CreateNoWindow = true;
-                startinfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                startinfo.WindowStyle = ProcessWindowStyle.Hidden;
                 myProcess.StartInfo = startinfo;
 
 
@@ -113,7 +113,7 @@ namespace SelfHeal
                 ProcessStartInfo startinfo = new ProcessStartInfo(command);
                 if (startuppath == "")
                 {
-                    startinfo.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                    startinfo.WorkingDirectory = Directory.GetCurrentDirectory();
                 }
                 else
                 {
@@ -126,16 +126,14 @@ namespace SelfHeal
                 // program once it fills.
                 startinfo.RedirectStandardOutput = waitforWindow;
                 startinfo.CreateNoWindow = true;
-                startinfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                startinfo.WindowStyle = ProcessWindowStyle.Hidden;
                 myProcess.StartInfo = startinfo;
 
                 myProcess.Start();
                 if (waitforWindow)
                 {
 
-                    string ReadData;
-                    ReadData = myProcess.StandardOutput.ReadToEnd();
-                    return ReadData;
+                    return myProcess.StandardOutput.ReadToEnd();
                 }
                 else
                     return "";
@@ -145,7 +143,7 @@ namespace SelfHeal
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
 
             }
             return "";

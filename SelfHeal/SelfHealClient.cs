@@ -85,8 +85,7 @@ namespace SelfHeal
                         XmlAttribute title = doc.CreateAttribute("title");
 
                         string patchName = pt.FileName;
-                        int index = -1;
-                        index = patchName.LastIndexOf('/');
+                        int index = patchName.LastIndexOf('/');
                         if (-1 != index)
                         {
                             patchName = patchName.Remove(0, index + 1);
@@ -138,8 +137,7 @@ namespace SelfHeal
                         XmlAttribute fileName = doc.CreateAttribute("fileName");
                         XmlAttribute tit = doc.CreateAttribute("title");
                         patchName = pt.FileName;
-                        int index = -1;
-                        index = patchName.LastIndexOf('/');
+                        int index = patchName.LastIndexOf('/');
                         if (-1 != index)
                         {
                             patchName = patchName.Remove(0, index + 1);
@@ -164,15 +162,15 @@ namespace SelfHeal
 
         private void GetUpdateFilePath()
         {
-           if ((int)CommonInfor.GetRegionEnumValue() == 5388)//VOU
+           if (CommonInfor.GetRegionEnumValue() == RegionID.NA)//VOU
                 _xmlFilePath = VCUtility.VCPathManager.urlOfSelfHealInVOU;
-           else if ((int)CommonInfor.GetRegionEnumValue() == 2031)//VAP
+           else if (CommonInfor.GetRegionEnumValue() == RegionID.AP)//VAP
                 _xmlFilePath = VCUtility.VCPathManager.urlOfSelfHealInVOAP;
-            else if ((int)CommonInfor.GetRegionEnumValue() == 4316)//VOJ
+            else if (CommonInfor.GetRegionEnumValue() == RegionID.Japan)//VOJ
                 _xmlFilePath = VCUtility.VCPathManager.urlOfSelfHealInVOJ;
-            else if ((int)CommonInfor.GetRegionEnumValue() == 4309)//VOE
+            else if (CommonInfor.GetRegionEnumValue() == RegionID.Europe)//VOE
                 _xmlFilePath = VCUtility.VCPathManager.urlOfSelfHealInVOE;
-            else if ((int)CommonInfor.GetRegionEnumValue() == 2032)//VOC
+            else if (CommonInfor.GetRegionEnumValue() == RegionID.China)//VOC
                 _xmlFilePath = VCUtility.VCPathManager.urlOfSelfHealInVOC;
 
             _xmlFileName = VCUtility.VCPathManager.VUUpdateFilePath;
@@ -184,8 +182,7 @@ namespace SelfHeal
         {
             InitializeAvailability();
 
-            bool b = GetXmlFromServer(_xmlFilePath, _xmlFileName);
-            if (b == true)
+            if (GetXmlFromServer(_xmlFilePath, _xmlFileName))
             {
                 _xmlGet = true;
             }
@@ -194,7 +191,7 @@ namespace SelfHeal
                 _status = StatusTag.Error;
             }
 
-            if (true == _xmlGet)
+            if (_xmlGet)
             {
                 try
                 {
@@ -256,8 +253,7 @@ namespace SelfHeal
                 // Do nothing for exceptions
             }
 
-            Patch[] patchArray = _patchInforList.ToArray();
-            return patchArray;
+            return _patchInforList.ToArray();
         }
         
         public int GetNumOfPatchesByPriority(Priority p)
@@ -437,7 +433,7 @@ namespace SelfHeal
                         {
                             keyExist = true; // Registry bucket - for and condition
                             XMLWrapper regXmlNode = patchNode.FindChild("Reg");
-                            while (null != regXmlNode && keyExist != false)
+                            while (null != regXmlNode && keyExist)
                             {
                                 try
                                 {
@@ -498,8 +494,8 @@ namespace SelfHeal
                                         string xmlFileVersion = fileXmlNode.GetAttrValue("Version");
                                         FileVersionInfo info = FileVersionInfo.GetVersionInfo(filePath);
                                         Version xmlVersion = new Version(xmlFileVersion);
-                                        Version pcVersipn = new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
-                                        if (CheckVersionValue(fileOperator, pcVersipn, xmlVersion))
+                                        Version pcVersion = new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
+                                        if (CheckVersionValue(fileOperator, pcVersion, xmlVersion))
                                         {
                                             keyExist = true;
                                         }
@@ -561,7 +557,7 @@ namespace SelfHeal
 
                 if (!isUrl)
                 {
-                    if ((int)CommonInfor.GetRegionEnumValue() == 2031)//VAP
+                    if (CommonInfor.GetRegionEnumValue() == RegionID.AP)//VAP
                     {
                         fileName = PATCH_PATH_VOAP + fileName;
                     }
@@ -572,8 +568,7 @@ namespace SelfHeal
                 }
                 
                 string urlPath = fileName;
-                int index = 0;
-                index = fileName.LastIndexOf('/');
+                int index = fileName.LastIndexOf('/');
                 string lastName = fileName.Substring(index + 1, fileName.Length - index - 1);
                 fileName = lastName;
 
@@ -614,8 +609,7 @@ namespace SelfHeal
             try
             {
                 string patchName = patchNode.GetAttrValue("FileName");
-                int index = -1;
-                index = patchName.LastIndexOf('/');
+                int index = patchName.LastIndexOf('/');
                 if (-1 != index)
                 {
                     patchName = patchName.Remove(0, index + 1);
@@ -801,10 +795,10 @@ namespace SelfHeal
 
             try
             {
-                string biosInfo = _commFunc.LaunchProgramForBackup("wevtutil", "qe Application /rd:true /f:xml /q:*[System[EventID=1001]]", "", true);
-                biosInfo = "<rootNode>" + biosInfo + "</rootNode>";
+                string eventLog = _commFunc.LaunchProgramForBackup("wevtutil", "qe Application /rd:true /f:xml /q:*[System[EventID=1001]]", "", true);
+                eventLog = "<rootNode>" + eventLog + "</rootNode>";
                 XMLWrapper xml = new XMLWrapper();
-                if (xml.LoadXml(biosInfo))
+                if (xml.LoadXml(eventLog))
                 {
                     XMLWrapper startNode = xml.FirstChild();
                     while (null != startNode)
@@ -1146,7 +1140,7 @@ namespace SelfHeal
         {
             try
             {
-                if (e.Cancelled == true)
+                if (e.Cancelled)
                 {
                     _status = StatusTag.Canceled;
                 }
@@ -1169,9 +1163,9 @@ namespace SelfHeal
                     UpdatePatchesCompleted(sender, args);
                 }
 
-                if (File.Exists((VCUtility.VCPathManager.SelfHealFolderPath) + _xmlFileName))
+                if (File.Exists(VCUtility.VCPathManager.SelfHealFolderPath + _xmlFileName))
                 {
-                    File.Delete((VCUtility.VCPathManager.SelfHealFolderPath) + _xmlFileName);
+                    File.Delete(VCUtility.VCPathManager.SelfHealFolderPath + _xmlFileName);
                 }
             }
             catch
@@ -1270,16 +1264,16 @@ namespace SelfHeal
                 }
                 else
                 {
-                    AsyncWeb ftp = new AsyncWeb();
+                    AsyncWeb web = new AsyncWeb();
                     int re = 1;
-                    ftp.OnAbortCheck += new AsyncWeb.AbortCheckEventHandler(ftp_OnAbortCheck);
-                    ftp.OnPercentDone += new AsyncWeb.PercentDoneEventHandler(ftp_OnPercentDone);
+                    web.OnAbortCheck += new AsyncWeb.AbortCheckEventHandler(web_OnAbortCheck);
+                    web.OnPercentDone += new AsyncWeb.PercentDoneEventHandler(web_OnPercentDone);
                     try
                     {
-                        ftp.SetCredential(_userName, _userPassword);
+                        web.SetCredential(_userName, _userPassword);
                         string urlFullName = pt.UrlPath;
-                        re = ftp.Download(urlFullName, fileName);
-                        ret = ((0 == re)? true : false);
+                        re = web.Download(urlFullName, fileName);
+                        ret = 0 == re;
                         if (!ret)
                         {
                             if (File.Exists(fileName))
@@ -1320,8 +1314,7 @@ namespace SelfHeal
             bool isCRCSame = false;
             try
             {
-                uint curCRC = 0;
-                curCRC = KeyUtilities.FileCrc.FileCRC(fileName);
+                uint curCRC = KeyUtilities.FileCrc.FileCRC(fileName);
                 if (Convert.ToUInt32(fileCRC, 16) == curCRC)
                 {
                     isCRCSame = true;
@@ -1342,8 +1335,7 @@ namespace SelfHeal
             {
                 fileName = fileName.Substring(0, index);
             }
-            int i = -1;
-            i = fileName.LastIndexOf('/');
+            int i = fileName.LastIndexOf('/');
             if (-1 != i)
             {
                 fileName = fileName.Remove(0, i + 1);
@@ -1393,8 +1385,7 @@ namespace SelfHeal
                 {
                     fileName = fileName.Substring(0, index);
                 }
-                int i = -1;
-                i = fileName.LastIndexOf('/');
+                int i = fileName.LastIndexOf('/');
                 if (-1 != i)
                 {
                     fileName = fileName.Remove(0, i + 1);
@@ -1424,15 +1415,15 @@ namespace SelfHeal
             _bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
         }
 
-        private void ftp_OnAbortCheck(object sender, AbortCheckEventArgs args)
+        private void web_OnAbortCheck(object sender, AbortCheckEventArgs args)
         {
-            if (_bw.CancellationPending == true)
+            if (_bw.CancellationPending)
             {
                 args.Abort = true;
             }
         }
 
-        private void ftp_OnPercentDone(object sender, PercentDoneEventArgs args)
+        private void web_OnPercentDone(object sender, PercentDoneEventArgs args)
         {
             int percent = args.PercentDone;
             // Has done installing updates: _installedUpdatesNumber percent

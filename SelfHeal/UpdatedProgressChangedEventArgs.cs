@@ -44,7 +44,7 @@ namespace SelfHeal
         /// <summary>
         /// The downloading patch information so far.
         /// </summary>
-        public Patch UpatePatch
+        public Patch UpdatePatch
         {
             get
             {
