@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.ServiceProcess;
 using System.Management;
-using TordeZa;
 
 using VCUtility;
 using VU5Update;
@@ -33,7 +32,7 @@ namespace TordeZa
         AccFunctions acc = new AccFunctions();
         VCCommonFunc vccf = new VCCommonFunc();
         private bool CheckingUpdate = false;
-        private bool NotoUpdate = false;
+        private bool NothingToUpdate = false;
         private bool CancelUpgrade = false;
         private bool silent = false;
         String processName = String.Empty;
@@ -84,14 +83,14 @@ namespace TordeZa
                                 if (m_VCUpdate.InstallSoftwares(install_path, sourcePath) == (int)PELVOVANUpdate.Result.OK)
                                     acc.KillProcess(PELVOVAN_CARE_SYSTRAY);
                                 else
-                                    DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
+                                    DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
                             }
                             else
-                                DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
+                                DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
                         }
                         catch (Exception)
                         {
-                            DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
+                            DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
                         }
                         CheckingUpdate = false;
                         Application.Exit();
@@ -124,7 +123,7 @@ namespace TordeZa
 
         private void UpdateLabelText(String strText)
         {
-            label1.Text = strText; ;
+            label1.Text = strText;
         }
 
         private void ThreadFunc()
@@ -157,17 +156,17 @@ namespace TordeZa
                             // When the user has cancelled, the failure is expected, so no error is
                             // shown.
                             if (!CancelUpgrade)
-                                DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
+                                DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableInstallUpdatesTryLater"));
                         }
                     }
                     else if (!CancelUpgrade)
-                            DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
+                            DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
                 }
                 catch (Exception)
                 {
                     // A failure after the user cancelled is expected and shown to no one.
                     if (!CancelUpgrade)
-                        DisplayMessage2(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
+                        DisplayMessageAlways(vccf.ReadResourceValue("PELVOVANResource", "UnableDownloadUpdatesTryLater"));
                 }
                 // Clear this before Close so UpdateApp_FormClosing does not ask the user to
                 // confirm cancelling.
@@ -188,14 +187,13 @@ namespace TordeZa
         {
             progressBar1.Value = 0;
             CancelUpgrade = false;
-            if (silent && NotoUpdate)
+            if (silent && NothingToUpdate)
                 return;
 
             if (!CheckingUpdate)
             {
                 CheckingUpdate = true;
-                int exists;
-                exists = acc.CheckProgramExists(PELVOVAN_CARE);
+                int exists = acc.CheckProgramExists(PELVOVAN_CARE);
                 // A result of 2 means the program was started by another user. The updater closes
                 // without touching it.
                 if (exists == 2)
@@ -207,11 +205,8 @@ namespace TordeZa
                 }
                 try
                 {
-                    int ret_code = (int)VU5Update.PELVOVANUpdate.Result.Error;
-
-                    bool soft_updates = false;
-
-                    ret_code = m_VCUpdate.GetSoftwareUpdateAvailableStatus(out soft_updates);
+                    bool soft_updates;
+                    int ret_code = m_VCUpdate.GetSoftwareUpdateAvailableStatus(out soft_updates);
 
 
                     // Only silent mode stops here. Interactive mode carries on to the download
@@ -275,7 +270,7 @@ namespace TordeZa
         }
 
         /// <summary>
-        /// This one respects silent mode, while DisplayMessage2 always shows the message.
+        /// This one respects silent mode, while DisplayMessageAlways shows the message in any mode.
         /// </summary>
         private void DisplayMessage(String txt)
         {
@@ -283,7 +278,7 @@ namespace TordeZa
                 MessageBox.Show(txt, processTitle, MessageBoxButtons.OK);
         }
 
-        private void DisplayMessage2(String txt)
+        private void DisplayMessageAlways(String txt)
         {
             MessageBox.Show(txt, processTitle, MessageBoxButtons.OK);
         }
@@ -303,7 +298,7 @@ namespace TordeZa
             timer1.Enabled = true;
             while (timer1.Enabled)
             {
-                System.Threading.Thread.Sleep(100);
+                Thread.Sleep(100);
                 Application.DoEvents();
             }
 
