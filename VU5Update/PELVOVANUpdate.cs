@@ -188,10 +188,10 @@ namespace VU5Update
                     }
 
                     // The second DLL path is read from the same key, under the value VCDLLPath.
-                    string strDLLPath1 = GetPathRegistData(VU5_REG_PATH, @"VCDLLPath");
-                    if (!string.IsNullOrEmpty(strDLLPath1))
+                    string strUptodateDLLPath = GetPathRegistData(VU5_REG_PATH, @"VCDLLPath");
+                    if (!string.IsNullOrEmpty(strUptodateDLLPath))
                     {
-                        m_hUptodateModule = LoadLibrary(strDLLPath1);
+                        m_hUptodateModule = LoadLibrary(strUptodateDLLPath);
                         if (m_hUptodateModule != IntPtr.Zero)
                         {
                             IntPtr hFun1 = GetProcAddress(m_hUptodateModule, @"IsMachineInfoUptodate");
@@ -209,10 +209,10 @@ namespace VU5Update
 
                         // The application id comes from the other registry key. It is passed as
                         // the first argument to every native call.
-                        string strAppName1 = GetPathRegistData(VC_REG_PATH, @"UpdateAppId");
-                        if (!string.IsNullOrEmpty(strAppName1))
+                        string strAppId = GetPathRegistData(VC_REG_PATH, @"UpdateAppId");
+                        if (!string.IsNullOrEmpty(strAppId))
                         {
-                            m_strAppName = strAppName1;
+                            m_strAppName = strAppId;
                             m_bVU5Available = true;
                         }
                     }
@@ -244,7 +244,7 @@ namespace VU5Update
                 {
                     // bUptodate is set only when the native call returns S_OK. Otherwise it stays
                     // false.
-                    if (true == bValue)
+                    if (bValue)
                     {
                         bUptodate = true;
                     }
@@ -297,7 +297,7 @@ namespace VU5Update
                     iRet = RETURN_OK;
                     // Only bit 0 (STATUS_PATCH) decides bStatus. For example, iStatus 0x03 gives
                     // true and 0x02 gives false.
-                    if (0x01 == (iStatus & 1))
+                    if (STATUS_PATCH == (iStatus & STATUS_PATCH))
                     {
                         bStatus = true;
                     }

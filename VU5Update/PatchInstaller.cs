@@ -120,14 +120,14 @@ namespace VU5Update
 
             worker.ReportProgress(0);
             InitializeInstall();
-            foreach (PatchInstaller Patchinstaller in listPatch)
+            foreach (PatchInstaller installer in listPatch)
             {
                 try
                 {
                     if (!worker.CancellationPending)
                     {
                         downloadPercent = 0;
-                        Patchinstaller.InstallUpdate();
+                        installer.InstallUpdate();
                         worker.ReportProgress(updatePercent);
                     }
                 }
@@ -213,11 +213,8 @@ namespace VU5Update
 
         protected void AddPatchInstallerToList(XMLWrapper patchNode)
         {
-            string fileStr;
-            string fileCrc;
-
-            fileStr = patchNode.GetAttrValue("FileName");
-            fileCrc = patchNode.GetAttrValue("fileCRC");
+            string fileStr = patchNode.GetAttrValue("FileName");
+            string fileCrc = patchNode.GetAttrValue("fileCRC");
             if (!string.IsNullOrEmpty(fileStr))
             {
                 patchFile = new PatchFile(fileStr, fileCrc);
@@ -252,11 +249,9 @@ namespace VU5Update
         private bool IsOSSame(string version, string platform)
         {
             bool bRet = false;
-            int intPlatform;
+            int intPlatform = Directory.Exists("C:\\Windows\\syswow64") ? 64 : 32;
+
             int intVersion;
-
-            intPlatform = Directory.Exists("C:\\Windows\\syswow64") ? 64 : 32;
-
             try
             {
                 intVersion = int.Parse(platform, CultureInfo.InvariantCulture);
@@ -282,9 +277,7 @@ namespace VU5Update
             else
             {
                 char[] splitChar = { '.' };
-                string[] versionNumber;
-
-                versionNumber = version.Split(splitChar);
+                string[] versionNumber = version.Split(splitChar);
                 Version currentOSVersion = Environment.OSVersion.Version;
 
                 for (int i = 0; i < versionNumber.Length; ++i)
@@ -351,8 +344,7 @@ namespace VU5Update
         {
             StringBuilder downloadPath = new StringBuilder();
 
-            string dirPath;
-            dirPath = DOWNLOAD_DIR;
+            string dirPath = DOWNLOAD_DIR;
             if (!Directory.Exists(dirPath))
             {
                 Directory.CreateDirectory(dirPath);
@@ -406,7 +398,7 @@ namespace VU5Update
                 string patchPath = FTP_PATH + patch;
 
                 intDownload = async.Download(patchPath, targetPath);
-                bSuccess = (intDownload == 0) ? true : false;
+                bSuccess = intDownload == 0;
 
                 if (!bSuccess)
                 {
@@ -416,7 +408,7 @@ namespace VU5Update
                         {
                             File.Delete(targetPath);
                             string[] fileList = Directory.GetFiles(newDirPath);
-                            if (fileList == null || (fileList != null && fileList.Length == 0))
+                            if (fileList == null || fileList.Length == 0)
                             {
                                 Directory.Delete(newDirPath);
                             }
@@ -466,7 +458,7 @@ namespace VU5Update
         private void ftp_OnPercentDone(object sender, PercentDoneEventArgs args)
         {
             downloadPercent = args.PercentDone;
-            updatePercent = (int)(((float)InstalledUpdatesNumber + (((double)downloadPercent) / 100)) / ((double)listPatch.Count) * 100);
+            updatePercent = (int)((InstalledUpdatesNumber + downloadPercent / 100d) / listPatch.Count * 100);
             if (worker.CancellationPending)
             {
                 args.Abort = true;
@@ -504,7 +496,7 @@ namespace VU5Update
                     return false;
                 }
                 InstalledUpdatesNumber++;
-                updatePercent = (int)(((float)InstalledUpdatesNumber) / ((float)listPatch.Count) * 100d);
+                updatePercent = (int)((float)InstalledUpdatesNumber / listPatch.Count * 100d);
 
                 log.LogText(fileName + " patch installed");
                 bRet = true;
@@ -523,8 +515,7 @@ namespace VU5Update
                 patch = patch.Substring(0, exeExtPos);
             }
 
-            bool is64BitOS;
-            is64BitOS = Directory.Exists("C:\\Windows\\syswow64");
+            bool is64BitOS = Directory.Exists("C:\\Windows\\syswow64");
             string keyPath = is64BitOS ? REGISTRY_64_PELVOVAN_UPDATE + patch : REGISTRY_PELVOVAN_UPDATE + patch;
 
             try
@@ -552,15 +543,13 @@ namespace VU5Update
                 patch = patch.Substring(0, exeExtPos);
             }
 
-            int intpos = -1;
-            intpos = patch.LastIndexOf('/');
+            int intpos = patch.LastIndexOf('/');
             if (-1 != intpos)
             {
                 patch = patch.Remove(0, intpos + 1);
             }
 
-            bool is64BitOS;
-            is64BitOS = Directory.Exists("C:\\Windows\\syswow64");
+            bool is64BitOS = Directory.Exists("C:\\Windows\\syswow64");
             string keyPath = is64BitOS ? REGISTRY_64_PELVOVAN_UPDATE + patch : REGISTRY_PELVOVAN_UPDATE + patch;
 
             try
@@ -681,7 +670,7 @@ namespace VU5Update
                 ProcessStartInfo info = new ProcessStartInfo(command);
                 if (startuppath == "")
                 {
-                    info.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                    info.WorkingDirectory = Directory.GetCurrentDirectory();
                 }
                 else
                 {
@@ -721,7 +710,7 @@ namespace VU5Update
                 ProcessStartInfo info = new ProcessStartInfo(command);
                 if (startuppath == "")
                 {
-                    info.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                    info.WorkingDirectory = Directory.GetCurrentDirectory();
                 }
                 else
                 {
@@ -738,8 +727,7 @@ namespace VU5Update
                 pr.Start();
                 if (waitforWindow)
                 {
-                    string strResult = pr.StandardOutput.ReadToEnd();
-                    return strResult;
+                    return pr.StandardOutput.ReadToEnd();
                 }
                 return "";
             }

@@ -46,7 +46,7 @@ namespace VU5Update
             }
             // Append mode creates the file when it is missing or has just been deleted.
             objStream = new FileStream(LogFilePath, FileMode.Append);
-            textListener = new System.Diagnostics.TextWriterTraceListener(objStream);
+            textListener = new TextWriterTraceListener(objStream);
         }
 
 

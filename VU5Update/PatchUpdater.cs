@@ -127,28 +127,28 @@ namespace VU5Update
                 StringBuilder sbUpdateURL = new StringBuilder();
                 // The region value picks the base URL. For any region not listed the base stays
                 // empty, and the request is just the model name plus ".xml".
-                if ((int)(KeyUtilities.CommonInfor.GetRegionEnumValue()) == 5388)
+                if (KeyUtilities.CommonInfor.GetRegionEnumValue() == RegionID.NA)
                 {
                     //VO-U
 
                     sbUpdateURL.Append(VU_UPDATES_URL);
                 }
-				else if ((int)(KeyUtilities.CommonInfor.GetRegionEnumValue()) == 2031)
+				else if (KeyUtilities.CommonInfor.GetRegionEnumValue() == RegionID.AP)
                 {
                     //VO-AP
                     sbUpdateURL.Append(VU_UPDATES_URL_AP);
                 }
-				else if ((int)(KeyUtilities.CommonInfor.GetRegionEnumValue()) == 2032)
+				else if (KeyUtilities.CommonInfor.GetRegionEnumValue() == RegionID.China)
                 {
                     //VO-C
                     sbUpdateURL.Append(VU_UPDATES_URL_VOC);
                 }
-                else if ((int)(KeyUtilities.CommonInfor.GetRegionEnumValue()) == 4309)
+                else if (KeyUtilities.CommonInfor.GetRegionEnumValue() == RegionID.Europe)
                 {
                     //VO-E
                     sbUpdateURL.Append(VU_UPDATES_URL_VOE);
                 }
-				else if ((int)(KeyUtilities.CommonInfor.GetRegionEnumValue()) == 4316)
+				else if (KeyUtilities.CommonInfor.GetRegionEnumValue() == RegionID.Japan)
                 {
                     //VO-J
                     sbUpdateURL.Append(VU_UPDATES_URL_VOJ);

@@ -28,7 +28,7 @@ namespace VU5Update
             {
                 bool bFound = true;
                 XMLWrapper child = patchNode.FindChild("Reg");
-                while (child != null && bFound != false)
+                while (child != null && bFound)
                 {
                     try
                     {
