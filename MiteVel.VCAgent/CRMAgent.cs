@@ -27,7 +27,7 @@ namespace MiteVel.VCAgent
         /// This is a decimal gigabyte (10^9 bytes), used only to format flash-drive capacity.
         /// </summary>
         private const int GBYTES = 1000000000;
-        private bool _bDecteHDD = true;               //为了保持兼容性的一个贬庸设计
+        private bool _bDetectHDD = true;               //为了保持兼容性的一个贬庸设计
         private int _driveIndex;
         private int _iSelectedIndex;
         private bool _bDriverDiscExist;
@@ -151,7 +151,7 @@ namespace MiteVel.VCAgent
                 // back on.
                 if (dfe.Status != DiscStatus.Succeeded)
                 {
-                    _bDecteHDD = false;
+                    _bDetectHDD = false;
                 }
 
                 if (dfe.Error != null)
@@ -199,7 +199,7 @@ namespace MiteVel.VCAgent
                 try
                 {
                     //It is to indicate the status of selected drive
-                    if (_bDecteHDD && args.NewState != MediaState.Inserted)
+                    if (_bDetectHDD && args.NewState != MediaState.Inserted)
                     {
                         bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnoughSpace;
                     }
@@ -209,16 +209,14 @@ namespace MiteVel.VCAgent
 
                 }
 
-                ArrayList DriveList;
-                DriveList = createRecoveryDiscs.RecordersList;
-                int[] EbougeHDDSpace;
+                ArrayList DriveList = createRecoveryDiscs.RecordersList;
+                int[] enoughHDDSpace = new int[DriveList.Count];
                 double freeSpace;
-                EbougeHDDSpace = new int[DriveList.Count];
                 for (int i = 0; i < DriveList.Count; i++)
                 {
                     try
                     {
-                        if (_bDecteHDD)
+                        if (_bDetectHDD)
                         {
                             // NotEnough is the starting value, so on an Inserted event every drive
                             // is reported as 0 without asking the library.
@@ -234,16 +232,16 @@ namespace MiteVel.VCAgent
                                 // The flags use 1 for enough space and 0 otherwise. If the library
                                 // throws for a drive, its slot keeps the array default of 0, and
                                 // the loop goes on to the next drive.
-                                EbougeHDDSpace[i] = 1;
+                                enoughHDDSpace[i] = 1;
                             }
                             else
                             {
-                                EbougeHDDSpace[i] = 0;
+                                enoughHDDSpace[i] = 0;
                             }
                         }
                         else
                         {
-                            EbougeHDDSpace[i] = 0;
+                            enoughHDDSpace[i] = 0;
                         }
                     }
                     catch
@@ -252,7 +250,7 @@ namespace MiteVel.VCAgent
                 }
                 // The array matches RecordersList index for index. An empty recorder list sends an
                 // empty array.
-                _callBack.OnMediaStateChangeCallBack(args.NewState, args.Recorder, EbougeHDDSpace, bNeedToClear);
+                _callBack.OnMediaStateChangeCallBack(args.NewState, args.Recorder, enoughHDDSpace, bNeedToClear);
             }
         }
         private void OnMediaStateChangeForBurn(object sender, MediaStateChangeEventArgs args)
@@ -280,7 +278,7 @@ namespace MiteVel.VCAgent
                 //It is to indicate the status of selected drive
                 try
                 {
-                    if (_bDecteHDD)
+                    if (_bDetectHDD)
                     {
                         bNeedToClear = createRecoveryDiscs.IsEnoughHDDSpace(_iSelectedIndex, out needToClear) == HDDState.NotEnoughSpace;
                     }
@@ -290,39 +288,37 @@ namespace MiteVel.VCAgent
                 {
 
                 }
-                ArrayList DriveList;
-                DriveList = createRecoveryDiscs.RecordersList;
-                int[] EbougeHDDSpace;
+                ArrayList DriveList = createRecoveryDiscs.RecordersList;
+                int[] enoughHDDSpace = new int[DriveList.Count];
                 double freeSpace;
-                EbougeHDDSpace = new int[DriveList.Count];
                 for (int i = 0; i < DriveList.Count; i++)
                 {
                     try
                     {
-                        if (_bDecteHDD)
+                        if (_bDetectHDD)
                         {
                             // Unlike the media-state handler, this one queries every drive
                             // whatever the new type is.
                             HDDState hddState = createRecoveryDiscs.IsEnoughHDDSpace(i, out freeSpace);
                             if (hddState == HDDState.EnoughSpace)
                             {
-                                EbougeHDDSpace[i] = 1;
+                                enoughHDDSpace[i] = 1;
                             }
                             else
                             {
-                                EbougeHDDSpace[i] = 0;
+                                enoughHDDSpace[i] = 0;
                             }
                         }
                         else
                         {
-                            EbougeHDDSpace[i] = 0;
+                            enoughHDDSpace[i] = 0;
                         }
                     }
                     catch
                     {
                     }
                 }
-                _callBack.OnMediaTypeChangeCallBack(args.NewType, args.Recorder, EbougeHDDSpace, bNeedToClear);
+                _callBack.OnMediaTypeChangeCallBack(args.NewType, args.Recorder, enoughHDDSpace, bNeedToClear);
             }
 
         }
@@ -345,7 +341,7 @@ namespace MiteVel.VCAgent
         private void OnInitializeFinished(object sender, InitEventArgs args)
         {
             bool bIsACPowerOn_UFD = false, bIsACPowerOn_DVD = false;
-            MediaDVDInfo[] _mediaDVDInfoList = null;
+            MediaDVDInfo[] mediaDVDInfoList = null;
 
             ArrayList mediaTypeList = null;
             lock (_SyncRoot)
@@ -356,7 +352,7 @@ namespace MiteVel.VCAgent
                 // handler gathers the disc data and reports at once. When it is supported, the
                 // flash-drive library is initialized instead, and
                 // createUFDMedia_InitializeFinishedEvent reports the disc data later.
-                bool bDoUFD = false == usbState.ufdSupported;
+                bool bDoUFD = !usbState.ufdSupported;
 
                 if (!bDoUFD)
                 {
@@ -386,16 +382,16 @@ namespace MiteVel.VCAgent
                         bIsACPowerOn_UFD = createUFDMedia.IsACPowerOn;
                         mediaTypeList = createRecoveryDiscs.GetSupportedMediaTypes();
                         bIsACPowerOn_DVD = createRecoveryDiscs.IsACPowerOn;
-                        _mediaDVDInfoList = new MediaDVDInfo[mediaTypeList.Count];
+                        mediaDVDInfoList = new MediaDVDInfo[mediaTypeList.Count];
                         for (int i = 0; i < mediaTypeList.Count; i++)
                         {
-                            _mediaDVDInfoList[i] = new MediaDVDInfo();
+                            mediaDVDInfoList[i] = new MediaDVDInfo();
                         }
                         int iIndex = 0;
                         foreach (MediaType mediatype in mediaTypeList)
                         {
-                            _mediaDVDInfoList[iIndex].mediaType = mediatype;
-                            _mediaDVDInfoList[iIndex].nCount = createRecoveryDiscs.GetRecoveryDiscsCount(mediatype);
+                            mediaDVDInfoList[iIndex].mediaType = mediatype;
+                            mediaDVDInfoList[iIndex].nCount = createRecoveryDiscs.GetRecoveryDiscsCount(mediatype);
                             iIndex++;
                         }
                     }
@@ -417,7 +413,7 @@ namespace MiteVel.VCAgent
                 // On the flash-drive path with no exception, both power flags stay false and the
                 // media list stays null. That payload is sent ahead of the later flash-drive
                 // result.
-                _callBack.OnInitializeFinishedCallBack(args.State, usbState.ufdSupported, bIsACPowerOn_UFD, bIsACPowerOn_DVD, _mediaDVDInfoList);
+                _callBack.OnInitializeFinishedCallBack(args.State, usbState.ufdSupported, bIsACPowerOn_UFD, bIsACPowerOn_DVD, mediaDVDInfoList);
             }
         }
 
@@ -462,7 +458,7 @@ namespace MiteVel.VCAgent
                     {
                         for (int i = 0; i < UFDList.Count; i++)
                         {
-                            UInt64 _UFDSize = 0, _RecoverySize = 0;
+                            UInt64 ufdSize = 0, recoverySize = 0;
                             createUFDMedia.GetUFDDeviceName(i, ref USBDriveDataItems[i].deviceName);
 
                             createUFDMedia.GetUFDVolumeName(i, ref USBDriveDataItems[i].driveName);
@@ -480,17 +476,17 @@ namespace MiteVel.VCAgent
                             USBDriveDataItems[i].driveName = string.Format("({0}) {1}", UFDName, USBDriveDataItems[i].driveName);
 
                             // Get size of the UFD
-                            createUFDMedia.GetUFDCapacity(i, ref _UFDSize);
+                            createUFDMedia.GetUFDCapacity(i, ref ufdSize);
 
                             // The recovery size is the same for every drive, but it is read again
                             // on each pass.
-                            createUFDMedia.GetRecoverySize(ref _RecoverySize);
+                            createUFDMedia.GetRecoverySize(ref recoverySize);
 
-                            createUFDMedia.IsUFDUsable(_UFDSize, _RecoverySize, ref USBDriveDataItems[i].usable);
+                            createUFDMedia.IsUFDUsable(ufdSize, recoverySize, ref USBDriveDataItems[i].usable);
 
                             // GBYTES is decimal, so 16,000,000,000 bytes shows as "16.0 ". The
                             // format keeps one decimal and a trailing space.
-                            USBDriveDataItems[i].diskSpace = string.Format("{0:0.0} ", (double)_UFDSize / GBYTES);
+                            USBDriveDataItems[i].diskSpace = string.Format("{0:0.0} ", (double)ufdSize / GBYTES);
 
                         }
                     }
@@ -516,25 +512,25 @@ namespace MiteVel.VCAgent
         {
             bool bIsACPowerOn_UFD = false, bIsACPowerOn_DVD = false;
             ArrayList mediaTypeList = null;
-            MediaDVDInfo[] _mediaDVDInfoList = null;
+            MediaDVDInfo[] mediaDVDInfoList = null;
 
             lock (_SyncRoot)
             {
                 bIsACPowerOn_UFD = createUFDMedia.IsACPowerOn;
                 bIsACPowerOn_DVD = createRecoveryDiscs.IsACPowerOn;
                 mediaTypeList = createRecoveryDiscs.GetSupportedMediaTypes();
-                _mediaDVDInfoList = new MediaDVDInfo[mediaTypeList.Count];
+                mediaDVDInfoList = new MediaDVDInfo[mediaTypeList.Count];
                 try
                 {
                     for (int i = 0; i < mediaTypeList.Count; i++)
                     {
-                        _mediaDVDInfoList[i] = new MediaDVDInfo();
+                        mediaDVDInfoList[i] = new MediaDVDInfo();
                     }
                     int iIndex = 0;
                     foreach (MediaType mediatype in mediaTypeList)
                     {
-                        _mediaDVDInfoList[iIndex].mediaType = mediatype;
-                        _mediaDVDInfoList[iIndex].nCount = createRecoveryDiscs.GetRecoveryDiscsCount(mediatype);
+                        mediaDVDInfoList[iIndex].mediaType = mediatype;
+                        mediaDVDInfoList[iIndex].nCount = createRecoveryDiscs.GetRecoveryDiscsCount(mediatype);
                         iIndex++;
                     }
                 }
@@ -544,7 +540,7 @@ namespace MiteVel.VCAgent
                     // PartitionError. The power flags read above are still sent.
                     args = new UFDInitFinishedEventArgs(UFDInitStateEnum.FailedByP1);
                 }
-                _callBack.createUFDMedia_InitializeFinishedEventCallBack(args.Status, bIsACPowerOn_DVD, bIsACPowerOn_UFD, _mediaDVDInfoList);
+                _callBack.createUFDMedia_InitializeFinishedEventCallBack(args.Status, bIsACPowerOn_DVD, bIsACPowerOn_UFD, mediaDVDInfoList);
             }
         }
 
@@ -717,10 +713,9 @@ namespace MiteVel.VCAgent
             }
             catch (Exception exp)
             {
-                FaultException fe = new FaultException(exp.Message);
                 // Only the message is carried to the client. The exception type and stack are
                 // lost.
-                throw (fe);
+                throw new FaultException(exp.Message);
             }
         }
 
@@ -731,7 +726,7 @@ namespace MiteVel.VCAgent
         /// </summary>
         public void InitialCRMAgnet()
         {
-            _bDecteHDD = true;
+            _bDetectHDD = true;
             _bDriverDiscExist = false;
             _bDriverUFDExist = false;
             _driveIndex = 0;
@@ -777,8 +772,7 @@ namespace MiteVel.VCAgent
             {
                 // Set _bDriverDiscExist to false
                 _bDriverDiscExist = false;
-                FaultException fe = new FaultException(exp.Message);
-                throw (fe);
+                throw new FaultException(exp.Message);
             }
 
         }
@@ -796,7 +790,7 @@ namespace MiteVel.VCAgent
 
             // While HDD checks are off, the result is always NotEnough with 0 to clear. The
             // library is not consulted.
-            if (_bDecteHDD)
+            if (_bDetectHDD)
             {
                 hdds = createRecoveryDiscs.IsEnoughHDDSpace(nRecorderIndex, out iNeedToClear);
             }
@@ -951,8 +945,7 @@ namespace MiteVel.VCAgent
             {
                 // Set _bDriverUFDExist to false
                 _bDriverUFDExist = false;
-                FaultException fe = new FaultException(exp.Message);
-                throw (fe);
+                throw new FaultException(exp.Message);
             }
         }
 
@@ -1100,11 +1093,9 @@ namespace MiteVel.VCAgent
         {
             LoggingLevel level = LoggingLevel.None;
 
-            string levelStr = strLogLevel;
-
-            if (!string.IsNullOrEmpty(levelStr))
+            if (!string.IsNullOrEmpty(strLogLevel))
             {
-                switch (levelStr)
+                switch (strLogLevel)
                 {
                     case LOGGING_DEBUG:
                         level = LoggingLevel.VerboseFile;

@@ -9,7 +9,7 @@ namespace MiteVel.VCAgent
     /// existing callers.
     /// </summary>
     [DataContract]
-    public class  MediaDVDInfo
+    public class MediaDVDInfo
     {
         [DataMember]
         public MediaType mediaType;

@@ -26,10 +26,8 @@ namespace MiteVel.VCAgent
         }
         static void Main(string[] args)
         {
-            int nProcess = 0;
-
             // Counts processes sharing this executable's name, including this one.
-            nProcess = System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName).Length;
+            int nProcess = System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName).Length;
             if (nProcess > 1)
             {
                 // A second copy still signals readiness so waiters are released, then exits
@@ -44,8 +42,7 @@ namespace MiteVel.VCAgent
             SetServiceStartSignal();
 
             // Only processes already running now are waited on; ones started later are not.
-            System.Diagnostics.Process[] list;
-            list = System.Diagnostics.Process.GetProcessesByName(VCMAIN_NAME);
+            System.Diagnostics.Process[] list = System.Diagnostics.Process.GetProcessesByName(VCMAIN_NAME);
             foreach (System.Diagnostics.Process p in list)
             {
                 WaitUntilExited(p);

@@ -73,7 +73,7 @@ namespace MiteVel.VCAgent
         const string REGISTRYVALUE_OCCINFO_1 = "OCCinfo_1";
         const string REGISTRYVALUE_OCCINFO_2 = "OCCinfo_2";
         const string REGISTRYVALUE_AUTORUN_OCC = "AutoRunOCC";
-        const string REGISTRY_METRICE   = @"SOFTWARE\Sony Corporation\Metrics";
+        const string REGISTRY_METRICS   = @"SOFTWARE\Sony Corporation\Metrics";
         const string OPTION_REG_PATH    = VCUtility.VCOptionsSetting.OptionsRegistryKey;
 
         const int KEY_QUERY = 0x0001;
@@ -316,7 +316,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the VAIO Care version
-        /// </summary>"
+        /// </summary>
         public bool GetMiteVelVersion(out string version)
         {
             bool retValue = false;
@@ -345,7 +345,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the Report Number
-        /// </summary>"
+        /// </summary>
         public string GetReportIndexNumber()
         {
             string retValue = VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_REPORTNUMBER);
@@ -358,7 +358,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the Report Number
-        /// </summary>"
+        /// </summary>
         public void SetReportIndexNumber(string indexNumber)
         {
             if (string.IsNullOrEmpty(indexNumber))
@@ -370,7 +370,7 @@ namespace MiteVel.VCAgent
         }
         /// <summary>
         /// Get the Logging Level
-        /// </summary>"
+        /// </summary>
         public string GetLoggingLevel()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_LOGGINGLEVEL);
@@ -378,7 +378,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the Progress Bar Text
-        /// </summary>"
+        /// </summary>
         public void SetProgressBarText(string text)
         {
             if (text != null)
@@ -389,7 +389,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the Progress Bar Percent
-        /// </summary>"
+        /// </summary>
         public void SetProgressBarPercent(string percent)
         {
             if (percent != null)
@@ -400,7 +400,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the Progress Bar Text
-        /// </summary>"
+        /// </summary>
         public string GetProgressBarText()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_PROGRESSBAR_TEXT);
@@ -408,7 +408,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the Progress Bar Percent
-        /// </summary>"
+        /// </summary>
         public string GetProgressBarPercent()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_PROGRESSBAR_PERCENT);
@@ -416,7 +416,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the VAIO Care value
-        /// </summary>"
+        /// </summary>
         public void SetMiteVelValue(string strValue)
         {
             if (strValue != null)
@@ -427,7 +427,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the VAIO Care value
-        /// </summary>"
+        /// </summary>
         public string GetMiteVelValue()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_MITEVEL);
@@ -435,7 +435,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the URL value
-        /// </summary>"
+        /// </summary>
         public void SetIntelligentURL(string strValue)
         {
             if (strValue != null)
@@ -446,7 +446,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the URL value
-        /// </summary>"
+        /// </summary>
         public string GetIntelligentURL()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_CHECKBOX_KEY);
@@ -454,7 +454,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the HDDReport Number
-        /// </summary>"
+        /// </summary>
         public void SetHDDReportNum(string strValue)
         {
             if (strValue != null)
@@ -465,7 +465,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the HDD Report Number
-        /// </summary>"
+        /// </summary>
         public string GetHDDReportNum()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_HDDREPORT_NUM);
@@ -482,7 +482,7 @@ namespace MiteVel.VCAgent
         }
         /// <summary>
         /// Set the PopUp Date
-        /// </summary>"
+        /// </summary>
         public void SetPopUpDate(string strValue)
         {
             if (strValue != null)
@@ -493,7 +493,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the PopUp Date
-        /// </summary>"
+        /// </summary>
         public string GetPopUpDate()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_POPUPDATE);
@@ -501,7 +501,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Set the PopUp Status
-        /// </summary>"
+        /// </summary>
         public void SetPopUpStatus(string strValue)
         {
             if (strValue != null)
@@ -512,7 +512,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// get the PopUp Status
-        /// </summary>"
+        /// </summary>
         public string GetPopUpStatus()
         {
             return VCUtility.VCCommonFunc.GetRegistryValue(REGISTRYVALUE_POPUPSTATUS);
@@ -520,7 +520,7 @@ namespace MiteVel.VCAgent
 
         /// <summary>
         /// Delete Registry Value
-        /// </summary>"
+        /// </summary>
         public void DeleteRegistryValue(string strValue)
         {
             VCUtility.VCCommonFunc.DeleteRegistryValue(strValue);
@@ -729,7 +729,7 @@ namespace MiteVel.VCAgent
             try
             {
                 uint nResult = RegOpenKeyEx(HKEY_LOCAL_MACHINE, OPTION_REG_PATH, 0, KEY_QUERY | KEY_WOW64_64KEY, out hKey);
-                if ((bDefault == true) || (nResult != ERROR_SUCCESS))
+                if (bDefault || (nResult != ERROR_SUCCESS))
                 {
                     outValue  = m_ValueList[eValue].uiRegValue;
                     bRetValue = 1;
@@ -840,8 +840,7 @@ namespace MiteVel.VCAgent
 
                 DateTime nextRunTime = culture.Calendar.MinSupportedDateTime;
 
-                double currentTime = -1;
-                currentTime = GetTaskNextRunTime();
+                double currentTime = GetTaskNextRunTime();
                 if (currentTime != -1)
                 {
                     nextRunTime = DateTime.FromOADate(currentTime);
@@ -895,7 +894,7 @@ namespace MiteVel.VCAgent
                         string strPathRegistryFile  = "\"" + strRegBackupFile + "\"";
                         string strArg               = "/E " + strPathRegistryFile + " \"HKEY_LOCAL_MACHINE\\" + KeyUtilities.CommonInfor.ProductRegistryKey + "\"";
 
-                        Process ps = System.Diagnostics.Process.Start("Regedit.exe", strArg);
+                        Process ps = Process.Start("Regedit.exe", strArg);
 
                         if (ps != null)
                         {
@@ -929,12 +928,12 @@ namespace MiteVel.VCAgent
                     strRegBackupFile    = strPath + EXPORT_REGDATA_FILENAME;
 
                     // File check
-                    if (System.IO.File.Exists(strRegBackupFile))
+                    if (File.Exists(strRegBackupFile))
                     {
                         // clear current RegData
                         ClearVCSettingInfo();
                         string strArg = "/s \"" + strRegBackupFile + "\"";
-                        Process ps = System.Diagnostics.Process.Start("Regedit.exe", strArg);
+                        Process ps = Process.Start("Regedit.exe", strArg);
                         if (ps != null)
                         {
                             ps.WaitForExit();
@@ -943,7 +942,7 @@ namespace MiteVel.VCAgent
                 }
                 catch (Exception e)
                 {
-                    System.Windows.Forms.MessageBox.Show(e.ToString());
+                    MessageBox.Show(e.ToString());
                 }
             }
             finally
@@ -1082,9 +1081,9 @@ namespace MiteVel.VCAgent
                 string verFilePath = strPath + "Version.txt";
                 try
                 {
-                    if (System.IO.File.Exists(verFilePath))
+                    if (File.Exists(verFilePath))
                     {
-                        System.IO.StreamReader sr = new System.IO.StreamReader(verFilePath);
+                        StreamReader sr = new StreamReader(verFilePath);
                         strVersion = sr.ReadLine();
                         sr.Close();
                     }
@@ -1166,7 +1165,7 @@ namespace MiteVel.VCAgent
 
                 if (string.IsNullOrEmpty(strGUID))
                 {
-                    objRk = Registry.LocalMachine.OpenSubKey(REGISTRY_METRICE);
+                    objRk = Registry.LocalMachine.OpenSubKey(REGISTRY_METRICS);
 
                     if (objRk != null)
                     {
@@ -1178,7 +1177,7 @@ namespace MiteVel.VCAgent
                     {
                         strGUID = Guid.NewGuid().ToString().ToUpper();
 
-                        objRk = Registry.LocalMachine.CreateSubKey(REGISTRY_METRICE);
+                        objRk = Registry.LocalMachine.CreateSubKey(REGISTRY_METRICS);
                         if (objRk != null)
                         {
                             objRk.SetValue("GUID", strGUID, RegistryValueKind.String);
@@ -1207,5 +1206,5 @@ namespace MiteVel.VCAgent
         {
             return;
         }
-        }
     }
+}
