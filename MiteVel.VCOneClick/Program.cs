@@ -10,7 +10,7 @@ using System.Security.Principal;
 namespace MiteVel.VCOneClick
 {
 	/// <summary>
-	/// this molude a main point for One-Click axe
+	/// this module is the main entry point of the one-click program
 	/// </summary>
 	internal class Program
     {
@@ -26,10 +26,9 @@ namespace MiteVel.VCOneClick
         [STAThread]
         static void Main(string[] args)
         {
-            int processnum = 0;
             // A second copy of the process only raises the start event, so anything waiting on it
             // is released, and then exits.
-            processnum = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length;
+            int processnum = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length;
             if (processnum > 1)
             {
                 SetServiceStartSignal();
@@ -62,7 +61,7 @@ namespace MiteVel.VCOneClick
 
             // Copied before the message loop so the last-run record afterwards depends on the
             // state at startup.
-            bool _isAutoStateIn = _isAutoState;
+            bool isAutoStateIn = _isAutoState;
             if (_isAutoState)
             {
                 Thread thread = new Thread(new ThreadStart(()=>{ statusCollect.StartCheckInternal(); }));
@@ -71,7 +70,7 @@ namespace MiteVel.VCOneClick
                 // No form is shown. The loop runs until Application.Exit is called, which the
                 // check-end handler does when VC started the check.
                 Application.Run();
-                if (_isAutoStateIn)
+                if (isAutoStateIn)
                 {
                     // The result looks like year/MM/dd HH:mm:ss, each part zero-padded to two
                     // digits. For example, month 3 becomes "03".
@@ -88,8 +87,8 @@ namespace MiteVel.VCOneClick
             }
             // The host stays open until every main-application process has exited. Each is polled:
             // under Mono, WaitForExit on a process this one did not start returns at once.
-            Process[] Main_proc = Process.GetProcessesByName(VCMAIN_NAME);
-            foreach (Process p in Main_proc)
+            Process[] mainProcesses = Process.GetProcessesByName(VCMAIN_NAME);
+            foreach (Process p in mainProcesses)
             {
                 while (!p.HasExited)
                 {
@@ -101,7 +100,7 @@ namespace MiteVel.VCOneClick
 
         private static void statusCollect_SystemStatusCheckStart(object sender, EventArgs e)
         {
-            if (_isAutoState && !(statusCollect.VCCallFlag))
+            if (_isAutoState && !statusCollect.VCCallFlag)
             {
                 notifyIconMgr.OCCStartNotify();
             }
@@ -109,18 +108,16 @@ namespace MiteVel.VCOneClick
 
         private static void statusCollect_SystemStatusCheckEnd(object sender, EventArgs e)
         {
-            if ((_isAutoState) && (!(statusCollect.VCCallFlag)))
+            if (_isAutoState && !statusCollect.VCCallFlag)
             {                
-                int issueNum = 1000;
-                issueNum = statusCollect.GetIssueNum();
+                int issueNum = statusCollect.GetIssueNum();
                 int checkResult = statusCollect.GetCheckResult();
-                // A notification appears only for a positive check result and an issue count other
-                // than 1000.
-                if (checkResult > 0 && issueNum != 1000)
+                // A notification appears only for a positive check result and a known issue count.
+                if (checkResult > 0 && issueNum != SystemStatusCollection.ISSUES_UNKNOWN)
                 {
                     notifyIconMgr.OCCEndNotify(issueNum, checkResult);
                 }
-            } else if ((_isAutoState) && (statusCollect.VCCallFlag)) {
+            } else if (_isAutoState && statusCollect.VCCallFlag) {
                 Application.Exit();
             }
         }
@@ -150,13 +147,13 @@ namespace MiteVel.VCOneClick
 
             // A missing EULA value counts as "0", so the EULA is treated as not accepted unless in
             // audit mode.
-            string _parentalalert_registry = VCCommonFunc.GetRegistryValue(REGISTRYVALUE_EULA) ?? "0";
-            bool _isRunAudit = AuditMode.InAudit();
+            string eulaValue = VCCommonFunc.GetRegistryValue(REGISTRYVALUE_EULA) ?? "0";
+            bool isRunAudit = AuditMode.InAudit();
 
             if (VCCommonFunc.IsFeatureAvailable(VCCommonData.SonyEULA))
             {
                 //The EULA state has to be checked here, because no logo is shown during the initial run through the EULA
-                if (!_isRunAudit && _parentalalert_registry.Equals("0"))
+                if (!isRunAudit && eulaValue.Equals("0"))
                 {
                     ret = false;
                 }
@@ -165,7 +162,7 @@ namespace MiteVel.VCOneClick
 
             if (_isAutoState)
             {
-                if (_isRunAudit)
+                if (isRunAudit)
                 {
                     ret = false;
                     return ret;

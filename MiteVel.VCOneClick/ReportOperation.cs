@@ -60,7 +60,7 @@ namespace MiteVel.VCOneClick
 
         private string _OCCRepListFileName = string.Empty;
          
-        public  void ConstructBatteryReport(ref XMLWrapper vc, ref XMLWrapper xml)
+        public void ConstructBatteryReport(ref XMLWrapper vc, ref XMLWrapper xml)
         {
             //create battery bar
             BatteryStatusFunction batteryStatus = new BatteryStatusFunction();
@@ -86,8 +86,7 @@ namespace MiteVel.VCOneClick
                 BatteryStatusFunction.BatterHealthStatusEnum extBattStatus = BatteryStatusFunction.BatterHealthStatusEnum.BATTERY_COND_NOT_AVAILABLE;
                 BatteryStatusFunction.BatterHealthStatusEnum battStatus = BatteryStatusFunction.BatterHealthStatusEnum.BATTERY_COND_NOT_AVAILABLE;
 
-                Dictionary<BatteryStatusFunction.BatteryType, BatteryStatusFunction.BatterHealthStatusEnum> dBattStatus = new Dictionary<BatteryStatusFunction.BatteryType, BatteryStatusFunction.BatterHealthStatusEnum>();
-                dBattStatus = VCAgentInstance.CommonAPIInstance.GetBatteryHealth();
+                Dictionary<BatteryStatusFunction.BatteryType, BatteryStatusFunction.BatterHealthStatusEnum> dBattStatus = VCAgentInstance.CommonAPIInstance.GetBatteryHealth();
 
                 // An empty health map adds no battery entry at all, even though a battery was
                 // detected.
@@ -105,7 +104,7 @@ namespace MiteVel.VCOneClick
                         }
 
                         XMLWrapper item = vc.NewChild("BatteryHealth", string.Empty);
-                        AddBatteryInfoToXml(ref item, battStatus, ReportOperation.BatteryInfoEnum.Single);
+                        AddBatteryInfoToXml(ref item, battStatus, BatteryInfoEnum.Single);
                     }
 
                     if (batteryDriverNum == 2)
@@ -130,14 +129,14 @@ namespace MiteVel.VCOneClick
                         {
                             //Internal battery health report.
                             XMLWrapper item = vc.NewChild("InternalBatteryHealth", string.Empty);
-                            AddBatteryInfoToXml(ref item, intBattStatus, ReportOperation.BatteryInfoEnum.Internal);
+                            AddBatteryInfoToXml(ref item, intBattStatus, BatteryInfoEnum.Internal);
                         }
 
                         if (_externalBatteryExist)
                         {
                             //Not internal battery health report.
                             XMLWrapper item = vc.NewChild("BatteryHealth", string.Empty);
-                            AddBatteryInfoToXml(ref item, extBattStatus, ReportOperation.BatteryInfoEnum.External);
+                            AddBatteryInfoToXml(ref item, extBattStatus, BatteryInfoEnum.External);
                             // With both batteries present, returning here skips the placeholder,
                             // so only one BatteryHealth element is written.
                             return;
@@ -261,7 +260,7 @@ namespace MiteVel.VCOneClick
         /// Adds the battery-care setting as an Enable/Disable status, with a link and argument
         /// taken from GetVCCInfor.
         /// </summary>
-        public  void ConstructBCFReport(ref XMLWrapper vc, ref XMLWrapper xml)
+        public void ConstructBCFReport(ref XMLWrapper vc, ref XMLWrapper xml)
         {
             string setting = string.Empty;
             string description = string.Empty;
@@ -301,7 +300,7 @@ namespace MiteVel.VCOneClick
         /// Starts a new report: resets the root, stamps the date and adds the model, serial,
         /// service tag, network and disk entries.
         /// </summary>
-        public  void CreateXML(ref XMLWrapper vc, ref XMLWrapper xml, DateTime rDate)
+        public void CreateXML(ref XMLWrapper vc, ref XMLWrapper xml, DateTime rDate)
         {
             CultureInfo ci = new CultureInfo(_VCComm.CurrentCulture);
             // create a new one-click report file
@@ -370,21 +369,19 @@ namespace MiteVel.VCOneClick
         }
         
 
-        #region Add again
-        public  void AddRecord_Click(XMLWrapper vc, string name, string task2, 
-            string Description, string result2, string link2, string arg2)
+        public void AddRecord_Click(XMLWrapper vc, string name, string task,
+            string description, string result, string link, string arg)
         {
             XMLWrapper cCheck = vc.NewChild("check", string.Empty);
             cCheck.AddAttribute("HelpTopic", name);
-            cCheck.AddAttribute("Task", task2);
-            cCheck.AddAttribute("Description", Description);
-            cCheck.AddAttribute("Result", result2);
-            cCheck.AddAttribute("Link", link2);
-            cCheck.AddAttribute("Arg", arg2);
+            cCheck.AddAttribute("Task", task);
+            cCheck.AddAttribute("Description", description);
+            cCheck.AddAttribute("Result", result);
+            cCheck.AddAttribute("Link", link);
+            cCheck.AddAttribute("Arg", arg);
             // Every new check entry starts as not clicked.
             cCheck.AddAttribute("Clicked", "0");
         }
-        #endregion
 
         /// <summary>
         /// Writes the health strings kept by the last ConstructBatteryReport on this instance.

@@ -24,7 +24,7 @@ namespace MiteVel.VCOneClick
         private const int RESULT_DONE = 1;
         private const int RESULT_NONE = 0;
         private const int RESULT_FAILED = -1;
-        private const int ISSUES_UNKNOWN = 1000;
+        internal const int ISSUES_UNKNOWN = 1000;
 
         private static readonly TestItemEnum[] _testItems =
         {

@@ -79,12 +79,12 @@ namespace MiteVel.VCOneClick
 			}
 		}
 
-		private static volatile SystemTuneupClient _systemTurnupInstance = null;
-		private static Object _systemTurnupSyncToot = new Object();
+		private static volatile SystemTuneupClient _systemTuneupInstance = null;
+		private static Object _systemTuneupSyncRoot = new Object();
 		/// <summary>
 		/// Get System Tuneup Agent Instance
 		/// </summary>
-		public static SystemTuneupClient SystemTurnupInstance
+		public static SystemTuneupClient SystemTuneupInstance
 		{
 			get
 			{
@@ -92,10 +92,10 @@ namespace MiteVel.VCOneClick
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
-				lock (_systemTurnupSyncToot)
+				lock (_systemTuneupSyncRoot)
 				{
-					// If _systemTurnupInstance has been created
-					if (_systemTurnupInstance != null)
+					// If _systemTuneupInstance has been created
+					if (_systemTuneupInstance != null)
 					{
 						// Check the agentProcess is still alive or not first
 						// Try to ACK the process and service become ok or not
@@ -103,7 +103,7 @@ namespace MiteVel.VCOneClick
 						{
 							// This does the same probe and recovery as GalleRelInstance. A failed
 							// probe nulls the field, so a new SystemTuneupClient is built below.
-							_systemTurnupInstance.TryToCommunication();
+							_systemTuneupInstance.TryToCommunication();
 						}
 						catch (CommunicationException)
 						{ // Meaning, process has been killed or unexpected error occurs
@@ -111,25 +111,25 @@ namespace MiteVel.VCOneClick
 						}
 					}
 
-					// If it is the very first time, _systemTurnupInstance will be null
+					// If it is the very first time, _systemTuneupInstance will be null
 					// We can create it and do other initialization there
-					if (_systemTurnupInstance == null)
+					if (_systemTuneupInstance == null)
 					{
-						_systemTurnupInstance = new SystemTuneupClient();
+						_systemTuneupInstance = new SystemTuneupClient();
 					}
 					// System Tuneup Instance was created
 					// Check further to see if this instance was created lasted
 					// Meaning the agent was restarted
-					else if (_systemTurnupInstance.State == CommunicationState.Faulted ||
-											_systemTurnupInstance.State == CommunicationState.Closed)
+					else if (_systemTuneupInstance.State == CommunicationState.Faulted ||
+											_systemTuneupInstance.State == CommunicationState.Closed)
 					{
 						// Abort before replacing, because a Faulted or Closed client cannot be reused.
-						_systemTurnupInstance.Abort();
+						_systemTuneupInstance.Abort();
 
-						_systemTurnupInstance = new SystemTuneupClient();
+						_systemTuneupInstance = new SystemTuneupClient();
 					}
 
-					return _systemTurnupInstance;
+					return _systemTuneupInstance;
 				}
 			}
 		}
@@ -314,13 +314,13 @@ namespace MiteVel.VCOneClick
 			// unreferenced.
 			_commonAPIInstance = null;
 			_galleRelInstance = null;
-			_systemTurnupInstance = null;
+			_systemTuneupInstance = null;
 			_settingMgrInstance = null;
 			_windowsSecurityInstance = null;
 		}
 
 		/// <summary>
-		/// Recovery CommonApiService instance communition
+		/// Recovery CommonApiService instance communication
 		/// Trying restart service only
 		/// </summary>
 		public static void TryRecoveryCommonAPICommunication()
@@ -343,7 +343,7 @@ namespace MiteVel.VCOneClick
 		}
 
 		/// <summary>
-		/// Recovery Itel Monitor Service instance communition
+		/// Recovery Intel Monitor Service instance communication
 		/// Trying restart service only
 		/// </summary>
 		public static void TryRecoveryIntelCommunication()
@@ -369,18 +369,18 @@ namespace MiteVel.VCOneClick
 		}
 
 		/// <summary>
-		/// Recovery System Tuneup instance communition
+		/// Recovery System Tuneup instance communication
 		/// Trying restart service only
 		/// </summary>
 		public static void TryRecoverySystemTuneupCommunication()
 		{
 			// In case of client agent was die
-			if (_systemTurnupInstance != null)
+			if (_systemTuneupInstance != null)
 			{
 				// Only the tune-up client is dropped here. The getter rebuilds it on its next null
 				// check.
-				_systemTurnupInstance.Abort();
-				_systemTurnupInstance = null;
+				_systemTuneupInstance.Abort();
+				_systemTuneupInstance = null;
 				return;
 			}
 
@@ -393,7 +393,7 @@ namespace MiteVel.VCOneClick
 		}
 
 		/// <summary>
-		/// Recovery Setting Monitor instance communition
+		/// Recovery Setting Monitor instance communication
 		/// Trying restart service only
 		/// </summary>
 		public static void TryRecoverySettingMgrCommunication()
@@ -415,7 +415,7 @@ namespace MiteVel.VCOneClick
 		}
 
 		/// <summary>
-		/// Recovery Windows Security Center instance communition
+		/// Recovery Windows Security Center instance communication
 		/// Trying restart service only
 		/// </summary>
 		public static void TryRecoveryWSCCommunication()
