@@ -49,10 +49,10 @@ namespace VCsystray
 		/*vc   specific function  ***********/
 		public void GetPELVOVANInfo(ref string strModName, ref string GUID, ref string cpu, ref string speed) {
 			//=================================================================
-			System.Random rand = new System.Random();
+			Random rand = new Random();
 			int num = rand.Next();
 
-			//create object of calss CommonInfor in dll KeyUtilities
+			//create object of class CommonInfor in dll KeyUtilities
 			CommonInfor CI = new CommonInfor();
 
 			//=================================================================
@@ -118,8 +118,7 @@ namespace VCsystray
 		public string ReadFromFile(String filename) {
 			 if(File.Exists(filename)) {
 		       TextReader textFile = new StreamReader(filename); 
-			   string line;
-			   line = textFile.ReadLine();
+			   string line = textFile.ReadLine();
 
 		       // Close the file
 		       textFile.Close();   
@@ -142,7 +141,7 @@ namespace VCsystray
                Process proc = new Process();
                ProcessStartInfo pSI = new ProcessStartInfo(command);
                if (startuppath == "")
-                   pSI.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                   pSI.WorkingDirectory = Directory.GetCurrentDirectory();
                else
                    pSI.WorkingDirectory = startuppath;
 
@@ -165,19 +164,18 @@ namespace VCsystray
                else
                    return "";
            } catch (Exception exc) {
-              MessageBox.Show(exc.Message.ToString());
+              MessageBox.Show(exc.Message);
               return "";
             }
 		}
 
 		public bool ProgramLaunchByOtherUser(string Processname) {
-            bool b = false;
             Process[] vProcess = Process.GetProcessesByName(Processname);
 
             foreach (Process aProc in vProcess) {
                 try {
                     if (aProc.MainModule.ModuleName.Equals(Processname + ".exe"))
-                        return b = true;
+                        return true;
 
                 } catch (Exception) {
                 }
@@ -271,7 +269,7 @@ namespace VCsystray
             controller control = new controller();
             ServiceControllerStatus SCStatus;
             control.status(out SCStatus);
-            return (SCStatus == ServiceControllerStatus.Running);
+            return SCStatus == ServiceControllerStatus.Running;
 		}
 
 		public void toggleCollector(bool OnOrOff)
@@ -281,7 +279,7 @@ namespace VCsystray
             bool bIsAvailable = control.status(out SCStatus);
             if (!bIsAvailable)
                 return;
-            if (SCStatus== ServiceControllerStatus.Running && false == OnOrOff) {
+            if (SCStatus == ServiceControllerStatus.Running && !OnOrOff) {
                 control.stop();
                 LaunchProgram("sc", "config SampleCollector start= demand", "", true);
             }
@@ -307,7 +305,7 @@ namespace VCsystray
 			     Process proc = new Process();
 			     ProcessStartInfo pSI=new ProcessStartInfo(command);
 			     if (startuppath=="")
-				    pSI.WorkingDirectory=Directory.GetCurrentDirectory().ToString();
+				    pSI.WorkingDirectory=Directory.GetCurrentDirectory();
 				 else
 				    pSI.WorkingDirectory=startuppath;
 
@@ -321,16 +319,14 @@ namespace VCsystray
 			     proc.Start();
 				 
 				 if(waitforWindow) {
-			        string src = proc.StandardOutput.ReadToEnd();
-
-			        return src;
+			        return proc.StandardOutput.ReadToEnd();
 				 }
 				 else
 				    return "";
 				}
 				catch(Exception exc)
 				{
-				   MessageBox.Show(exc.Message.ToString());
+				   MessageBox.Show(exc.Message);
 				   return "";
 				}
 		}

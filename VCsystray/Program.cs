@@ -39,7 +39,7 @@ namespace VCsystray
                     // "P1=a=invalid" gives "invalid". A trailing '=' gives an empty string, which
                     // maps to Unknown.
                     int index = args[0].LastIndexOf("=") + 1;
-                    string strP1 = args[0].Substring(index, (args[0].Length - index));
+                    string strP1 = args[0].Substring(index, args[0].Length - index);
                     // Lower-casing first makes "VALID" and "Valid" match too; any other text,
                     // including empty, becomes Unknown.
                     switch (strP1.ToLower())
@@ -61,9 +61,7 @@ namespace VCsystray
             // calls into it.
             VCCommonFunc.Instance.OpenVCAgentServic();
 
-            bool bAudit = false;
-
-            bAudit = AuditMode.InAudit();
+            bool bAudit = AuditMode.InAudit();
 
             try
             {
@@ -99,13 +97,13 @@ namespace VCsystray
             }
             catch (Exception ce)
             {
-                MessageBox.Show(ce.Message.ToString());
+                MessageBox.Show(ce.Message);
             }
 
-            // The process list includes this process, so k counts this instance too; k below 2
-            // means it is the only copy in this user session. Copies in other sessions are
+            // The process list includes this process, so the count includes this instance too; a
+            // count below 2 means it is the only copy in this user session. Copies in other sessions are
             // ignored, so each session gets its own tray window.
-            int k = 0;
+            int copiesInSession = 0;
             int currentProcessSessionId = Process.GetCurrentProcess().SessionId;
             Process[] processes = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
 
@@ -113,11 +111,11 @@ namespace VCsystray
             {
                 if (process.SessionId.Equals(currentProcessSessionId))
                 {
-                    k++;
+                    copiesInSession++;
                 }
             }
 
-            if (k < 2)
+            if (copiesInSession < 2)
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
@@ -175,7 +173,7 @@ namespace VCsystray
                         }
                     }
                 }
-                else if (_commonAPIInstance.State == CommunicationState.Faulted || _commonAPIInstance.State == CommunicationState.Closed) //reacreate proxy if connection lost.
+                else if (_commonAPIInstance.State == CommunicationState.Faulted || _commonAPIInstance.State == CommunicationState.Closed) //recreate proxy if connection lost.
                 {
                     // Abort rather than Close, since Close on a faulted channel throws.
                     _commonAPIInstance.Abort();
@@ -220,7 +218,7 @@ namespace VCsystray
                         }
                     }
                 }
-                else if (_galleRelInstance.State == CommunicationState.Faulted || _galleRelInstance.State == CommunicationState.Closed) //reacreate proxy if connection lost.
+                else if (_galleRelInstance.State == CommunicationState.Faulted || _galleRelInstance.State == CommunicationState.Closed) //recreate proxy if connection lost.
                 {
                     _galleRelInstance.Abort();
                     lock (_galleRelSyncRoot)
@@ -264,7 +262,7 @@ namespace VCsystray
                         }
                     }
                 }
-                else if (_settingMgrInstance.State == CommunicationState.Faulted || _settingMgrInstance.State == CommunicationState.Closed) //reacreate proxy if connection lost.
+                else if (_settingMgrInstance.State == CommunicationState.Faulted || _settingMgrInstance.State == CommunicationState.Closed) //recreate proxy if connection lost.
                 {
                     _settingMgrInstance.Abort();
                     lock (_settingMgrSyncRoot)
