@@ -112,7 +112,7 @@ namespace MiteVel.CRM
         {
             base.OnContentRendered(e);
             Title = Owner != null ? Owner.Title : string.Empty;
-            CRMCallBack._curentBurningRecoveryDisc = this;
+            CRMCallBack._currentBurningRecoveryDisc = this;
             if (_usb)
             {
                 VCAgentInstance.CRMAPIInstance.SubscribeToUFDMediaEventsForBurn();

@@ -16,8 +16,8 @@ namespace MiteVel.CRM
         /// screens. A screen has to be assigned here before the service raises any event meant for
         /// it, or the call that forwards it throws a NullReferenceException.
         /// </summary>
-        public static CreateRecoveryMedia _curentCreateRecoveryMedia;
-        public static BurningRecoveryDisc _curentBurningRecoveryDisc;
+        public static CreateRecoveryMedia _currentCreateRecoveryMedia;
+        public static BurningRecoveryDisc _currentBurningRecoveryDisc;
 
         /// <summary>
         /// This object is created but nothing in this class reads it.
@@ -30,7 +30,7 @@ namespace MiteVel.CRM
         public void OnDiscListChangedEventCallBack(MiteVel.CRMAgentService.DriveDataItem[] discDriveInfo)
         {
             // The drive array is passed on unchanged, including when it is null or empty.
-            _curentCreateRecoveryMedia.OnDiscListChangeEventCallBack(discDriveInfo);
+            _currentCreateRecoveryMedia.OnDiscListChangeEventCallBack(discDriveInfo);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnPropertyChangedCallBack(string propertyname, bool bIsACpowerOn)
         {
-            _curentCreateRecoveryMedia.OnPropertyChangedCallBack(propertyname, bIsACpowerOn);
+            _currentCreateRecoveryMedia.OnPropertyChangedCallBack(propertyname, bIsACpowerOn);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnPropertyChangedCallBackForBurn(string propertyname, double percent, bool bIsACPowerOn)
         {
-            _curentBurningRecoveryDisc.OnPropertyChangedCallBack(propertyname, percent, bIsACPowerOn);
+            _currentBurningRecoveryDisc.OnPropertyChangedCallBack(propertyname, percent, bIsACPowerOn);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnWriteStatusChangedCallBack(MiteVel.CRMAgentService.WriteAction wa)
         {
-                _curentBurningRecoveryDisc.OnWriteStatusChangedCallBack(wa);
+            _currentBurningRecoveryDisc.OnWriteStatusChangedCallBack(wa);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnDiscFinishedCallBack(MiteVel.CRMAgentService.VRCErrorCodes errorCode, MiteVel.CRMAgentService.DiscStatus status)
         {
-                    _curentBurningRecoveryDisc.OnDiscFinishedCallBack(errorCode, status);
+            _currentBurningRecoveryDisc.OnDiscFinishedCallBack(errorCode, status);
         }
 
         /// <summary>
@@ -72,12 +72,12 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnShutdownBlockCallBack(bool bShutdownBlock)
         {
-            _curentCreateRecoveryMedia.OnShutdownBlockCallBack(bShutdownBlock);
+            _currentCreateRecoveryMedia.OnShutdownBlockCallBack(bShutdownBlock);
         }
 
         public void OnShutdownBlockCallBackForBurn(bool bShutdownBlock)
         {
-            _curentBurningRecoveryDisc.OnShutdownBlockCallBack(bShutdownBlock);
+            _currentBurningRecoveryDisc.OnShutdownBlockCallBack(bShutdownBlock);
         }
         /// <summary>
         /// Event to receive the event OnMediaStateChange from the com server
@@ -86,7 +86,7 @@ namespace MiteVel.CRM
         {
             // showResult and bCompareResult are forwarded only to the creation screen. The ForBurn
             // variant receives just the state and the recorder index.
-            _curentCreateRecoveryMedia.OnMediaStateChangeCallBack(newstate, recorder, showResult, bCompareResult);
+            _currentCreateRecoveryMedia.OnMediaStateChangeCallBack(newstate, recorder, showResult, bCompareResult);
         }
 
         /// <summary>
@@ -94,14 +94,14 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnMediaStateChangeCallBackForBurn(MiteVel.CRMAgentService.MediaState newstate, int recorder)
         {
-            _curentBurningRecoveryDisc.OnMediaStateChangeCallBack(newstate, recorder);
-         }
+            _currentBurningRecoveryDisc.OnMediaStateChangeCallBack(newstate, recorder);
+        }
         /// <summary>
         /// Event to receive the event OnMediaTypeChange from the com server
         /// </summary>
-        public void OnMediaTypeChangeCallBack(MiteVel.CRMAgentService.MediaType newtype, int Recorder, int[] ShowResult, bool bComPareResult)
+        public void OnMediaTypeChangeCallBack(MiteVel.CRMAgentService.MediaType newtype, int Recorder, int[] ShowResult, bool bCompareResult)
         {
-            _curentCreateRecoveryMedia.OnMediaTypeChangeCallBack(newtype, Recorder, ShowResult, bComPareResult);
+            _currentCreateRecoveryMedia.OnMediaTypeChangeCallBack(newtype, Recorder, ShowResult, bCompareResult);
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace MiteVel.CRM
         /// </summary>
         public void OnMediaTypeChangeCallBackForBurn(MiteVel.CRMAgentService.MediaType newtype, int Recorder)
         {
-            _curentBurningRecoveryDisc.OnMediaTypeChangeCallBack(newtype, Recorder);
-          }
+            _currentBurningRecoveryDisc.OnMediaTypeChangeCallBack(newtype, Recorder);
+        }
         /// <summary>
         /// Event to receive the event OnInitializeFinished from the com server
         /// </summary>
@@ -118,15 +118,15 @@ namespace MiteVel.CRM
         {
             // The creation screen receives USB support, the AC-power requirements for USB and for
             // DVD, and the DVD media list in a single call.
-            _curentCreateRecoveryMedia.OnInitializeFinishedCallBack(state, usbIsSupported, bACPowerForUFD, bACPowerForDVD, mediaType);
-         }
+            _currentCreateRecoveryMedia.OnInitializeFinishedCallBack(state, usbIsSupported, bACPowerForUFD, bACPowerForDVD, mediaType);
+        }
 
         /// <summary>
         /// For UFD
         /// </summary>
         public void createUFDMedia_PowerChangedEventCallBack(bool bIsACPowerOn)
         {
-            _curentCreateRecoveryMedia.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
+            _currentCreateRecoveryMedia.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void createUFDMedia_PowerChangedEventCallBackForBurn(bool bIsACPowerOn)
         {
-            _curentBurningRecoveryDisc.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
+            _currentBurningRecoveryDisc.createUFDMedia_PowerChangedEvent(bIsACPowerOn);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void createUFDMedia_UFDListChangedEventCallBack(MiteVel.CRMAgentService.USBDriveDataItem[] usbDriveInfo)
         {
-            _curentCreateRecoveryMedia.createUFDMedia_UFDListChangedEvent(usbDriveInfo);
+            _currentCreateRecoveryMedia.createUFDMedia_UFDListChangedEvent(usbDriveInfo);
         }
 
         /// <summary>
@@ -150,17 +150,17 @@ namespace MiteVel.CRM
         /// </summary>
         public void createUFDMedia_UFDStateChangedEventCallBack(int index, MiteVel.CRMAgentService.UFDStateEnum status)
         {
-            _curentCreateRecoveryMedia.createUFDMedia_UFDStateChangedEvent(index, status);
+            _currentCreateRecoveryMedia.createUFDMedia_UFDStateChangedEvent(index, status);
         }
 
         /// <summary>
         /// FOR UFD
         /// </summary>
-        public void createUFDMedia_InitializeFinishedEventCallBack(MiteVel.CRMAgentService.UFDInitStateEnum status, bool bACPowerForDVD, bool BACPowerForUFD, MiteVel.CRMAgentService.MediaDVDInfo[] mdInfo)
+        public void createUFDMedia_InitializeFinishedEventCallBack(MiteVel.CRMAgentService.UFDInitStateEnum status, bool bACPowerForDVD, bool bACPowerForUFD, MiteVel.CRMAgentService.MediaDVDInfo[] mdInfo)
         {
             // The service sends the DVD flag before the UFD flag here, the reverse of
             // OnInitializeFinishedCallBack, and the call keeps that order.
-            _curentCreateRecoveryMedia.createUFDMedia_InitializeFinishedEvent(status, bACPowerForDVD, BACPowerForUFD, mdInfo);
+            _currentCreateRecoveryMedia.createUFDMedia_InitializeFinishedEvent(status, bACPowerForDVD, bACPowerForUFD, mdInfo);
         }
         /// <summary>
         /// FOR UFD
@@ -169,7 +169,7 @@ namespace MiteVel.CRM
         {
             // UFD completion goes to the writing screen even though the other UFD setup events go
             // to the creation screen.
-            _curentBurningRecoveryDisc.createUFDMedia_UFDFinishedEvent(resultValue, status, success);
+            _currentBurningRecoveryDisc.createUFDMedia_UFDFinishedEvent(resultValue, status, success);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace MiteVel.CRM
         /// </summary>
         public void createUFDMedia_UFDWriteStatusEventCallBack(MiteVel.CRMAgentService.UFDWriteAction action)
         {
-            _curentBurningRecoveryDisc.createUFDMedia_UFDWriteStatusEvent(action);
+            _currentBurningRecoveryDisc.createUFDMedia_UFDWriteStatusEvent(action);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace MiteVel.CRM
         public void createUFDMedia_UpdateProgressEventCallBack(int iprogress)
         {
             // The progress value is passed through as received, with no clamping.
-            _curentBurningRecoveryDisc.createUFDMedia_UpdateProgressEvent(iprogress);
+            _currentBurningRecoveryDisc.createUFDMedia_UpdateProgressEvent(iprogress);
         }
     }
 

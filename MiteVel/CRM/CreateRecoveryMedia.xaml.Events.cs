@@ -68,7 +68,7 @@ namespace MiteVel.CRM
         {
             try
             {
-                this.DisableAutoplayRevert(false, ref this._bAutoPlay);
+                this.DisableAutoplayRevert(false, ref this._autoplaySetting);
                 //Unsubscribe from Events
                 VCAgentInstance.CRMAPIInstance.UnsubscribeFromVCIEventsForCreate();
                 VCAgentInstance.CRMAPIInstance.UnsubscribeFromUFDMediaEventsForCreate();
@@ -115,14 +115,14 @@ namespace MiteVel.CRM
                 case StepId.SelectOpticalDrive:
                 case StepId.SelectUSBDrive:
                     // Leaving drive selection restores the saved Autoplay setting.
-                    this.DisableAutoplayRevert(false, ref this._bAutoPlay);
+                    this.DisableAutoplayRevert(false, ref this._autoplaySetting);
                     VerifySelectDriveBackStep(ref newId);
                     break;
                 // Returns to the step Next came from: the partial-set list only for a multi-disc
                 // set with earlier burns.
                 case StepId.StartCreateCRD:
 
-                    if (this.opticalMedia == true)
+                    if (this.opticalMedia)
                     {
                         if (this.CurrentMedia == null)
                         {
@@ -188,7 +188,7 @@ namespace MiteVel.CRM
                 BurningRecoveryDisc burning = new BurningRecoveryDisc((CreateRecoveryDiscs)null, this.collectionDisc, item.MediaType, verify, this.lbOpticalDrive.SelectedIndex);
                 burning.Owner = this;
                 burning.ShowDialog();
-                System.Threading.Thread.Sleep(500);
+                Thread.Sleep(500);
                 this.Close();
 
             }
@@ -222,11 +222,11 @@ namespace MiteVel.CRM
         /// </summary>
         private void StartBurningProcess()
         {
-            if (this.opticalMedia == true && discState.acPowerOn)
+            if (this.opticalMedia && discState.acPowerOn)
             {
                 this.BurnOpticalDisc();
             }
-            else if (this.opticalMedia == false && usbState.acPowerOn)
+            else if (!this.opticalMedia && usbState.acPowerOn)
             {
                 this.BurnUSBFlash();
             }
@@ -310,7 +310,7 @@ namespace MiteVel.CRM
             switch (this.stepId)
             {
                 case StepId.Intro:
-                    if(this.IsAuditingMode() == false)
+                    if (!this.IsAuditingMode())
                         this.VerifyIntroStep(ref newId);
                     break;
 
@@ -353,7 +353,7 @@ namespace MiteVel.CRM
 
                 case StepId.SelectUSBDrive:
 
-                    if (this.VerifyUSBSelectedItem() == true)
+                    if (this.VerifyUSBSelectedItem())
                     {
                         newId = StepId.StartCreateCRD;
                     }
@@ -396,14 +396,14 @@ namespace MiteVel.CRM
                     if (this.spSelectOpticalDrive.Visibility == Visibility.Visible ||
                         this.spStartCRD.Visibility == Visibility.Visible)
                     {
-                        if (this._bDiscUpdatedist == false)
+                        if (!this._bDiscListUpdated)
                         {
                             this.discSelectedItem = lbOpticalDrive.SelectedItem as DriveDataItem;
                             state = (HDDState)VCAgentInstance.CRMAPIInstance.JundgeIsEnoughHDDSpace( out freeSpace, lbOpticalDrive.SelectedIndex );
                         }
                         else
                         {
-                            this._bDiscUpdatedist = false;
+                            this._bDiscListUpdated = false;
                         }
                     }
                 }
@@ -435,14 +435,14 @@ namespace MiteVel.CRM
                 {
                     // A user pick replaces the remembered drive and forgets any earlier
                     // write-protection record.
-                    if (this._bUSBUpdatedist == false)
+                    if (!this._bUSBListUpdated)
                     {
                         this.usbLockedItem = null;
                         this.usbSelectedItem = item;
                     }
                     else
                     {
-                        this._bUSBUpdatedist = false;
+                        this._bUSBListUpdated = false;
                     }
                 }
             }
@@ -482,7 +482,7 @@ namespace MiteVel.CRM
         {
             this.opticalMedia = true;
 
-            if (this.SetSelectOpticalDrive() == true)
+            if (this.SetSelectOpticalDrive())
             {
                 // Suppresses Autoplay while discs are inserted. _preValue records the previous
                 // setting.
@@ -497,7 +497,7 @@ namespace MiteVel.CRM
 
         private void SelectUSBFlashOption(ref StepId stepId)
         {
-            if (this.IsUSBFlashCreated() == true)
+            if (this.IsUSBFlashCreated())
             {
                 TaskDialogResult result = TaskDialogWrapper.Show(this, CAPTION,
                         this.VCComm.ReadResourceValue("VAIOResource", "ClickOKToCreateRecoveryMedia"),

@@ -50,15 +50,15 @@ namespace MiteVel.CRM
         private bool _bIsExistforDVDinstance = false;
         private bool _bIsExistforUFDinstance = false;
         private bool _bInitialFinish = false;
-        private bool _bCancelStrike = false;
-        private bool _bDiscUpdatedist = false;
-        private bool _bUSBUpdatedist = false;
+        private bool _bClosePending = false;
+        private bool _bDiscListUpdated = false;
+        private bool _bUSBListUpdated = false;
 
         private MediaId currentMediaId;
         private bool disposed = false;
         private DriveDataItem discSelectedItem;
         private int _preValue;
-        private int _bAutoPlay;
+        private int _autoplaySetting;
         private ObservableCollection<DiscDataItem> collectionDisc;
         private bool opticalMedia;
         private StepId stepId;
@@ -490,10 +490,10 @@ namespace MiteVel.CRM
             InitializeComponent();
 
             // Registered as the current window before any agent instance is created.
-            CRMCallBack._curentCreateRecoveryMedia = (CreateRecoveryMedia)this;
+            CRMCallBack._currentCreateRecoveryMedia = this;
             // Saves the current DisableAutoplay value (-1 when absent) so Unloaded and the Back
             // button can restore it later.
-            this.DisableAutoplayRevert(true, ref this._bAutoPlay);
+            this.DisableAutoplayRevert(true, ref this._autoplaySetting);
 
 	  	    string strLogLevel = VCUtility.VCCommonFunc.GetRegistryValue(CreateRecoveryMedia.LOGGING_LEVEL);
 		    VCAgentInstance.CRMAPIInstance.VCIEnableLog( strLogLevel );
@@ -519,7 +519,7 @@ namespace MiteVel.CRM
 
             // Verification starts unchecked for one region value and checked for every other
             // region.
-            this.cbVerify.IsChecked = 5388 == (int)KeyUtilities.CommonInfor.GetRegionEnumValue() ? false : true;
+            this.cbVerify.IsChecked = KeyUtilities.CommonInfor.GetRegionEnumValue() != KeyUtilities.RegionID.NA;
 		    this.tbACStatus.Text = VCComm.ReadResourceValue( "VAIOResource", "ACPowerInfo" );
 		    this.tbIntroHeader.Text = VCComm.ReadResourceValue("VAIOTextResource", "CRDIntroHeader") + " " + VCComm.ReadResourceValue("VAIOTextResource", "CRDIntroHeader2");
 
@@ -556,14 +556,14 @@ namespace MiteVel.CRM
 
     /// <summary>
     /// The window cannot close until an init-finished callback has set _bInitialFinish. Until then
-    /// the close is cancelled and remembered in _bCancelStrike, and the callback performs it.
+    /// the close is cancelled and remembered in _bClosePending, and the callback performs it.
     /// </summary>
     protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
     {
-        if (this._bInitialFinish == false)
+        if (!this._bInitialFinish)
         {
             Mouse.OverrideCursor = Cursors.Wait;
-            this._bCancelStrike = true;
+            this._bClosePending = true;
             e.Cancel = true;
         }
 
@@ -579,25 +579,25 @@ namespace MiteVel.CRM
     {
         try
         {
-            RegistryKey assess = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\AutoplayHandlers", true);
+            RegistryKey autoplayKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\AutoplayHandlers", true);
 
-            if (assess != null)
+            if (autoplayKey != null)
             {
                 if (getInitialSet)
                 {
                     // we are setting.
-                    AutoplayToReset = (int)assess.GetValue("DisableAutoplay", -1);
+                    AutoplayToReset = (int)autoplayKey.GetValue("DisableAutoplay", -1);
                 }
                 else
                 {
                     // we are reverting
                     if (AutoplayToReset != -1)
-                        assess.SetValue("DisableAutoplay", AutoplayToReset, RegistryValueKind.DWord);
+                        autoplayKey.SetValue("DisableAutoplay", AutoplayToReset, RegistryValueKind.DWord);
                     else
-                        assess.DeleteValue("DisableAutoplay");
+                        autoplayKey.DeleteValue("DisableAutoplay");
                 }
 
-                assess.Close();
+                autoplayKey.Close();
             }
         }
         catch (Exception)
@@ -649,7 +649,7 @@ namespace MiteVel.CRM
 		    
             string localMsg = string.Empty;
 
-		    switch ((VRCErrorCodes)localEx.ErrorCode)
+		    switch (localEx.ErrorCode)
 		    {
 		    case VRCErrorCodes.NoOpticalDrive    : localMsg = "CreateRecoveryMedia::DEV_NOT_FOUND    : A drive required to burn the selected recovery media could not be detected";	break;
 		    case VRCErrorCodes.DiscCurrentlyBurning    : localMsg = "CreateRecoveryMedia::OP_IN_PROGRESS   : Another operation already in progress";  break;
@@ -675,7 +675,7 @@ namespace MiteVel.CRM
         /// recoveryFinished.vciStatus, which OnInitializeFinishedCallBack must already have stored;
         /// if it has not, the value is still the enum default.
         /// </summary>
-        public void createUFDMedia_InitializeFinishedEvent(MiteVel.CRMAgentService.UFDInitStateEnum status, bool bACPowerForDVD, bool BACPowerForUFD, MiteVel.CRMAgentService.MediaDVDInfo[] mdInfo)
+        public void createUFDMedia_InitializeFinishedEvent(MiteVel.CRMAgentService.UFDInitStateEnum status, bool bACPowerForDVD, bool bACPowerForUFD, MiteVel.CRMAgentService.MediaDVDInfo[] mdInfo)
         {
             lock (_SyncRoot)
             {
@@ -687,7 +687,7 @@ namespace MiteVel.CRM
 
                 if (usbState.usbInitState == UFDInitStateEnum.Succeeded)
                 {
-                    usbState.acPowerOn = BACPowerForUFD;
+                    usbState.acPowerOn = bACPowerForUFD;
                 }
 
                 discState.vciInitialized = true;
@@ -714,16 +714,16 @@ namespace MiteVel.CRM
                 this._bInitialFinish = true;
                 // The user tried to close during initialization. OnClosing cancelled that close
                 // and set the wait cursor, so clear the cursor and close now.
-                if (this._bCancelStrike == true)
+                if (this._bClosePending)
                 {
                     System.Windows.Input.Mouse.OverrideCursor = null;
-                    this._bCancelStrike = false;
+                    this._bClosePending = false;
                     this.Close();
                     return;
                 }
                 // When USB is unsupported, disc recording is the only option, so an unusable disc
                 // state is reported. If USB is usable, the disc failure stays silent.
-                if (usbState.ufdSupported == false)
+                if (!usbState.ufdSupported)
                 {
                     // only show error if vciInitState not ready.
                     if (!this.VCIValidInitState)
@@ -802,17 +802,17 @@ namespace MiteVel.CRM
 
         private static void InitDataItemStateStrings()
         {
-            VCUtility.VCCommonFunc VC_Common = VCUtility.VCCommonFunc.Instance;
+            VCUtility.VCCommonFunc vcCommon = VCUtility.VCCommonFunc.Instance;
 
-            DriveDataItem.blank = VC_Common.ReadResourceValue("VAIOResource", "InsertedBlankDisc");
-            DriveDataItem.detectingMedia = VC_Common.ReadResourceValue("VAIOResource", "DetectingMediaChange");
-            DriveDataItem.invalid = VC_Common.ReadResourceValue("VAIOResource", "InvalidDiscInserted");
-            DriveDataItem.notPresent = VC_Common.ReadResourceValue("VAIOResource", "NoDiscInserted");
-            DriveDataItem.dvdRom = VC_Common.ReadResourceValue("VAIOResource", "DVDRom");
-            DriveDataItem.dvdDualRom = VC_Common.ReadResourceValue("VAIOResource", "DVDRomDualLayer");
+            DriveDataItem.blank = vcCommon.ReadResourceValue("VAIOResource", "InsertedBlankDisc");
+            DriveDataItem.detectingMedia = vcCommon.ReadResourceValue("VAIOResource", "DetectingMediaChange");
+            DriveDataItem.invalid = vcCommon.ReadResourceValue("VAIOResource", "InvalidDiscInserted");
+            DriveDataItem.notPresent = vcCommon.ReadResourceValue("VAIOResource", "NoDiscInserted");
+            DriveDataItem.dvdRom = vcCommon.ReadResourceValue("VAIOResource", "DVDRom");
+            DriveDataItem.dvdDualRom = vcCommon.ReadResourceValue("VAIOResource", "DVDRomDualLayer");
 
-            USBDriveDataItem.insufficientDiskSpace = VC_Common.ReadResourceValue("VAIOResource", "InsufficientDiskSpace");
-            USBDriveDataItem.readyToUse = VC_Common.ReadResourceValue("VAIOResource", "ReadyToUse");
+            USBDriveDataItem.insufficientDiskSpace = vcCommon.ReadResourceValue("VAIOResource", "InsufficientDiskSpace");
+            USBDriveDataItem.readyToUse = vcCommon.ReadResourceValue("VAIOResource", "ReadyToUse");
         }
 
         /// <summary>
@@ -958,7 +958,7 @@ namespace MiteVel.CRM
         /// </summary>
         private void SetStartCreateUI()
         {
-            if (this.opticalMedia == true)
+            if (this.opticalMedia)
             {
                 this.tbStartCRD1.Text = this.VCComm.ReadResourceValue("VAIOResource", "OpticalDriveCreateMsg1");
                 this.tbStartCRD2.Text = this.VCComm.ReadResourceValue("VAIOTextResource", "PrepareMediaWarning");
@@ -1009,7 +1009,7 @@ namespace MiteVel.CRM
                 case StepId.SelectUSBDrive:
 
                     USBDriveDataItem itemUSB = this.lbUSBDrive.SelectedItem as USBDriveDataItem;
-                    this.btnNext.IsEnabled = itemUSB != null && itemUSB.Usable == true;
+                    this.btnNext.IsEnabled = itemUSB != null && itemUSB.Usable;
                     break;
 
                 case StepId.PreviousOpticalCRD:
@@ -1042,7 +1042,7 @@ namespace MiteVel.CRM
 
                 case StepId.StartCreateCRD:
                     
-                    if (this.opticalMedia == true)
+                    if (this.opticalMedia)
                     {
                         double freeSpace3;
                         DriveDataItem dataItem = this.lbOpticalDrive.SelectedItem as DriveDataItem;
@@ -1056,7 +1056,7 @@ namespace MiteVel.CRM
                     else
                     {
                         USBDriveDataItem dataItem = this.lbUSBDrive.SelectedItem as USBDriveDataItem;
-                        this.btnNext.IsEnabled = dataItem != null && dataItem.Usable == true;
+                        this.btnNext.IsEnabled = dataItem != null && dataItem.Usable;
                     }
                     break;
             }
@@ -1094,14 +1094,14 @@ namespace MiteVel.CRM
                         item != null &&
                         item.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item.MediaType) &&
-                        bCompareResult == true;
+                        bCompareResult;
 
                     break;
 
                 case StepId.SelectUSBDrive:
 
                     USBDriveDataItem itemUSB = this.lbUSBDrive.SelectedItem as USBDriveDataItem;
-                    this.btnNext.IsEnabled = itemUSB != null && itemUSB.Usable == true;
+                    this.btnNext.IsEnabled = itemUSB != null && itemUSB.Usable;
                     break;
 
                 case StepId.PreviousOpticalCRD:
@@ -1110,7 +1110,7 @@ namespace MiteVel.CRM
                     if (item1 != null &&
                         item1.MediaStateId == MediaState.Blank &&
                         this.IsMediaTypeAllowed(item1.MediaType) && 
-                        bCompareResult != false)
+                        bCompareResult)
                     {
                         if (this.rbCreateAll.IsChecked == true)
                         {
@@ -1129,7 +1129,7 @@ namespace MiteVel.CRM
 
                 case StepId.StartCreateCRD:
 
-                    if (this.opticalMedia == true)
+                    if (this.opticalMedia)
                     {
                         DriveDataItem dataItem = this.lbOpticalDrive.SelectedItem as DriveDataItem;
 
@@ -1137,12 +1137,12 @@ namespace MiteVel.CRM
                             dataItem != null &&
                             dataItem.MediaStateId == MediaState.Blank &&
                             this.IsMediaTypeAllowed(dataItem.MediaType) &&
-                            bCompareResult == true;
+                            bCompareResult;
                     }
                     else
                     {
                         USBDriveDataItem dataItem = this.lbUSBDrive.SelectedItem as USBDriveDataItem;
-                        this.btnNext.IsEnabled = dataItem != null && dataItem.Usable == true;
+                        this.btnNext.IsEnabled = dataItem != null && dataItem.Usable;
                     }
                     break;
             }
@@ -1323,9 +1323,9 @@ namespace MiteVel.CRM
 
             ArrayList recorders = new ArrayList();
 
-            object[] tempRecorders1 = VCAgentInstance.CRMAPIInstance.JudgeRecordersList();
+            object[] agentRecorders = VCAgentInstance.CRMAPIInstance.JudgeRecordersList();
 
-            foreach (object obj in tempRecorders1)
+            foreach (object obj in agentRecorders)
             {
                 recorders.Add(obj);
             }
@@ -1402,7 +1402,7 @@ namespace MiteVel.CRM
 	        VCAgentInstance.CRMAPIInstance.IsUFDUsableForUFD( size, recovery, ref usable );
 
             item.Usable = usable;
-            item.DiskSpace = string.Format("{0:0.0} ", (double)size / (double)GBYTES) + this.VCComm.ReadResourceValue("VAIOResource", "GigaByte");
+            item.DiskSpace = string.Format("{0:0.0} ", (double)size / GBYTES) + this.VCComm.ReadResourceValue("VAIOResource", "GigaByte");
         }
 
         private bool SetUSBListSelectedItem()
@@ -1414,7 +1414,7 @@ namespace MiteVel.CRM
                 {
                     // Raised before the selection change so lbUSBDrive_SelectionChanged treats it
                     // as a restore and keeps usbLockedItem.
-                    this._bUSBUpdatedist = true;
+                    this._bUSBListUpdated = true;
 
                     lbUSBDrive.SelectedItem = item;
                     foundSelectedItem = true;
@@ -1430,11 +1430,11 @@ namespace MiteVel.CRM
         {
             this.USBCollectionDrive.Clear();
 
-	        object[] tempUsbDriveInfo1 = VCAgentInstance.CRMAPIInstance.GetUFDList();
+	        object[] agentUsbDriveInfo = VCAgentInstance.CRMAPIInstance.GetUFDList();
 
             ArrayList usbDriveInfo = new ArrayList();
 
-            foreach (object obj in tempUsbDriveInfo1)
+            foreach (object obj in agentUsbDriveInfo)
             {
                 usbDriveInfo.Add(obj);
             }
@@ -1948,7 +1948,7 @@ namespace MiteVel.CRM
             MediaStateChangeEventArgs args = new MediaStateChangeEventArgs((MediaState)newstate, recorder);
             this.Dispatcher.Invoke(DispatcherPriority.Send, new BurnDiscDelegateForState(this.UpdateDriveItemMediaState), args, showResult, bCompareResult);
         }
-        private delegate void BurnDiscDelegateForState(object arg, int[] showResult, bool bComPareResult);
+        private delegate void BurnDiscDelegateForState(object arg, int[] showResult, bool bCompareResult);
 
         /// <summary>
         /// An empty property name or IsACPowerOn (compared case-insensitively) updates the disc AC
@@ -1993,7 +1993,7 @@ namespace MiteVel.CRM
         }
 
         /// <summary>
-        /// Reselects the previously chosen drive by name. _bDiscUpdatedist makes the resulting
+        /// Reselects the previously chosen drive by name. _bDiscListUpdated makes the resulting
         /// SelectionChanged skip storing it again and skip the disk-space query.
         /// </summary>
         private void DiscListChanged(object sender)
@@ -2006,7 +2006,7 @@ namespace MiteVel.CRM
                     {
                         if (item.DriveName == this.discSelectedItem.DriveName)
                         {
-                            this._bDiscUpdatedist = true;
+                            this._bDiscListUpdated = true;
                             lbOpticalDrive.SelectedItem = item;
                             break;
                         }
@@ -2031,7 +2031,7 @@ namespace MiteVel.CRM
                 this.recoveryFinished.flag |= RecoveryFinished.VCI;
                 this.recoveryFinished.vciStatus = e.State;
                 this.usbState.ufdSupported = usbIsSupported;
-                if (usbIsSupported == false)
+                if (!usbIsSupported)
                 {
                     this.recoveryFinished.ufdStatus = ValreRen.UFDInitStateEnum.Failed;
                     this.usbState.usbInitialized = true;
@@ -2058,14 +2058,14 @@ namespace MiteVel.CRM
                     this.CloseWaitWindow();
                     this._bInitialFinish = true;
                     // Same deferred-close handling as in createUFDMedia_InitializeFinishedEvent.
-                    if (this._bCancelStrike == true)
+                    if (this._bClosePending)
                     {
                         System.Windows.Input.Mouse.OverrideCursor = null;
-                        this._bCancelStrike = false;
+                        this._bClosePending = false;
                         this.Close();
                         return;
                     }
-                    if (this.usbState.ufdSupported == false)
+                    if (!this.usbState.ufdSupported)
                     {
                         // only show error if vciInitState not ready.
                         if (!this.VCIValidInitState)
