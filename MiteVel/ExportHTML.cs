@@ -15,7 +15,7 @@ namespace MiteVel
 {
     class HTMLReport
     {
-        #region Var Decylaration
+        #region Variable Declaration
         string reportTempPath = VCPathManager.InstallFolderPath + "html\\reportTemplate.html";
         string reportFolder = VCPathManager.ReportFolderPath;
         string cultureFolder = VCPathManager.InstallFolderPath + "langregion\\";
@@ -263,8 +263,7 @@ namespace MiteVel
 
         private void CheckPerformance()
         {
-            XMLWrapper perfXML = new XMLWrapper();
-            perfXML = reportXML.GetNthChildWithTag("Performance", 0);
+            XMLWrapper perfXML = reportXML.GetNthChildWithTag("Performance", 0);
             string strName = string.Empty;
             if (perfXML == null || perfXML.NumChildren == 0)
             {
@@ -1027,21 +1026,21 @@ namespace MiteVel
         {
             Panel p = new Panel();
             Graphics gr = Graphics.FromHwnd(p.Handle);
-            IntPtr _dc = gr.GetHdc();
-            int LogicalScreenHeight = GetDeviceCaps(_dc, LOGPIXELSY);
-            gr.ReleaseHdc(_dc);
+            IntPtr hdc = gr.GetHdc();
+            int logicalScreenHeight = GetDeviceCaps(hdc, LOGPIXELSY);
+            gr.ReleaseHdc(hdc);
             gr.Dispose();
             p.Dispose();
-            return LogicalScreenHeight;
+            return logicalScreenHeight;
         }
 
         private void SetFontSize()
         {
-            int LogicalScreenHeight = GetDPI();
-            double scale = 96d / LogicalScreenHeight;
-            fontsize = (((int)(9d * scale)).ToString()) + "pt";
-            fontsize2 = (((int)(10d * scale)).ToString()) + "pt";
-            fontsize3 = (((int)(12d * scale)).ToString()) + "pt";
+            int logicalScreenHeight = GetDPI();
+            double scale = 96d / logicalScreenHeight;
+            fontsize = ((int)(9d * scale)).ToString() + "pt";
+            fontsize2 = ((int)(10d * scale)).ToString() + "pt";
+            fontsize3 = ((int)(12d * scale)).ToString() + "pt";
         }
 
         private void LoadReportTemp()
@@ -1209,7 +1208,7 @@ namespace MiteVel
                 Directory.CreateDirectory(this.imagesPath);
             }
             
-            foreach (System.IO.FileInfo fileinfo in fInfo)
+            foreach (FileInfo fileinfo in fInfo)
             {
                 File.Copy(sourceImagesPath + @"\" + fileinfo.Name, this.imagesPath + @"\" + fileinfo.Name, true);
             }
@@ -1228,7 +1227,7 @@ namespace MiteVel
             FileInfo[] fInfo = dir.GetFiles();
 
             GetDiskFreeSpaceEx(path, out available, out total, out freeSpace);
-            foreach (System.IO.FileInfo fileinfo in fInfo)
+            foreach (FileInfo fileinfo in fInfo)
             {
                 requirementSize = requirementSize + (ulong)(fileinfo.Length + 2);
             }
@@ -1249,14 +1248,14 @@ namespace MiteVel
             int required = 0;
             string errMsg = string.Empty;
 
-            VCCommonFunc _commonFuncMethod = new VCCommonFunc();
+            VCCommonFunc commonFunc = new VCCommonFunc();
             LoadReportTemp();
             ReplaceTemplate();
             reqSize = (ulong)htmlText.Length;
             if (!CheckRemainingSpace(ref reqSize))
             {
                 required = Convert.ToInt32(reqSize / 1024) + 3;
-                errMsg = string.Format(_commonFuncMethod.ReadResourceValue("PELVOVANResource", "InSufficientSpace"), required.ToString() + "KB");
+                errMsg = string.Format(commonFunc.ReadResourceValue("PELVOVANResource", "InSufficientSpace"), required.ToString() + "KB");
                 System.Windows.Forms.MessageBox.Show(errMsg);
                 return true;
             }

@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using KeyUtilities;
 using VCUtility;
 using MiteVel.IntelligentURLDirect;
+using MiteVel.WindowsSecurityService;
 using System.Threading;
 
 namespace MiteVel {
@@ -55,15 +56,12 @@ namespace MiteVel {
             VCAgentInstance.CommonAPIInstance.GetModelName(ref model);
             VCAgentInstance.CommonAPIInstance.GetSerialNumber(ref sno);
             VCAgentInstance.CommonAPIInstance.GetServiceTag(ref svn);
-            _modelInfo.Text = "    " + string.Format(_VCComm.ReadResourceValue("PELVOVANResource", "ComputerInfoFormat"), model, sno, svn).ToString();
+            _modelInfo.Text = "    " + string.Format(_VCComm.ReadResourceValue("PELVOVANResource", "ComputerInfoFormat"), model, sno, svn);
             _btnExport.Visible = false;
             _btnFixAll.Visible = false;
            
-            double scrWidth;
-            double scrHeight;
-            
-            scrWidth = System.Windows.SystemParameters.WorkArea.Width;
-            scrHeight = System.Windows.SystemParameters.WorkArea.Height;
+            double scrWidth = System.Windows.SystemParameters.WorkArea.Width;
+            double scrHeight = System.Windows.SystemParameters.WorkArea.Height;
             if (scrHeight < this.Height) {
                 this.Height = (int)scrHeight;
                 _webBrowser1.ScrollBarsEnabled = true;
@@ -161,15 +159,15 @@ namespace MiteVel {
                 {
                     string mitevelvalue = VCCommonFunc.GetRegistryValue("MiteVel");
                     int value = int.Parse(mitevelvalue);
-                    if ((value & 256) == 256)
+                    if ((value & (int)TestItemEnum.BACKUP) == (int)TestItemEnum.BACKUP)
                     {
                         string msg = _VCComm.ReadResourceValue("PELVOVANResource", "HTMLBackupOn");
                         string caption = "PELVOVAN Care";
-                        MessageBoxButtons butn = MessageBoxButtons.OKCancel;
-                        DialogResult result1 = MessageBox.Show(msg, caption, butn);
-                        if (result1 == DialogResult.OK)
+                        MessageBoxButtons buttons = MessageBoxButtons.OKCancel;
+                        DialogResult result = MessageBox.Show(msg, caption, buttons);
+                        if (result == DialogResult.OK)
                         {
-                            value = value - 256;
+                            value = value - (int)TestItemEnum.BACKUP;
                             VCAgentInstance.SettingMgrInstance.SetMiteVelValue(value.ToString());
                         }
                         VCAgentInstance.SettingMgrInstance.SetMiteVelValue(value.ToString());
@@ -178,11 +176,11 @@ namespace MiteVel {
                     {
                         string msg = _VCComm.ReadResourceValue("PELVOVANResource", "HTMLBackupOff");
                         string caption = "PELVOVAN Care";
-                        MessageBoxButtons butn = MessageBoxButtons.YesNo;
-                        DialogResult result2 = MessageBox.Show(msg, caption, butn);
-                        if (result2 == DialogResult.Yes)
+                        MessageBoxButtons buttons = MessageBoxButtons.YesNo;
+                        DialogResult result = MessageBox.Show(msg, caption, buttons);
+                        if (result == DialogResult.Yes)
                         {
-                            value = value + 256;
+                            value = value + (int)TestItemEnum.BACKUP;
                             VCAgentInstance.SettingMgrInstance.SetMiteVelValue(value.ToString());
                         }
                     }
@@ -254,9 +252,9 @@ namespace MiteVel {
                 {
                     url = VCAgentInstance.SettingMgrInstance.GetMiteVelValue();
                     int value = int.Parse(url);
-                    if ((value & 256) == 256)
+                    if ((value & (int)TestItemEnum.BACKUP) == (int)TestItemEnum.BACKUP)
                     {
-                        value = value - 256;
+                        value = value - (int)TestItemEnum.BACKUP;
                         VCAgentInstance.SettingMgrInstance.SetMiteVelValue(value.ToString());
                     }
                 }
@@ -523,18 +521,18 @@ namespace MiteVel {
         
 
         public delegate void MasterListEventHandle(Boolean select);
-        MasterListEventHandle br;
-        public event MasterListEventHandle SetMastList
+        MasterListEventHandle _setMasterList;
+        public event MasterListEventHandle SetMasterList
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                br += value;
+                _setMasterList += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                br -= value;
+                _setMasterList -= value;
             }
         }
 
@@ -644,7 +642,7 @@ namespace MiteVel {
                         parentWindow.MyBlockSysTrayAction = true;
                         Enabled = false;
                         System.Windows.Application.Current.Windows[0].IsHitTestVisible = false;
-                        br(false);
+                        _setMasterList(false);
                         acc.SleepMilliseconds(100);
 
                         EventWaitHandle eventHandleNet = new EventWaitHandle(false, EventResetMode.ManualReset, "AdmLoadEvent");
@@ -666,7 +664,7 @@ namespace MiteVel {
                             {
                                 System.Windows.Application.Current.Windows[0].IsHitTestVisible = true;
                                 Enabled = true;
-                                br(true);
+                                _setMasterList(true);
                                 parentWindow.MyBlockSysTrayAction = false;
 
                                 _export = new HTMLReport(_report, _htmlName);
@@ -722,20 +720,18 @@ namespace MiteVel {
             string exportPath = string.Empty;
             string exportName = _report.Split('.')[0] + ".html";
             SaveFileDialog dlg = new SaveFileDialog();
-                dlg.Title = "Export File";
-                dlg.Filter = "html files (*.html)|*.html";
+            dlg.Title = "Export File";
+            dlg.Filter = "html files (*.html)|*.html";
             dlg.FileName = exportName;
-                dlg.FilterIndex = 1;
-                dlg.RestoreDirectory = true;
+            dlg.FilterIndex = 1;
+            dlg.RestoreDirectory = true;
 
-                if (dlg.ShowDialog() == DialogResult.OK) {
-                    
+            if (dlg.ShowDialog() == DialogResult.OK) {
                 exportPath = dlg.FileName;
                 _export = new HTMLReport(exportPath, _report, "");
-                if (!_export.GenerateHtml(true))
-                    {
-                        String strMsg = _VCComm.ReadResourceValue("PELVOVANResource", "ExportOCCReportError");
-                        System.Windows.MessageBox.Show(strMsg, "PELVOVAN Care", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                if (!_export.GenerateHtml(true)) {
+                    String strMsg = _VCComm.ReadResourceValue("PELVOVANResource", "ExportOCCReportError");
+                    System.Windows.MessageBox.Show(strMsg, "PELVOVAN Care", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 }
             }
         }
@@ -748,8 +744,8 @@ namespace MiteVel {
         private void setting_Click(object sender, EventArgs e) {
             Window1.LogItem("HTMLReport", "Settings", "Click");
             System.Windows.Application.Current.Properties["helpMap"] = "Options";
-            PELVOVANOptions _options = new PELVOVANOptions();
-            _options.ShowDialog();
+            PELVOVANOptions options = new PELVOVANOptions();
+            options.ShowDialog();
         }
 
 

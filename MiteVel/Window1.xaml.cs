@@ -97,7 +97,7 @@ namespace MiteVel
         private void OpenReport(string report)
         {
             HTMLPage page = new HTMLPage(report, false);
-            page.SetMastList += delegate(bool select) { MenuList.IsEnabled = select; };
+            page.SetMasterList += delegate(bool select) { MenuList.IsEnabled = select; };
             page.Show();
         }
 
