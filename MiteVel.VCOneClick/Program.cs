@@ -35,7 +35,7 @@ namespace MiteVel.VCOneClick
                 Environment.Exit(0);
             }
 
-            VCCommonFunc.Instance.OpenVCAgentServic();
+            VCCommonFunc.Instance.OpenVCAgentService();
 
             // The status collector is hosted as a WCF service for the whole life of this process.
             ServiceHost host = new ServiceHost(statusCollect);

@@ -28,7 +28,7 @@ namespace MiteVel.VCOneClick
 			{
 				// Every access first asks for the agent service to be opened, so the probe below
 				// runs against a started service.
-				VCCommonFunc.Instance.OpenVCAgentServic();
+				VCCommonFunc.Instance.OpenVCAgentService();
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
@@ -88,7 +88,7 @@ namespace MiteVel.VCOneClick
 		{
 			get
 			{
-				VCCommonFunc.Instance.OpenVCAgentServic();
+				VCCommonFunc.Instance.OpenVCAgentService();
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
@@ -143,7 +143,7 @@ namespace MiteVel.VCOneClick
 		{
 			get
 			{
-				VCCommonFunc.Instance.OpenVCAgentServic();
+				VCCommonFunc.Instance.OpenVCAgentService();
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
@@ -195,7 +195,7 @@ namespace MiteVel.VCOneClick
 		{
 			get
 			{
-				VCCommonFunc.Instance.OpenVCAgentServic();
+				VCCommonFunc.Instance.OpenVCAgentService();
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
@@ -249,7 +249,7 @@ namespace MiteVel.VCOneClick
 		{
 			get
 			{
-				VCCommonFunc.Instance.OpenVCAgentServic();
+				VCCommonFunc.Instance.OpenVCAgentService();
 
 				// The whole check and rebuild runs under the lock, so no other thread's
 				// recovery can clear or replace the client between a test and its use.
@@ -336,7 +336,7 @@ namespace MiteVel.VCOneClick
 			}
 			
 			// Restart Service
-			VCCommonFunc.Instance.OpenVCAgentServic();
+			VCCommonFunc.Instance.OpenVCAgentService();
 
 			// Initialize instance
 			Initialize();
@@ -362,7 +362,7 @@ namespace MiteVel.VCOneClick
 
 			// In case of service was die
 			// Restart Windows Service
-			VCCommonFunc.Instance.OpenVCAgentServic();
+			VCCommonFunc.Instance.OpenVCAgentService();
 
 			// Initialize instance
 			Initialize();
@@ -386,7 +386,7 @@ namespace MiteVel.VCOneClick
 
 			// In case of service was die
 			// Restart Service
-			VCCommonFunc.Instance.OpenVCAgentServic();
+			VCCommonFunc.Instance.OpenVCAgentService();
 			// This is reached only when the field was already null. It clears all five clients, so
 			// each getter creates a new client against the restarted service.
 			Initialize();
@@ -410,7 +410,7 @@ namespace MiteVel.VCOneClick
 
 			// In case of service was die
 			// Restart Service
-			VCCommonFunc.Instance.OpenVCAgentServic();
+			VCCommonFunc.Instance.OpenVCAgentService();
 			Initialize();
 		}
 
@@ -432,7 +432,7 @@ namespace MiteVel.VCOneClick
 
 			// In case of service was die
 			// Restart Service
-			VCCommonFunc.Instance.OpenVCAgentServic();
+			VCCommonFunc.Instance.OpenVCAgentService();
 			Initialize();
 		}
 	}

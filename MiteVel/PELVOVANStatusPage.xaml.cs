@@ -176,19 +176,19 @@ namespace MiteVel
                 string[] tagString = item.Split('|');
                 string program = string.Empty;
                 string arg = string.Empty;
-                string ItemFunctionToCallName = string.Empty;
+                string itemFunctionToCallName = string.Empty;
                 // Only a tag of exactly three parts launches anything. Any other tag goes straight
                 // to the empty-list check.
                 if (tagString != null && tagString.Length > 0 && tagString.Length == 3)
                 {
-                    ItemFunctionToCallName = tagString[0];
+                    itemFunctionToCallName = tagString[0];
                     program = tagString[1];
                     arg = tagString[2];
                     acc.LaunchProgram(program, arg, "", true);
                     // Drops the row and marks the child Clicked, so a later LoadItems will not
                     // list it again.
-                    removeItem(ItemFunctionToCallName);
-                    VCComm.Check_Report(ItemFunctionToCallName,reportFile);
+                    removeItem(itemFunctionToCallName);
+                    VCComm.Check_Report(itemFunctionToCallName,reportFile);
                 }
                 // The page closes itself once the last item has been handled.
                 if (ResultBox.Items.Count == 0)

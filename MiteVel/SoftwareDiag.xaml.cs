@@ -37,7 +37,7 @@ namespace MiteVel
             StartupSettingToolSection.Visibility = Visibility.Collapsed;
 
             OneTouchTool tmpOneTouchTool = new OneTouchTool();
-            if(true == tmpOneTouchTool.IsOneTouchToolVisible())
+            if (tmpOneTouchTool.IsOneTouchToolVisible())
             {
                 uint advancedState;
                 VCAgentInstance.SettingMgrInstance.GetUserSettingValue(out advancedState,VCsystray.VCSettingMgrService.SettingEnum.ShowAdvance);
@@ -47,7 +47,7 @@ namespace MiteVel
                 {
                     // This condition must match the one in OneTouchTool_Click, so the dialog title
                     // names the section that is shown.
-                    if (false == tmpOneTouchTool.IsNewOne() && (int)KeyUtilities.CommonInfor.GetRegionEnumValue() == 4316)
+                    if (!tmpOneTouchTool.IsNewOne() && KeyUtilities.CommonInfor.GetRegionEnumValue() == KeyUtilities.RegionID.Japan)
                     {
                         OneTouchToolSection.Visibility = Visibility.Visible;
                     }
@@ -70,7 +70,7 @@ namespace MiteVel
         private void SelfHealButton_Click(object sender, RoutedEventArgs e)
         {
             Window1.LogItem("SoftwareTab", "SelfHeal", "Click");
-            if (this.BlockOtherAction == false)
+            if (!this.BlockOtherAction)
             {
                 try
                 {
@@ -86,8 +86,8 @@ namespace MiteVel
             }
             else
             {
-                VAIOBox VavoBox = new VAIOBox(VCComm.ReadResourceValue("VAIOResource", "AlreadyRunning"), 1);
-                VavoBox.ShowDialog();
+                VAIOBox box = new VAIOBox(VCComm.ReadResourceValue("VAIOResource", "AlreadyRunning"), 1);
+                box.ShowDialog();
                 return;
             }
         }
@@ -100,10 +100,10 @@ namespace MiteVel
 
 
             OneTouchTool tmpOneTouchTool = new OneTouchTool();
-            if (tmpOneTouchTool.IsOneTouchToolVisible() == true)
+            if (tmpOneTouchTool.IsOneTouchToolVisible())
             {
                 strDesp = VCComm.ReadResourceValue("VAIOResource", "AdvancedDiagInstructions");
-                if (false == tmpOneTouchTool.IsNewOne() && (int)KeyUtilities.CommonInfor.GetRegionEnumValue() == 4316)
+                if (!tmpOneTouchTool.IsNewOne() && KeyUtilities.CommonInfor.GetRegionEnumValue() == KeyUtilities.RegionID.Japan)
                 {
                     strTitle = VCComm.ReadResourceValue("VAIOResource", "OneTouchStartupTool");
                 }
@@ -128,7 +128,7 @@ namespace MiteVel
             // Input to the main window stays off for the whole flow. Every branch below must set
             // it back to true; the launch branch does so only after the helper signals.
             System.Windows.Application.Current.MainWindow.IsHitTestVisible = false;
-            if (this.acc.IsUACDisableUnderGuestUser() == false)
+            if (!this.acc.IsUACDisableUnderGuestUser())
             {
                 bool isSelfHealUpdateRunning = false;
                 Process[] p = Process.GetProcessesByName("SelfHealUpdate");
@@ -138,20 +138,20 @@ namespace MiteVel
                 {
                     isSelfHealUpdateRunning = true;
                 }
-                if (isSelfHealUpdateRunning == false)
+                if (!isSelfHealUpdateRunning)
                 {
                     // A non-zero result is treated as offline; only 0 lets the update start.
                     if (VCAgentInstance.WindowsSecurityInstance.IsConnectedToInternet() != 0)
                     {
-                        VAIOBox VavoBoxNoNet = new VAIOBox(VCComm.ReadResourceValue("VAIOResource", "UnableCheckUpdatesNoInternet"), 1);
-                        VavoBoxNoNet.ShowDialog();
+                        VAIOBox boxNoNet = new VAIOBox(VCComm.ReadResourceValue("VAIOResource", "UnableCheckUpdatesNoInternet"), 1);
+                        boxNoNet.ShowDialog();
                         System.Windows.Application.Current.MainWindow.IsHitTestVisible = true;
                     }
                     else
                     {
                         String selfhealArg = String.Empty;
                         // silence picks "clickOCC" mode; otherwise "manual".
-                        if (false == silence)
+                        if (!silence)
                         {
                             selfhealArg = "manual+" + acc.regionFolder;
                         }
@@ -206,16 +206,16 @@ namespace MiteVel
                 else
                 {
                     string noticeSelfHeal = VCComm.ReadResourceValue("VAIOResource", "InstallingUpdates");
-                    VAIOBox VavoBoxHealling = new VAIOBox(noticeSelfHeal, 1);
-                    VavoBoxHealling.ShowDialog();
+                    VAIOBox boxHealing = new VAIOBox(noticeSelfHeal, 1);
+                    boxHealing.ShowDialog();
                     System.Windows.Application.Current.MainWindow.IsHitTestVisible = true;
                 }
             }
             else
             {
                 string noticeUAC = VCComm.ReadResourceValue("VAIOResource", "NoticeForUACSetting");
-                VAIOBox VavoBoxUAC = new VAIOBox(noticeUAC, 1);
-                VavoBoxUAC.ShowDialog();
+                VAIOBox boxUAC = new VAIOBox(noticeUAC, 1);
+                boxUAC.ShowDialog();
                 System.Windows.Application.Current.MainWindow.IsHitTestVisible = true;
             }
         }     
@@ -225,10 +225,10 @@ namespace MiteVel
         private void SearchBar_DoSearch(object sender, RoutedEventArgs e)
         {
             // If the main window is not a Window1, the search is dropped.
-            Window1 MyMainWindow = System.Windows.Application.Current.MainWindow as Window1;
-            if (MyMainWindow != null)
+            Window1 mainWindow = System.Windows.Application.Current.MainWindow as Window1;
+            if (mainWindow != null)
             {
-                MyMainWindow.DoSearch(SearchBar.Text);
+                mainWindow.DoSearch(SearchBar.Text);
             }
         }
     }

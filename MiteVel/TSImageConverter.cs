@@ -29,7 +29,7 @@ namespace MiteVel
 
             if (value != null)
             {
-                // Any value that is not null must be an AdvisorMainPage.lvitems, or this cast
+                // Any value that is not null must be a PELVOVANStatusPage.lvitems, or this cast
                 // throws InvalidCastException.
                 btnFunc = ((PELVOVANStatusPage.lvitems)value).btnFunc;
                 hasElevationRequired = ((PELVOVANStatusPage.lvitems)value).RequiresElevation;
@@ -38,7 +38,7 @@ namespace MiteVel
             // Check for Normal Recovery Link
             if (btnFunc.IndexOf("web|") >= 0)
             {
-                if (!VCUtility.VCCommonFunc.Instance.IsUserInAdminGroup() && (VCUtility.VCCommonFunc.Instance.IsUACEnabled() == true))
+                if (!VCUtility.VCCommonFunc.Instance.IsUserInAdminGroup() && VCUtility.VCCommonFunc.Instance.IsUACEnabled())
                 {
                     // When the Admload process is already running in the active session, the entry
                     // gets the plain arrow.
@@ -46,13 +46,13 @@ namespace MiteVel
                     {
                         DrawingVisual dv = new DrawingVisual();
                         DrawingContext dc = dv.RenderOpen();
-                        Rect ArrowRect = new Rect(0, 0, curImageJPEG.PixelWidth, curImageJPEG.PixelHeight);
-                        dc.DrawImage(curImageJPEG, ArrowRect);
+                        Rect arrowRect = new Rect(0, 0, curImageJPEG.PixelWidth, curImageJPEG.PixelHeight);
+                        dc.DrawImage(curImageJPEG, arrowRect);
                         BitmapSource stockIconBitmapSource = new StockIcon(StockIconIdentifier.Shield, StockIconOptions.ShellSize).Bitmap;
                         // The shield covers the lower-right 12x12 area, from 8 to 20, which ends
                         // exactly at the 20x20 edge of the target bitmap.
-                        Rect Rect = new Rect(8, 8, 12, 12);
-                        dc.DrawImage(stockIconBitmapSource, Rect);
+                        Rect shieldRect = new Rect(8, 8, 12, 12);
+                        dc.DrawImage(stockIconBitmapSource, shieldRect);
                         dc.Close();
                         // The output is fixed at 20x20 pixels at 96 DPI. Any part of the arrow
                         // drawn beyond 20 pixels in either direction is cut off.
@@ -69,17 +69,17 @@ namespace MiteVel
             if (btnFunc.IndexOf("WD|") >= 0)
             {
 
-                if (!VCUtility.VCCommonFunc.Instance.IsUserInAdminGroup() && (VCUtility.VCCommonFunc.Instance.IsUACEnabled() == true))
+                if (!VCUtility.VCCommonFunc.Instance.IsUserInAdminGroup() && VCUtility.VCCommonFunc.Instance.IsUACEnabled())
                 {
-                    if (hasElevationRequired == true)
+                    if (hasElevationRequired)
                     {
                         DrawingVisual dv = new DrawingVisual();
                         DrawingContext dc = dv.RenderOpen();
-                        Rect ArrowRect = new Rect(0, 0, curImageJPEG.PixelWidth, curImageJPEG.PixelHeight);
-                        dc.DrawImage(curImageJPEG, ArrowRect);
+                        Rect arrowRect = new Rect(0, 0, curImageJPEG.PixelWidth, curImageJPEG.PixelHeight);
+                        dc.DrawImage(curImageJPEG, arrowRect);
                         BitmapSource stockIconBitmapSource = new StockIcon(StockIconIdentifier.Shield, StockIconOptions.ShellSize).Bitmap;
-                        Rect Rect = new Rect(8, 8, 12, 12);
-                        dc.DrawImage(stockIconBitmapSource, Rect);
+                        Rect shieldRect = new Rect(8, 8, 12, 12);
+                        dc.DrawImage(stockIconBitmapSource, shieldRect);
                         dc.Close();
                         RenderTargetBitmap bmp = new RenderTargetBitmap(20, 20, 96, 96, PixelFormats.Pbgra32);
                         bmp.Render(dv);

@@ -35,11 +35,11 @@ namespace MiteVel
         private static volatile GalleRelAgentClient _galleRelInstance = null;
         private static object _galleRelSyncRoot = new object();
 
-        private static volatile SeagateToolAgentClient _seageteToolInstance = null;
-        private static object _seageteToolSyncRoot = new object();
+        private static volatile SeagateToolAgentClient _seagateToolInstance = null;
+        private static object _seagateToolSyncRoot = new object();
 
-        private static volatile SystemTuneupClient _systemTurnupInstance = null;
-        private static object _systemTurnupSyncToot = new object();
+        private static volatile SystemTuneupClient _systemTuneupInstance = null;
+        private static object _systemTuneupSyncRoot = new object();
 
         private static volatile StatusCheckClient _oneClickInstance = null;
         private static object _oneClickSyncRoot = new object();
@@ -73,7 +73,7 @@ namespace MiteVel
                 // Ensures the agent helper process is started before any channel is probed or
                 // built; without it a new client would point at a service that may not be
                 // listening.
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_commonAPIInstance != null)
                 {
@@ -130,7 +130,7 @@ namespace MiteVel
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_crmAPIInstance != null)
                 {
@@ -187,7 +187,7 @@ namespace MiteVel
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_galleRelInstance != null)
                 {
@@ -229,17 +229,17 @@ namespace MiteVel
         /// <summary>
         /// 取得 SeagateToolClient 類別實力
         /// </summary>
-        public static SeagateToolAgentClient SeageteToolInstance
+        public static SeagateToolAgentClient SeagateToolInstance
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
-                if (_seageteToolInstance != null)
+                if (_seagateToolInstance != null)
                 {
                     try
                     {
-                        _seageteToolInstance.TryToCommunication();
+                        _seagateToolInstance.TryToCommunication();
                     }
                     catch (CommunicationException ex)
                     {
@@ -247,44 +247,44 @@ namespace MiteVel
                     }
                 }
 
-                if (_seageteToolInstance == null)
+                if (_seagateToolInstance == null)
                 {
-                    lock (_seageteToolSyncRoot)
+                    lock (_seagateToolSyncRoot)
                     {
-                        if (_seageteToolInstance == null)
+                        if (_seagateToolInstance == null)
                         {
-                            _seageteToolInstance = new SeagateToolAgentClient();
+                            _seagateToolInstance = new SeagateToolAgentClient();
                         }
                     }
                 }
-                else if (_seageteToolInstance.State == CommunicationState.Faulted ||
-                         _seageteToolInstance.State == CommunicationState.Closed)
+                else if (_seagateToolInstance.State == CommunicationState.Faulted ||
+                         _seagateToolInstance.State == CommunicationState.Closed)
                 {
-                    _seageteToolInstance.Abort();
-                    lock (_seageteToolSyncRoot)
+                    _seagateToolInstance.Abort();
+                    lock (_seagateToolSyncRoot)
                     {
-                        _seageteToolInstance = new SeagateToolAgentClient();
+                        _seagateToolInstance = new SeagateToolAgentClient();
                     }
                 }
 
-                return _seageteToolInstance;
+                return _seagateToolInstance;
             }
-        }//end SeageteToolInstance
+        }//end SeagateToolInstance
 
         /// <summary>
         /// 取得 SystemTuneupClient 類別實力
         /// </summary>
-        public static SystemTuneupClient SystemTurnupInstance
+        public static SystemTuneupClient SystemTuneupInstance
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
-                if (_systemTurnupInstance != null)
+                if (_systemTuneupInstance != null)
                 {
                     try
                     {
-                        _systemTurnupInstance.TryToCommunication();
+                        _systemTuneupInstance.TryToCommunication();
                     }
                     catch (CommunicationException ex)
                     {
@@ -292,29 +292,29 @@ namespace MiteVel
                     }
                 }
 
-                if (_systemTurnupInstance == null)
+                if (_systemTuneupInstance == null)
                 {
-                    lock (_systemTurnupSyncToot)
+                    lock (_systemTuneupSyncRoot)
                     {
-                        if (_systemTurnupInstance == null)
+                        if (_systemTuneupInstance == null)
                         {
-                            _systemTurnupInstance = new SystemTuneupClient();
+                            _systemTuneupInstance = new SystemTuneupClient();
                         }
                     }
                 }
-                else if (_systemTurnupInstance.State == CommunicationState.Faulted ||
-                         _systemTurnupInstance.State == CommunicationState.Closed)
+                else if (_systemTuneupInstance.State == CommunicationState.Faulted ||
+                         _systemTuneupInstance.State == CommunicationState.Closed)
                 {
-                    _systemTurnupInstance.Abort();
-                    lock (_systemTurnupSyncToot)
+                    _systemTuneupInstance.Abort();
+                    lock (_systemTuneupSyncRoot)
                     {
-                        _systemTurnupInstance = new SystemTuneupClient();
+                        _systemTuneupInstance = new SystemTuneupClient();
                     }
                 }
 
-                return _systemTurnupInstance;
+                return _systemTuneupInstance;
             }
-        }//end SystemTurnupInstance
+        }//end SystemTuneupInstance
 
         /// <summary>
         /// Launch Status Check Instance
@@ -380,7 +380,7 @@ namespace MiteVel
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_settingMgrInstance != null)
                 {
@@ -425,7 +425,7 @@ namespace MiteVel
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_windowsSecurityInstance != null)
                 {
@@ -465,7 +465,7 @@ namespace MiteVel
             {                
                 // The agent helper service is started before the client is stored, matching what
                 // the getter does before it hands out a client.
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 _windowsSecurityInstance = value; 
             }
         }
@@ -512,8 +512,8 @@ namespace MiteVel
             // a new client on its next call.
             _commonAPIInstance = null;
             _galleRelInstance = null;
-            _seageteToolInstance = null;
-            _systemTurnupInstance = null;
+            _seagateToolInstance = null;
+            _systemTuneupInstance = null;
             _oneClickInstance = null;
             _settingMgrInstance = null;
             _windowsSecurityInstance = null;
@@ -540,7 +540,7 @@ namespace MiteVel
             {
                 // This branch runs only when no client exists, and Initialize then drops every
                 // other shared client as well, not only this one.
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }//end TryRecoveryCommonAPICommunication()
@@ -554,35 +554,35 @@ namespace MiteVel
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }//end TryRecoveryIntelCommunication()
 
         public static void TryRecoverySeagateCommunication()
         {
-            if (_seageteToolInstance != null)
+            if (_seagateToolInstance != null)
             {
-                _seageteToolInstance.Abort();
-                _seageteToolInstance = null;
+                _seagateToolInstance.Abort();
+                _seagateToolInstance = null;
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }//end TryRecoverySeagateCommunication()
 
         public static void TryRecoverySystemTuneupCommunication()
         {
-            if (_systemTurnupInstance != null)
+            if (_systemTuneupInstance != null)
             {
-                _systemTurnupInstance.Abort();
-                _systemTurnupInstance = null;
+                _systemTuneupInstance.Abort();
+                _systemTuneupInstance = null;
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }//end TryRecoverySystemTuneupCommunication()
@@ -611,7 +611,7 @@ namespace MiteVel
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }//end TryRecoverySettingMgrCommunication()
@@ -625,7 +625,7 @@ namespace MiteVel
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }// end TryRecoveryWSCCommunication()
@@ -644,7 +644,7 @@ namespace MiteVel
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }// end TryRecoveryCrmAPICommunication()

@@ -66,7 +66,7 @@ namespace MiteVel
             VCCommonFunc commFun = VCCommonFunc.Instance;
             // The file path depends on the current region folder, so labels follow the region in
             // use when this first runs.
-            string strConfigFile = AppDomain.CurrentDomain.BaseDirectory.ToString() + "langregion\\"
+            string strConfigFile = AppDomain.CurrentDomain.BaseDirectory + "langregion\\"
                 + commFun.RegionFolder + "\\startup_content.xml";
 
             KeyUtilities.XMLWrapper xmlConfig = new KeyUtilities.XMLWrapper();

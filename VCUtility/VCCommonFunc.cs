@@ -257,7 +257,7 @@ namespace VCUtility
         /// Starts the agent from the install folder when it does not run, and waits until it
         /// signals that its services are open.
         /// </summary>
-        public void OpenVCAgentServic()
+        public void OpenVCAgentService()
         {
             if (IsProcessRunning(AGENT_NAME))
             {

@@ -59,7 +59,7 @@ namespace VCsystray
 
             // The agent service is opened before any proxy is used, because the audit sync below
             // calls into it.
-            VCCommonFunc.Instance.OpenVCAgentServic();
+            VCCommonFunc.Instance.OpenVCAgentService();
 
             bool bAudit = AuditMode.InAudit();
 
@@ -144,7 +144,7 @@ namespace VCsystray
             get
             {
                 // Runs on every access, so each use of a proxy first opens the agent service.
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_commonAPIInstance != null)
                 {
@@ -194,7 +194,7 @@ namespace VCsystray
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_galleRelInstance != null)
                 {
@@ -238,7 +238,7 @@ namespace VCsystray
         {
             get
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
 
                 if (_settingMgrInstance != null)
                 {
@@ -288,7 +288,7 @@ namespace VCsystray
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }
@@ -302,7 +302,7 @@ namespace VCsystray
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }
@@ -316,7 +316,7 @@ namespace VCsystray
             }
             else
             {
-                VCCommonFunc.Instance.OpenVCAgentServic();
+                VCCommonFunc.Instance.OpenVCAgentService();
                 Initialize();
             }
         }

@@ -299,8 +299,7 @@ namespace MiteVel.ContactSony
                         //Find the latest item
                         if (openReader.Name.Equals("Contacts"))
                         {
-                            string timestampStr;
-                            timestampStr = openReader.GetAttribute("Timestamp");
+                            string timestampStr = openReader.GetAttribute("Timestamp");
 
                             // Only the Timestamp of the first Contacts element is compared, read
                             // with the en-US rules of the load. If the file has none, or its time

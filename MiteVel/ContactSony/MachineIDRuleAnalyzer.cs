@@ -46,12 +46,10 @@ namespace MiteVel.ContactSony
         private bool IncludeOperate()
         {
             bool bMachineIDMeet = false;
-            bool breturn = false;
-
             // Moves the wrapper's cursor to the first child, so the loop below reads each child's
             // Value in turn; the node's position changes, so a second run starts from wherever the
             // cursor was left.
-            breturn = _ruleNode.FirstChild2();
+            bool breturn = _ruleNode.FirstChild2();
             if (!breturn)
             {
                 // no machineID clause means any machine category is acceptable
@@ -86,9 +84,7 @@ namespace MiteVel.ContactSony
             // The machine is accepted unless some child's Value equals its ID; empty Values never
             // exclude.
             bool bMachineIDMeet = true;
-            bool breturn = false;
-
-            breturn = _ruleNode.FirstChild2();
+            bool breturn = _ruleNode.FirstChild2();
             if (!breturn)
             {
                 // no machineID clause means any machine category is acceptable
