@@ -19,7 +19,7 @@ namespace MiteVel
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         internal struct StockIconInfo
         {
-            internal UInt32 StuctureSize;
+            internal UInt32 StructureSize;
             internal IntPtr Handle;
             internal Int32 ImageIndex;
             internal Int32 Identifier;
@@ -60,7 +60,7 @@ namespace MiteVel
             var si = new StockIconInfo();
             // The shell reads this size field to check which layout of the structure it was given,
             // so it must be set before the call.
-            si.StuctureSize = (UInt32)Marshal.SizeOf(typeof(StockIconInfo));
+            si.StructureSize = (UInt32)Marshal.SizeOf(typeof(StockIconInfo));
 
             try
             {
