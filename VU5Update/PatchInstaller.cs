@@ -41,7 +41,7 @@ namespace VU5Update
         protected PatchFile patchFile;
         protected string DOWNLOAD_DIR = VCPathManager.VCProgramDataPath + "\\Update";
 
-        #region Public Variables
+        #region Shared Variables
         protected static int downloadPercent;
         protected static int updatePercent;
         protected static string downloadFileName;
